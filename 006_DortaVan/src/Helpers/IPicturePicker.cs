@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace DortaVan.Helpers
+{
+    public interface IPicturePicker
+    {
+        Task<System.IO.Stream> GetImageStreamAsync();
+    }
+}

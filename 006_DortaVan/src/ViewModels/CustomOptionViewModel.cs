@@ -1,0 +1,33 @@
+using System;
+
+namespace DortaVan.ViewModels
+{
+    public class CustomOptionViewModel : BaseViewModel
+    {
+        private bool _isChecked;
+        private readonly Action<bool> onChanged;
+        public bool IsVisible { get; set; }
+
+        public string Option { get; }
+        public string Info { get; set; }
+
+        public bool IsChecked
+        {
+            get => _isChecked;
+            set
+            {
+                SetProperty(ref _isChecked, value);
+                // The callback runs on every assignment, even when the value is unchanged and no
+                // change notification is raised.
+                onChanged?.Invoke(value);
+            }   
+        }
+
+        public CustomOptionViewModel(string option, string info, Action<bool> onChanged)
+        {
+            Option = option;
+            Info = info;
+            this.onChanged = onChanged;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DortaVan.Views.FlashingCarOptions
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class FlashingCarOptionsPage : BasePage
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+using Xamarin.Forms.Xaml;
+
+namespace DortaVan.Views.FlashingCarOptions
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class FlashingCarOptionsPage : BasePage
+    {
+    }
+}

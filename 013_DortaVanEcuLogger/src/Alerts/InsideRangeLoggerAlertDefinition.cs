@@ -1,0 +1,22 @@
+using DortaVan.Ecu.Client.Connection.Contract;
+
+
+namespace DortaVan.Ecu.Logger.Alerts;
+
+/// <summary>
+/// Fires when Min &lt;= value &lt;= Max, both ends included.
+/// </summary>
+public class InsideRangeLoggerAlertDefinition : LoggerAlertDefinition
+{
+    public double Min { get; }
+    public double Max { get; }
+
+    public InsideRangeLoggerAlertDefinition(ModuleId moduleId, string definitionCode, double min, double max, string alertName)
+        : base(moduleId, definitionCode, alertName)
+    {
+        Min = min;
+        Max = max;
+    }
+
+    protected override bool Match(double value) => value >= Min && value <= Max;
+}

@@ -1,0 +1,21 @@
+using Autofac;
+
+namespace DortaVan.Flasher.Client.Backend
+{
+    public class BackendModule : Module
+    {
+        protected override void Load(ContainerBuilder builder)
+        {
+            // The container builds this client as a single shared instance, so every resolver of
+            // IBackendClient sees the same base URL.
+            builder.RegisterType<Client.BackendClient>()
+                .As<Client.IBackendClient>()
+                .SingleInstance();
+
+            // Registered as a single instance; use it when a client for a different URL is needed.
+            builder.RegisterType<BackendClientFactory>()
+                .As<IBackendClientFactory>()
+                .SingleInstance();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace DortaVan.Flasher.Commands.Models
+{
+    /// <summary>
+    /// Base result shared by all flasher commands. Derived results add their own payload.
+    /// </summary>
+    public class CommandResult
+    {
+        public CommandResultType Result { get; set; }
+        public string Message { get; set; }
+    }
+}

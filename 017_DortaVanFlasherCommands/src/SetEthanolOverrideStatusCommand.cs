@@ -1,0 +1,124 @@
+using System;
+using System.Threading.Tasks;
+using DortaVan.Flasher.Commands.Models;
+using DortaVan.Flasher.Services.AppContext;
+using DortaVan.Flasher.Services.Cars;
+using DortaVan.Flasher.Services.Cars.Connectivity;
+using DortaVan.Flasher.Services.DevMode;
+using DortaVan.Flasher.Services.Models;
+using NLog;
+using DortaVan.Localization.DiagnosticMessages;
+using DortaVan.Ecu.Logger.Configuration.Templates.Storage;
+
+namespace DortaVan.Flasher.Commands
+{
+    /// <summary>
+    /// Writes the ethanol override status byte to the connected ECU. Set the value and locators
+    /// first, run ExecuteAsync, then read GetResult once the task finishes.
+    /// </summary>
+    public class SetEthanolOverrideStatusCommand : ISetEthanolOverrideStatusCommand
+    {
+        private readonly IDevModeAccessor _devModeAccessor;
+        private readonly IAppContext _appContext;
+        private readonly ICarConnectionService _carConnectionService;
+        private readonly IDCANService _dCANService;
+        private static NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
+        /// <summary>
+        /// The field is volatile so a result written on the worker thread is visible to the caller.
+        /// </summary>
+        private volatile CommandResult _lastResult;
+
+        private volatile byte _targetValue;
+        private LoggerDefinitionLocatorRecord _targetLocator;
+        private LoggerDefinitionLocatorRecord _locator_Active_Config_DID;
+        private LoggerDefinitionLocatorRecord _locator_Confirm_Positive;
+
+        public SetEthanolOverrideStatusCommand(
+            IDevModeAccessor devModeAccessor,
+            IAppContext appContext,
+            ICarConnectionService carConnectionService,
+            IDCANService dCANService)
+        {
+            _devModeAccessor = devModeAccessor;
+            _appContext = appContext;
+            _carConnectionService = carConnectionService;
+            _dCANService = dCANService;
+        }
+
+        /// <summary>
+        /// The task never faults. Exceptions are logged and stored as an Error result.
+        /// </summary>
+        public Task ExecuteAsync()
+        {
+            return Task.Run(async () =>
+                {
+                    try
+                    {
+                        // The handle lives until the try block exits, so the connection stays open
+                        // through the write.
+                        using var carConnectionHandle = await _carConnectionService.Connect("SetEthanolOverrideStatusCommand", false); 
+                        var connectedCar = await _dCANService.GetConnectedCar();
+
+                        //make sure ignition is on
+                        if (RenvaTorHelper.GetIgnitionState() == false)
+                            RenvaTorHelper.RetryIgnitionOnViaCas();
+
+                        // A locator that was never set causes a null dereference here, which ends
+                        // up as an Error result.
+                        var result = RenvaTorHelper.RetrySetEthanolOverrideStatus(
+                            _targetValue,
+                            _targetLocator.EcuParamAddress.Value,
+                            (uint)_targetLocator.DataLength,
+                            _locator_Active_Config_DID.EcuParamAddress.Value,
+                            (uint)_locator_Active_Config_DID.DataLength,
+                            _locator_Confirm_Positive.EcuParamAddress.Value,
+                            (uint)_locator_Confirm_Positive.DataLength,
+                            connectedCar.EcuArchitecture);
+
+                        // Fail means the helper reported no success, and Error means an exception
+                        // was thrown.
+                        _lastResult = (new CommandResult() { 
+                            Message = result.Message,
+                            Result = result.success ? CommandResultType.Success : CommandResultType.Fail
+                        });
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Error(ex, "Error!");
+                        _lastResult = new CommandResult()
+                        {
+                            Message = ex.Message,
+                            Result = CommandResultType.Error
+                        };
+                    }
+                }
+            );
+        }
+
+        /// <summary>
+        /// The result is null until a run completes, and each run replaces it.
+        /// </summary>
+        public CommandResult GetResult()
+        {
+            return _lastResult;
+        }
+
+        public void SetTargetValue(byte targetValue)
+        {
+            _targetValue = targetValue;
+        }
+
+        /// <summary>
+        /// Every locator is dereferenced on execution, so none of them may be left unset.
+        /// </summary>
+        public void SetTargetLocator(
+            LoggerDefinitionLocatorRecord targetLocator,
+            LoggerDefinitionLocatorRecord locator_Active_Config_DID,
+            LoggerDefinitionLocatorRecord locator_Confirm_Positive)
+        {
+            _targetLocator = targetLocator;
+            _locator_Active_Config_DID = locator_Active_Config_DID;
+            _locator_Confirm_Positive = locator_Confirm_Positive;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using Acr.UserDialogs;
+using DiagProtocolInterface.DiagProtocolBase;
+using DiagProtocolInterface.UDS_BMW;
+using DortaVan.Files;
+using DortaVan.Flasher.Commands.Models;
+using DortaVan.Flasher.Services;
+using DortaVan.Flasher.Services.AppContext;
+using DortaVan.Flasher.Services.Cars;
+using DortaVan.Flasher.Services.Cars.Calibration;
+using DortaVan.Flasher.Services.Cars.Connectivity;
+using DortaVan.Flasher.Services.Cars.FlashHistory;
+using DortaVan.Flasher.Services.Cars.Files;
+using DortaVan.Flasher.Services.DevMode;
+using DortaVan.Flasher.Services.FlasherState;
+using DortaVan.Flasher.Services.Models;
+using DortaVan.Flasher.Services.Purchases;
+using DortaVan.Localization.Resources;
+using NLog;
+using UNI_Flash.Utils;
+
+namespace DortaVan.Flasher.Commands;
+
+/// <summary>
+/// Stage-two flash; the whole flash flow is in UniFlashStageFlashCommand and is chosen by
+/// StageType.SecondFlash.
+/// </summary>
+public class UniFlashStageSecondFlashCommand : UniFlashStageFlashCommand, IStageSecondFlashCommand
+{
+    public UniFlashStageSecondFlashCommand(
+        IMapToFlashResolver mapToFlashResolver, 
+        IDataService dataService,
+        IDCANService dCANService, 
+        ICarsService carsService, 
+        ICarCompatabilityService carCompatabilityService, 
+        IDirectoryPathFactory directoryPathFactory, 
+        IDME8XYSumService dME8XYSumService, 
+        IPurchaseService inAppPurchasesPurchasesAccessor, 
+        IFilesService filesService,
+        IDevModeAccessor devModeAccessor,
+        IFlashHistoryService flashHistoryService,
+        IAppContext appContext, 
+        ICarConnectionService carConnectionService,
+        IUserDialogs userDialogs)
+        : base(StageType.SecondFlash, mapToFlashResolver, dataService, dCANService, carsService, carCompatabilityService, directoryPathFactory, dME8XYSumService, inAppPurchasesPurchasesAccessor, devModeAccessor, filesService, flashHistoryService, appContext, carConnectionService, userDialogs)
+    {
+        // Must match the StageType passed to the base constructor above, or the base class and
+        // Stage would disagree.
+        Stage = StageType.SecondFlash;
+    }    
+}

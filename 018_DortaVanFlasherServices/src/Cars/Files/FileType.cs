@@ -1,0 +1,13 @@
+namespace DortaVan.Flasher.Services.Cars.Files
+{
+    /// <summary>
+    /// Values are explicit because they may be stored or sent. Keep existing numbers when adding
+    /// members.
+    /// </summary>
+    public enum FileType
+    {
+        STOCK = 0,
+        CHANGESET = 1,
+        USER_CUSTOM = 2,
+    }
+}

@@ -1,0 +1,16 @@
+namespace DortaVan.Flasher.Services.DevMode
+{
+    public interface IDevModeAccessor
+    {
+        /// <summary>
+        /// Read-only side of dev settings. IDevModeService adds the setters.
+        /// </summary>
+        bool IsDevMode();
+
+        bool IsDevLogging();
+
+        bool IsDevUploadLoggerVariablesCsv();
+
+        string GetEnetIp();
+    }
+}

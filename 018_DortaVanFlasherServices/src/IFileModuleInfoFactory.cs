@@ -1,0 +1,18 @@
+using DortaVan.CustomCode;
+using DortaVan.Flasher.Services.Models;
+using DortaVan.Localization;
+using DortaVan.Platform.Utils.Zip;
+
+namespace DortaVan.Flasher.Services {
+    /// <summary>
+    /// Builds file module info either from a file path, raw bytes with module info, or raw bytes
+    /// with separately supplied module parts.
+    /// </summary>
+    public interface IFileModuleInfoFactory {
+        FileModuleInfo ExtractInfo(string inputFilePath, UniFlashModuleInfo moduleInfo);
+
+        FileModuleInfo ExtractInfo(byte[] data, UniFlashModuleInfo moduleInfo);
+
+        FileModuleInfo ExtractInfo(byte[] data, string processorType, byte[] btldModule, byte[] pstModule, byte[] dstModule);
+    }
+}

@@ -1,0 +1,12 @@
+namespace DortaVan.Flasher.Services.LoggerPreferences
+{
+    public enum ModuleLoggingPreferenceType
+    {
+        /// <summary>
+        /// Both is value 0, the default for an unset field.
+        /// </summary>
+        Both,
+        MasterOnly,
+        SlaveOnly,
+    }
+}

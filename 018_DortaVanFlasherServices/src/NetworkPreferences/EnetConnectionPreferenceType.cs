@@ -1,0 +1,11 @@
+namespace DortaVan.Flasher.Services.NetworkPreferences
+{
+    public enum EnetConnectionPreferenceType
+    {
+        /// <summary>
+        /// WiFi is the default value 0.
+        /// </summary>
+        WiFi,
+        Ethernet,
+    }
+}
