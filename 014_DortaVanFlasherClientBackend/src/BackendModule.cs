@@ -1,4 +1,5 @@
 using Autofac;
+using DortaVan.Flasher.Client.Common;
 
 namespace DortaVan.Flasher.Client.Backend
 {
@@ -10,6 +11,12 @@ namespace DortaVan.Flasher.Client.Backend
             // IBackendClient sees the same base URL.
             builder.RegisterType<Client.BackendClient>()
                 .As<Client.IBackendClient>()
+                .SingleInstance();
+
+            // Both client modules need it; the first registration made is kept.
+            builder.RegisterType<HttpClientFactory>()
+                .As<IHttpClientFactory>()
+                .IfNotRegistered(typeof(IHttpClientFactory))
                 .SingleInstance();
 
             // Registered as a single instance; use it when a client for a different URL is needed.
