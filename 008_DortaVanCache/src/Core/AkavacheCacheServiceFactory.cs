@@ -29,6 +29,14 @@ namespace DortaVan.Cache.Core
             });
         }
 
+        /// <summary>
+        /// Values are kept serialized, so each read gives the caller its own copy.
+        /// </summary>
+        public IBlobCache CreateInMemoryCache()
+        {
+            return new InMemoryBlobCache();
+        }
+
         public IBlobCache CreateSqliteCache()
         {
             return new SQLiteEncryptedBlobCache(_akavacheDatabasePathProvider.GetDatabasePath(), _encryptionProvider);

@@ -1,5 +1,5 @@
 using DortaVan.Files;
-using DortaVan.Flasher.Services.Cache;
+using DortaVan.Cache;
 using DortaVan.Flasher.Services.Cars.FlashHistory;
 using DortaVan.Flasher.Services.Models;
 using NLog;

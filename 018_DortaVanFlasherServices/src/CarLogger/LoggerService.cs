@@ -16,7 +16,7 @@ using DiagProtocolInterface.DiagProtocolBase;
 using DiagProtocolInterface.UDS_BMW;
 using DortaVan.Files;
 using DortaVan.Flasher.Services.AppContext;
-using DortaVan.Flasher.Services.Cache;
+using DortaVan.Cache;
 using DortaVan.Flasher.Services.Cars;
 using DortaVan.Flasher.Services.Cars.Connectivity;
 using DortaVan.Flasher.Services.Cars.FlashHistory;

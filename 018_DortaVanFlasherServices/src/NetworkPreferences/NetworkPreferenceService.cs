@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using DortaVan.Flasher.Services.AppContext;
-using DortaVan.Flasher.Services.Cache;
+using DortaVan.Cache;
 using DortaVan.Flasher.Services.User;
 using DortaVan.Localization.Resources;
 using NLog;

@@ -1,7 +1,7 @@
 using DortaVan.Flasher.Client.Backend.Client.Contract;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Backend;
-using DortaVan.Flasher.Services.Cache;
+using DortaVan.Cache;
 using Newtonsoft.Json;
 using NLog;
 using System;

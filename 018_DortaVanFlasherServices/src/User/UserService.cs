@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using DortaVan.Flasher.Client.Backend.Client.Contract;
 using DortaVan.Flasher.Client.Shop;
 using DortaVan.Flasher.Client.Shop.Contract;
-using DortaVan.Flasher.Services.Cache;
+using DortaVan.Cache;
 using DortaVan.Flasher.Services.Models;
 using DortaVan.Flasher.Services.AppContext;
 using NLog;
@@ -149,7 +149,7 @@ namespace DortaVan.Flasher.Services.User
                 registrationRequest.Credentials.Password = EncryptPassword(registrationRequest.Credentials.Password);
                 var response = await RegisterUserInApi(registrationRequest);
 
-                if (response.Status == UserRegistrationType.Ok)
+                if (response.Status == UserRegistrationType.Success)
                 {
                     var user = _userFactory.CreateByRegisterResponse(registrationRequest, response);
                     await SetCurrentUser(user);

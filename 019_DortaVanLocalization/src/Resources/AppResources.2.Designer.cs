@@ -277,6 +277,18 @@ namespace DortaVan.Localization.Resources {
             }
         }
 
+        public static string CO_TcuLimiter {
+            get {
+                return ResourceManager.GetString("CO_TcuLimiter", resourceCulture);
+            }
+        }
+        
+        public static string CO_TcuLimiter_Info {
+            get {
+                return ResourceManager.GetString("CO_TcuLimiter_Info", resourceCulture);
+            }
+        }
+        
         public static string CO_TcuLimiterDynamic {
             get {
                 return ResourceManager.GetString("CO_TcuLimiterDynamic", resourceCulture);
@@ -1042,6 +1054,732 @@ namespace DortaVan.Localization.Resources {
         public static string Data_StageCouldNotBeDownloaded {
             get {
                 return ResourceManager.GetString("Data_StageCouldNotBeDownloaded", resourceCulture);
+            }
+        }
+        
+        public static string Data_YoureOffline {
+            get {
+                return ResourceManager.GetString("Data_YoureOffline", resourceCulture);
+            }
+        }
+        
+        public static string DeletionFileCompleted {
+            get {
+                return ResourceManager.GetString("DeletionFileCompleted", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_AntilagDiag_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_AntilagDiag_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_AutoExhaustFlap_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_AutoExhaustFlap_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_AutoExhaustFlap_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_AutoExhaustFlap_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_AutoWastegate_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_AutoWastegate_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_AutoWastegate_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_AutoWastegate_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_Btn_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_Btn_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_BurbleDiag_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_BurbleDiag_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ClearDtc_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_ClearDtc_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ClearDtc_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ClearDtc_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CloseExhaustFlap_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_CloseExhaustFlap_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CloseExhaustFlap_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CloseExhaustFlap_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CloseWastegate_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_CloseWastegate_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CloseWastegate_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CloseWastegate_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeClose_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeClose_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeConfigure_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeConfigure_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeDisable_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeDisable_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeEnable_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeEnable_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeFeatureDiagnostics_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeFeatureDiagnostics_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeFeatureDiagnostics_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeFeatureDiagnostics_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeOem_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeOem_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeOpen_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeOpen_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeReadActiveStatus_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeReadActiveStatus_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeReadActiveValue_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeReadActiveValue_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeSlot0_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeSlot0_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeSlot1_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeSlot1_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeSlot2_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeSlot2_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeSlot3_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeSlot3_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeSlot4_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeSlot4_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_CustomCodeSlot5_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_CustomCodeSlot5_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_DownloadStockMap_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_DownloadStockMap_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_DownloadStockMap_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_DownloadStockMap_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_EthanolOverrideDiag_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_EthanolOverrideDiag_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ExhaustAuto_Success {
+            get {
+                return ResourceManager.GetString("Diagnostics_ExhaustAuto_Success", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ExhaustClosed_Success {
+            get {
+                return ResourceManager.GetString("Diagnostics_ExhaustClosed_Success", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ExhaustFlapDiag_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ExhaustFlapDiag_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ExhaustOpened_Success {
+            get {
+                return ResourceManager.GetString("Diagnostics_ExhaustOpened_Success", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_IgnitionOff_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_IgnitionOff_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_IgnitionOff_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_IgnitionOff_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_IgnitionOff_Success {
+            get {
+                return ResourceManager.GetString("Diagnostics_IgnitionOff_Success", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_IgnitionOn_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_IgnitionOn_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_IgnitionOn_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_IgnitionOn_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_IgnitionOn_Success {
+            get {
+                return ResourceManager.GetString("Diagnostics_IgnitionOn_Success", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_Loading_StockMapDownload {
+            get {
+                return ResourceManager.GetString("Diagnostics_Loading_StockMapDownload", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_MaxCoolingDiag_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_MaxCoolingDiag_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_Open_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_Open_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_OpenExhaustFlap_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_OpenExhaustFlap_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_OpenExhaustFlap_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_OpenExhaustFlap_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_OpenWastegate_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_OpenWastegate_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_OpenWastegate_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_OpenWastegate_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_Read_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_Read_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ReadDtc_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_ReadDtc_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ReadDtc_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ReadDtc_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ReadEcuCalibration_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_ReadEcuCalibration_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ReadEcuCalibration_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ReadEcuCalibration_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ReadEeprom_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ReadEeprom_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ReadModule_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_ReadModule_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ReadModule_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ReadModule_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ReadPartialEcu_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_ReadPartialEcu_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ReadPartialEcu_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ReadPartialEcu_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ResetAdaption_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_ResetAdaption_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ResetAdaption_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ResetAdaption_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ResetEcu_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_ResetEcu_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ResetEcu_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ResetEcu_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ResetFem_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_ResetFem_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ResetFem_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ResetFem_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_RestoreBackup_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_RestoreBackup_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_RestoreBackup_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_RestoreBackup_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_RestoreCoding_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_RestoreCoding_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_RestoreCoding_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_RestoreCoding_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_Save_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_Save_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_SaveEeprom_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_SaveEeprom_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_Select_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_Select_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_Set_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_Set_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_SetAllEeprom_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_SetAllEeprom_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_SwitchableMapDiag_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_SwitchableMapDiag_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_TestWastegate_Action {
+            get {
+                return ResourceManager.GetString("Diagnostics_TestWastegate_Action", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_TestWastegate_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_TestWastegate_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_UnableToSetExhaustStatusAuto {
+            get {
+                return ResourceManager.GetString("Diagnostics_UnableToSetExhaustStatusAuto", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_UnableToSetExhaustStatusClose {
+            get {
+                return ResourceManager.GetString("Diagnostics_UnableToSetExhaustStatusClose", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_UnableToSetExhaustStatusOpen {
+            get {
+                return ResourceManager.GetString("Diagnostics_UnableToSetExhaustStatusOpen", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_UnableToSetIgnitionOff {
+            get {
+                return ResourceManager.GetString("Diagnostics_UnableToSetIgnitionOff", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_UnableToSetIgnitionOn {
+            get {
+                return ResourceManager.GetString("Diagnostics_UnableToSetIgnitionOn", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_UnableToSetWastegateStatusAuto {
+            get {
+                return ResourceManager.GetString("Diagnostics_UnableToSetWastegateStatusAuto", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_UnableToSetWastegateStatusClose {
+            get {
+                return ResourceManager.GetString("Diagnostics_UnableToSetWastegateStatusClose", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_UnableToSetWastegateStatusOpen {
+            get {
+                return ResourceManager.GetString("Diagnostics_UnableToSetWastegateStatusOpen", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_UnableToTestWastegate {
+            get {
+                return ResourceManager.GetString("Diagnostics_UnableToTestWastegate", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_ValetModeDiag_Label {
+            get {
+                return ResourceManager.GetString("Diagnostics_ValetModeDiag_Label", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_WastegateAuto_Success {
+            get {
+                return ResourceManager.GetString("Diagnostics_WastegateAuto_Success", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_WastegateClosed_Success {
+            get {
+                return ResourceManager.GetString("Diagnostics_WastegateClosed_Success", resourceCulture);
+            }
+        }
+        
+        public static string Diagnostics_WastegateOpened_Success {
+            get {
+                return ResourceManager.GetString("Diagnostics_WastegateOpened_Success", resourceCulture);
+            }
+        }
+        
+        public static string DownloadFileCompleted {
+            get {
+                return ResourceManager.GetString("DownloadFileCompleted", resourceCulture);
+            }
+        }
+        
+        public static string DtcRemovalListPage_Submit_Confirmation {
+            get {
+                return ResourceManager.GetString("DtcRemovalListPage_Submit_Confirmation", resourceCulture);
+            }
+        }
+        
+        public static string DtcRemovalListPage_Submit_Confirmation_Confirmed {
+            get {
+                return ResourceManager.GetString("DtcRemovalListPage_Submit_Confirmation_Confirmed", resourceCulture);
+            }
+        }
+        
+        public static string DualEcuLogging_Info {
+            get {
+                return ResourceManager.GetString("DualEcuLogging_Info", resourceCulture);
+            }
+        }
+        
+        public static string EmailNotFound {
+            get {
+                return ResourceManager.GetString("EmailNotFound", resourceCulture);
+            }
+        }
+        
+        public static string EnetInternetSwitchPreference_Info {
+            get {
+                return ResourceManager.GetString("EnetInternetSwitchPreference_Info", resourceCulture);
+            }
+        }
+        
+        public static string Error {
+            get {
+                return ResourceManager.GetString("Error", resourceCulture);
+            }
+        }
+        
+        public static string Error_Occured {
+            get {
+                return ResourceManager.GetString("Error_Occured", resourceCulture);
+            }
+        }
+        
+        public static string Error_RegistrationError {
+            get {
+                return ResourceManager.GetString("Error_RegistrationError", resourceCulture);
+            }
+        }
+        
+        public static string ExternalServices_ApiKeyMustBeFilled {
+            get {
+                return ResourceManager.GetString("ExternalServices_ApiKeyMustBeFilled", resourceCulture);
+            }
+        }
+        
+        public static string Flasg_Msg_AllDtcsCleared {
+            get {
+                return ResourceManager.GetString("Flasg_Msg_AllDtcsCleared", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Discarded_DueToMissingCustomCode {
+            get {
+                return ResourceManager.GetString("Flash_Discarded_DueToMissingCustomCode", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Discarded_DueToMissingStages {
+            get {
+                return ResourceManager.GetString("Flash_Discarded_DueToMissingStages", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_ChooseMap {
+            get {
+                return ResourceManager.GetString("Flash_Msg_ChooseMap", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_CodingBackupLoaded {
+            get {
+                return ResourceManager.GetString("Flash_Msg_CodingBackupLoaded", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_CodingBackupNotFound {
+            get {
+                return ResourceManager.GetString("Flash_Msg_CodingBackupNotFound", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_CouldNotClearDtcs {
+            get {
+                return ResourceManager.GetString("Flash_Msg_CouldNotClearDtcs", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_CouldNotInitModule {
+            get {
+                return ResourceManager.GetString("Flash_Msg_CouldNotInitModule", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_CouldNotReadDTC {
+            get {
+                return ResourceManager.GetString("Flash_Msg_CouldNotReadDTC", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_CouldNotResetEcu {
+            get {
+                return ResourceManager.GetString("Flash_Msg_CouldNotResetEcu", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_Done {
+            get {
+                return ResourceManager.GetString("Flash_Msg_Done", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_DTCs {
+            get {
+                return ResourceManager.GetString("Flash_Msg_DTCs", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_Found {
+            get {
+                return ResourceManager.GetString("Flash_Msg_Found", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_LoadingCodingBackup {
+            get {
+                return ResourceManager.GetString("Flash_Msg_LoadingCodingBackup", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_PerformingCoding {
+            get {
+                return ResourceManager.GetString("Flash_Msg_PerformingCoding", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_PleaseConnectOBD {
+            get {
+                return ResourceManager.GetString("Flash_Msg_PleaseConnectOBD", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_RecodingModule {
+            get {
+                return ResourceManager.GetString("Flash_Msg_RecodingModule", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_ResetEcu_Success {
+            get {
+                return ResourceManager.GetString("Flash_Msg_ResetEcu_Success", resourceCulture);
+            }
+        }
+        
+        public static string Flash_Msg_ResetFem_Success {
+            get {
+                return ResourceManager.GetString("Flash_Msg_ResetFem_Success", resourceCulture);
             }
         }
     }

@@ -691,6 +691,12 @@ namespace DortaVan.Localization.Resources {
             }
         }
         
+        public static string FlashingCarOptionsPage_TcuLimiterTorque {
+            get {
+                return ResourceManager.GetString("FlashingCarOptionsPage_TcuLimiterTorque", resourceCulture);
+            }
+        }
+        
         public static string FlashingCarOptionsPage_TorqueByGear_Gear0_MaxTorque {
             get {
                 return ResourceManager.GetString("FlashingCarOptionsPage_TorqueByGear_Gear0_MaxTorque", resourceCulture);
@@ -970,6 +976,294 @@ namespace DortaVan.Localization.Resources {
         public static string GaugeItem_Misc_Edit {
             get {
                 return ResourceManager.GetString("GaugeItem_Misc_Edit", resourceCulture);
+            }
+        }
+        
+        public static string GaugeModuleName_Master {
+            get {
+                return ResourceManager.GetString("GaugeModuleName_Master", resourceCulture);
+            }
+        }
+        
+        public static string GaugeModuleName_Slave {
+            get {
+                return ResourceManager.GetString("GaugeModuleName_Slave", resourceCulture);
+            }
+        }
+        
+        public static string GaugesDashboard_ContextOptions_AutoAdjust {
+            get {
+                return ResourceManager.GetString("GaugesDashboard_ContextOptions_AutoAdjust", resourceCulture);
+            }
+        }
+        
+        public static string GaugesDashboard_ContextOptions_AutoLogToFile_Disable {
+            get {
+                return ResourceManager.GetString("GaugesDashboard_ContextOptions_AutoLogToFile_Disable", resourceCulture);
+            }
+        }
+        
+        public static string GaugesDashboard_ContextOptions_AutoLogToFile_Enable {
+            get {
+                return ResourceManager.GetString("GaugesDashboard_ContextOptions_AutoLogToFile_Enable", resourceCulture);
+            }
+        }
+        
+        public static string GaugesDashboard_ContextOptions_Lock {
+            get {
+                return ResourceManager.GetString("GaugesDashboard_ContextOptions_Lock", resourceCulture);
+            }
+        }
+        
+        public static string GaugesDashboard_ContextOptions_LoggerAlerts {
+            get {
+                return ResourceManager.GetString("GaugesDashboard_ContextOptions_LoggerAlerts", resourceCulture);
+            }
+        }
+        
+        public static string GaugesDashboard_ContextOptions_LoggerDisplay {
+            get {
+                return ResourceManager.GetString("GaugesDashboard_ContextOptions_LoggerDisplay", resourceCulture);
+            }
+        }
+        
+        public static string GaugesDashboard_ContextOptions_LoggerParameters {
+            get {
+                return ResourceManager.GetString("GaugesDashboard_ContextOptions_LoggerParameters", resourceCulture);
+            }
+        }
+        
+        public static string GaugesDashboard_ContextOptions_LoggerUnits {
+            get {
+                return ResourceManager.GetString("GaugesDashboard_ContextOptions_LoggerUnits", resourceCulture);
+            }
+        }
+        
+        public static string GaugesDashboard_ContextOptions_Unlock {
+            get {
+                return ResourceManager.GetString("GaugesDashboard_ContextOptions_Unlock", resourceCulture);
+            }
+        }
+        
+        public static string IgnitionOff_InProgress {
+            get {
+                return ResourceManager.GetString("IgnitionOff_InProgress", resourceCulture);
+            }
+        }
+        
+        public static string IgnitionOn_InProgress {
+            get {
+                return ResourceManager.GetString("IgnitionOn_InProgress", resourceCulture);
+            }
+        }
+        
+        public static string IntegerValidatorBehavior_Text {
+            get {
+                return ResourceManager.GetString("IntegerValidatorBehavior_Text", resourceCulture);
+            }
+        }
+        
+        public static string InternetConnectionRequired {
+            get {
+                return ResourceManager.GetString("InternetConnectionRequired", resourceCulture);
+            }
+        }
+        
+        public static string Loading {
+            get {
+                return ResourceManager.GetString("Loading", resourceCulture);
+            }
+        }
+        
+        public static string Log_Share_Configuration {
+            get {
+                return ResourceManager.GetString("Log_Share_Configuration", resourceCulture);
+            }
+        }
+        
+        public static string Log_Share_MultipleFilesNotAvailable {
+            get {
+                return ResourceManager.GetString("Log_Share_MultipleFilesNotAvailable", resourceCulture);
+            }
+        }
+        
+        public static string Log_Share_Success_Link {
+            get {
+                return ResourceManager.GetString("Log_Share_Success_Link", resourceCulture);
+            }
+        }
+        
+        public static string Log_Share_Title {
+            get {
+                return ResourceManager.GetString("Log_Share_Title", resourceCulture);
+            }
+        }
+        
+        public static string Logger_Cannot_StartLog_VinMismatch {
+            get {
+                return ResourceManager.GetString("Logger_Cannot_StartLog_VinMismatch", resourceCulture);
+            }
+        }
+        
+        public static string Logger_Msg_CommunicationError {
+            get {
+                return ResourceManager.GetString("Logger_Msg_CommunicationError", resourceCulture);
+            }
+        }
+        
+        public static string Logger_NoMarkedParameters {
+            get {
+                return ResourceManager.GetString("Logger_NoMarkedParameters", resourceCulture);
+            }
+        }
+        
+        public static string Logger_Share_Title {
+            get {
+                return ResourceManager.GetString("Logger_Share_Title", resourceCulture);
+            }
+        }
+        
+        public static string Logger_Upload_Failed {
+            get {
+                return ResourceManager.GetString("Logger_Upload_Failed", resourceCulture);
+            }
+        }
+        
+        public static string Logger_Upload_Success_first {
+            get {
+                return ResourceManager.GetString("Logger_Upload_Success_first", resourceCulture);
+            }
+        }
+        
+        public static string Logger_Upload_Success_second {
+            get {
+                return ResourceManager.GetString("Logger_Upload_Success_second", resourceCulture);
+            }
+        }
+        
+        public static string Logger_Upload_XLSX_Success {
+            get {
+                return ResourceManager.GetString("Logger_Upload_XLSX_Success", resourceCulture);
+            }
+        }
+        
+        public static string Logger_ValueDefinitions_Incorrect_Extension {
+            get {
+                return ResourceManager.GetString("Logger_ValueDefinitions_Incorrect_Extension", resourceCulture);
+            }
+        }
+        
+        public static string LoggerAlertType_ArgumentName_Max {
+            get {
+                return ResourceManager.GetString("LoggerAlertType_ArgumentName_Max", resourceCulture);
+            }
+        }
+        
+        public static string LoggerAlertType_ArgumentName_Min {
+            get {
+                return ResourceManager.GetString("LoggerAlertType_ArgumentName_Min", resourceCulture);
+            }
+        }
+        
+        public static string LoggerAlertType_ArgumentName_Value {
+            get {
+                return ResourceManager.GetString("LoggerAlertType_ArgumentName_Value", resourceCulture);
+            }
+        }
+        
+        public static string LoggerDisplayGauges_Confirm_CorrectMe {
+            get {
+                return ResourceManager.GetString("LoggerDisplayGauges_Confirm_CorrectMe", resourceCulture);
+            }
+        }
+        
+        public static string LoggerDisplayGauges_NoVisibleParameters {
+            get {
+                return ResourceManager.GetString("LoggerDisplayGauges_NoVisibleParameters", resourceCulture);
+            }
+        }
+        
+        public static string LoggerDisplayGauges_TooManyParametersSelected {
+            get {
+                return ResourceManager.GetString("LoggerDisplayGauges_TooManyParametersSelected", resourceCulture);
+            }
+        }
+        
+        public static string LoggerDisplayPage_Misc_AutoAdjustToFitItems {
+            get {
+                return ResourceManager.GetString("LoggerDisplayPage_Misc_AutoAdjustToFitItems", resourceCulture);
+            }
+        }
+        
+        public static string LoggerDisplayPage_Misc_AutoAdjustToGrid {
+            get {
+                return ResourceManager.GetString("LoggerDisplayPage_Misc_AutoAdjustToGrid", resourceCulture);
+            }
+        }
+        
+        public static string LoggerDisplayPage_Misc_MarkAllAsHidden {
+            get {
+                return ResourceManager.GetString("LoggerDisplayPage_Misc_MarkAllAsHidden", resourceCulture);
+            }
+        }
+        
+        public static string LoggerDisplayPage_Misc_MarkAllAsVisible {
+            get {
+                return ResourceManager.GetString("LoggerDisplayPage_Misc_MarkAllAsVisible", resourceCulture);
+            }
+        }
+        
+        public static string LoggerDisplayPage_Misc_SetAllToCircularType {
+            get {
+                return ResourceManager.GetString("LoggerDisplayPage_Misc_SetAllToCircularType", resourceCulture);
+            }
+        }
+        
+        public static string LoggerDisplayPage_Misc_SetAllToRectangleType {
+            get {
+                return ResourceManager.GetString("LoggerDisplayPage_Misc_SetAllToRectangleType", resourceCulture);
+            }
+        }
+        
+        public static string LoggerFiles_CannotRenameFileAlreadyExists {
+            get {
+                return ResourceManager.GetString("LoggerFiles_CannotRenameFileAlreadyExists", resourceCulture);
+            }
+        }
+        
+        public static string LoggerFiles_ConfirmDelete {
+            get {
+                return ResourceManager.GetString("LoggerFiles_ConfirmDelete", resourceCulture);
+            }
+        }
+        
+        public static string LoggerFiles_ConfirmRename {
+            get {
+                return ResourceManager.GetString("LoggerFiles_ConfirmRename", resourceCulture);
+            }
+        }
+        
+        public static string LoggerFiles_DeletionCompleted {
+            get {
+                return ResourceManager.GetString("LoggerFiles_DeletionCompleted", resourceCulture);
+            }
+        }
+        
+        public static string LoggerFiles_PleaseSelectSingleFile {
+            get {
+                return ResourceManager.GetString("LoggerFiles_PleaseSelectSingleFile", resourceCulture);
+            }
+        }
+        
+        public static string LoggerFiles_Share_SelectAtLeastOne {
+            get {
+                return ResourceManager.GetString("LoggerFiles_Share_SelectAtLeastOne", resourceCulture);
+            }
+        }
+        
+        public static string LoggerPage_StartingLogger {
+            get {
+                return ResourceManager.GetString("LoggerPage_StartingLogger", resourceCulture);
             }
         }
     }

@@ -7,6 +7,18 @@ namespace DortaVan.Localization.Resources {
             }
         }
         
+        public static string NotificationChannelDescription {
+            get {
+                return ResourceManager.GetString("NotificationChannelDescription", resourceCulture);
+            }
+        }
+        
+        public static string NotificationChannelName {
+            get {
+                return ResourceManager.GetString("NotificationChannelName", resourceCulture);
+            }
+        }
+        
         public static string Ok {
             get {
                 return ResourceManager.GetString("Ok", resourceCulture);

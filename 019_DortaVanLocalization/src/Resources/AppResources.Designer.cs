@@ -623,6 +623,18 @@ namespace DortaVan.Localization.Resources {
             }
         }
         
+        public static string CO_8HP_Not_Installed {
+            get {
+                return ResourceManager.GetString("CO_8HP_Not_Installed", resourceCulture);
+            }
+        }
+        
+        public static string CO_8HP_Not_Installed_Info {
+            get {
+                return ResourceManager.GetString("CO_8HP_Not_Installed_Info", resourceCulture);
+            }
+        }
+        
         public static string CO_Antilag {
             get {
                 return ResourceManager.GetString("CO_Antilag", resourceCulture);

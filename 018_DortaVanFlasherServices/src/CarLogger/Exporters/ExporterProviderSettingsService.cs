@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.CarLogger.Exporters.Models;
-using DortaVan.Flasher.Services.Cache;
+using DortaVan.Cache;
 
 namespace DortaVan.Flasher.Services.CarLogger.Exporters
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using DortaVan.Flasher.Client.Backend.Client.Contract;
 using DortaVan.Flasher.Services.Backend;
-using DortaVan.Flasher.Services.Cache;
+using DortaVan.Cache;
 using DortaVan.Flasher.Services.NetworkPreferences;
 using DortaVan.Flasher.Services.Tokens;
 using NLog;
