@@ -136,6 +136,11 @@ namespace DortaVan.Flasher.Services.User
 
     public class UserRegistrationException : Exception
     {
+        public UserRegistrationException(List<string> errors) : base(string.Join("; ", errors ?? new List<string>()))
+        {
+            Errors = errors ?? new List<string>();
+        }
+
         public List<string> Errors { get; }
     }
 }

@@ -1,0 +1,7 @@
+namespace DortaVan.Flasher.Client.Shop.Contract
+{
+    public class CustomerCheckRequest
+    {
+        public UserCredentials Credentials { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DortaVan.Flasher.Client.Shop.Contract
+{
+    public class RecoverPasswordRequest
+    {
+        public string Email { get; set; }
+    }
+}

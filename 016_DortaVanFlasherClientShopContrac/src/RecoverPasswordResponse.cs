@@ -1,0 +1,7 @@
+namespace DortaVan.Flasher.Client.Shop.Contract
+{
+    public class RecoverPasswordResponse
+    {
+        public RecoverPasswordStatus Status { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace DortaVan.Flasher.Client.Shop.Contract
+{
+    public enum RecoverPasswordStatus
+    {
+        Ok,
+        EmailNotFound
+    }
+}

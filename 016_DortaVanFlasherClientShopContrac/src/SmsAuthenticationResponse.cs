@@ -1,0 +1,7 @@
+namespace DortaVan.Flasher.Client.Shop.Contract
+{
+    public class SmsAuthenticationResponse
+    {
+        public SmsAuthenticationStatus Status { get; set; }
+    }
+}
