@@ -13,8 +13,6 @@ namespace DortaVan.CustomCode.Options
 {
     public partial class CustomCodeOptionsApplier : ICustomCodeOptionsApplier
     {
-        private readonly ICustomCodeOptionAddressResolver _addressResolver;
-        private readonly ICustomCodeOptionValueResolver   _valueResolver;
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
 
         /// <summary>

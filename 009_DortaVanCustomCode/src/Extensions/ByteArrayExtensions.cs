@@ -149,6 +149,14 @@ public static class ByteArrayExtensions
         }
     }
     
+    /// <summary>
+    /// ApplyValues for a single { start, end, values } entry.
+    /// </summary>
+    public static void ApplyValues(this byte[] data, uint start, uint end, byte[] values)
+    {
+        data.ApplyValues(new object[] { new object[] { start, end, values } });
+    }
+
     private static void SetValue(byte[] data, uint addr, byte value)
     {
         data[addr] = value;

@@ -16,9 +16,9 @@ namespace DortaVan.CustomCode.Models
 
         public string VIN { get; }
 
-        public bool FemtoUnlock { get; }
+        public bool FemtoUnlock { get; set; }
 
-        public bool ThirdPartyUnlock { get; }
+        public bool ThirdPartyUnlock { get; set; }
 
         public StageType Stage { get; }
 

@@ -27,7 +27,7 @@ namespace DortaVan.CustomCode.Storage.Changesets
 
             // Once the version has been split, it contains neither separator, so the recursive
             // call made by FromString takes the plain branch.
-            if (version.Contains(" ") || version.Contains("-"))
+            if (version != null && (version.Contains(" ") || version.Contains("-")))
             {
                 if (string.IsNullOrWhiteSpace(userAvailabilityLevel))
                 {
@@ -64,7 +64,7 @@ namespace DortaVan.CustomCode.Storage.Changesets
         /// </summary>
         public static CustomCodeId FromString(string input)
         {
-            if (input.ToUpper() == "NotFound".ToUpper() || string.IsNullOrEmpty(input))
+            if (string.IsNullOrEmpty(input) || input.ToUpper() == "NotFound".ToUpper())
             {
                 return new CustomCodeId("v0.0", "Public", false);
             }
@@ -95,8 +95,8 @@ namespace DortaVan.CustomCode.Storage.Changesets
         public static readonly CustomCodeIdComparer Instance = new();
 
         /// <summary>
-        /// Orders by numeric version, then by level. When the versions are equal and x has no
-        /// level, x always sorts first.
+        /// Orders by numeric version, then by level; with equal versions an id without a level
+        /// sorts first.
         /// </summary>
         public int Compare(CustomCodeId x, CustomCodeId y)
         {
@@ -107,7 +107,7 @@ namespace DortaVan.CustomCode.Storage.Changesets
             }
             
             return string.IsNullOrEmpty(x.UserAvailabilityLevel) 
-                ? -1
+                ? (string.IsNullOrEmpty(y.UserAvailabilityLevel) ? 0 : -1)
                 : x.UserAvailabilityLevel.CompareTo(y.UserAvailabilityLevel ?? "");
         }
     }
@@ -125,13 +125,12 @@ namespace DortaVan.CustomCode.Storage.Changesets
             }
             
             return string.IsNullOrEmpty(x.UserAvailabilityLevel) 
-                ? -1
+                ? (string.IsNullOrEmpty(y.UserAvailabilityLevel) ? 0 : -1)
                 : x.UserAvailabilityLevel.CompareTo(y.UserAvailabilityLevel ?? "");
         }
 
         /// <summary>
-        /// A null level and an empty level count as equal. Versions are compared as raw strings, so
-        /// "v1.2" and "V1.2" differ here even though Compare treats them as the same.
+        /// A null level and an empty level count as equal; versions are compared ignoring case.
         /// </summary>
         public bool Equals(CustomCodeId x, CustomCodeId y)
         {
@@ -139,14 +138,14 @@ namespace DortaVan.CustomCode.Storage.Changesets
             if(x != null && y == null) return false;
             if(x == null && y == null) return true;
             
-            var v = x.Version.Equals(y.Version);
+            var v = x.Version.Equals(y.Version, StringComparison.OrdinalIgnoreCase);
             var ual = (x.UserAvailabilityLevel ?? "").Equals(y.UserAvailabilityLevel ?? "");
             return v && ual;
         }
 
         public int GetHashCode(CustomCodeId obj)
         {
-            return 13 ^ obj.Version.GetHashCode() * (obj.UserAvailabilityLevel?.GetHashCode() ?? 0);
+            return 13 ^ obj.Version.ToUpperInvariant().GetHashCode() * (obj.UserAvailabilityLevel ?? "").GetHashCode();
         }
     }
 }

@@ -1,0 +1,18 @@
+namespace DortaVan.CustomCode.Models
+{
+    /// <summary>
+    /// Copy of DortaVan.Flasher.Commands.EcuSection (017), which this part cannot reference.
+    /// </summary>
+    public enum EcuSection
+    {
+        HWEL,
+        HWAP,
+        BTLD,
+        BTL,
+        SWFL,
+        PST,
+        SWFK,
+        DST,
+        CADF,
+    }
+}
