@@ -75,7 +75,7 @@ namespace DiagTransportTranslationWrapIf
             // deviceId fills the testerId position of the base signature. The ref and out values
             // come straight from the transport, so its response addresses reach the caller
             // unchanged.
-            return _DiagTransportInterface.SendReceive(deviceId, moduleId, snddata, ref responseTesterId, ref responseModuleId, out rcvdata, responseExpected, maxExecutionTime, maxWaitingTimeMS, enableLogging);
+            return (TransportWrapperErrorCodes)_DiagTransportInterface.SendReceive(deviceId, moduleId, snddata, ref responseTesterId, ref responseModuleId, out rcvdata, responseExpected, maxExecutionTime, maxWaitingTimeMS, enableLogging);
         }
 
         public override TransportWrapperErrorCodes SendReceivePipelined(byte testerId, List<PipelineSlot> cmdPipeline, out List<PipelineSlot> rspPipeline, bool responseExpected = true, int maxExecutionTime = maxExecutionTimeDefault, int maxWaitingTimeMS = maxWaitingTimeMSDefault, bool enableLogging = true)

@@ -74,7 +74,7 @@ namespace UNI_Flash.Utils
             }
 
             // The motor module is marked as master, and every other module id is not.
-            moduleInfo.master = moduleId == DiagProtocolBase.ModuleIds.MID_MOTOR;
+            moduleInfo.master = moduleId == DiagProtocolBase.ModuleIds.DME_MASTER;
             moduleInfo.moduleId = moduleId;
             moduleInfo.bootMode = bootMode;
 
@@ -177,7 +177,7 @@ namespace UNI_Flash.Utils
         {
             // 0xDF is used as the target address so that every module clears its codes, as the log
             // text says. A failure is reported as false rather than thrown.
-            if (DortaVanCore._UDSDiagIf.ClearDiagnosticInformation(0xDF, UDS_BMW.UDS_DtcGroup.UDS_ALL_DTC) != UDS_BMW.UDS_ErrorCodes.UDS_NRC_NONE)
+            if (DortaVanCore._UDSDiagIf.ClearDiagnosticInformation(0xDF, UDS_BMW.UDS_DtcGroup.DTC_GROUP_ALL) != UDS_BMW.UDS_ErrorCodes.UDS_NRC_NONE)
             {
                 Logger.Error("Could not ClearDiagnosticInformation funktional ALL modules AllDTC");
                 return false;
@@ -234,7 +234,7 @@ namespace UNI_Flash.Utils
         {
             // The voltage and engine-state checks are read from this module, not from the one
             // being flashed.
-            if (!DortaVanCore._UDSDiagIf.Initialize(DiagProtocolBase.ModuleIds.MID_FRM_C, false, true))
+            if (!DortaVanCore._UDSDiagIf.Initialize(DiagProtocolBase.ModuleIds.CAS, false, true))
             {
                 return PreFlashCheckResult.ModuleInit;
             }

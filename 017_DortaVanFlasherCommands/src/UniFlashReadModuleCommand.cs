@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.DiagProtocolBase;
 using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;

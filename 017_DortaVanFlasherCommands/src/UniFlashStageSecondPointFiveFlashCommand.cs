@@ -1,6 +1,6 @@
 using Acr.UserDialogs;
-using DiagProtocolInterface.DiagProtocolBase;
-using DiagProtocolInterface.UDS_BMW;
+using static DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.UDS_BMW;
 using DortaVan.Files;
 using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services;

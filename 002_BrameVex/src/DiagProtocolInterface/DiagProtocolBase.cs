@@ -50,6 +50,7 @@ namespace DiagProtocolInterface
         /// </summary>
         public enum ModuleIds : byte
         {
+            None              = 0x00,
             ZGW               = 0x10,
             DME_MASTER        = 0x12,
             DME               = 0x12,

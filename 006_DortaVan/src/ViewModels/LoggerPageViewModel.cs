@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
-using DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.DiagProtocolBase;
 using DortaVan.Files;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.CarLogger;
@@ -202,28 +202,28 @@ namespace DortaVan.ViewModels
                 IsLoggingBothModules = false;
                 IsLoggingMasterModule = false;
                 IsLoggingSlaveModule = false;
-                // Ecm3Id is the master and Ecm2Id is the slave. Any preference other than All or
+                // DME_MASTER is the master and DME_SLAVE is the slave. Any preference other than All or
                 // Slave falls back to master-only.
                 if (loggingPreferenceType == ModuleLoggingPreferenceType.All)
                 {
                     IsLoggingBothModules = true;
-                    ModuleIds = new List<ModuleIds> { DiagProtocolInterface.DiagProtocolBase.ModuleIds.Ecm3Id, DiagProtocolInterface.DiagProtocolBase.ModuleIds.Ecm2Id };
+                    ModuleIds = new List<ModuleIds> { DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER, DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_SLAVE };
                 }
                 else if(loggingPreferenceType == ModuleLoggingPreferenceType.Slave)
                 {
                     IsLoggingSlaveModule = true;
-                    ModuleIds = new List<ModuleIds> { DiagProtocolInterface.DiagProtocolBase.ModuleIds.Ecm2Id };
+                    ModuleIds = new List<ModuleIds> { DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_SLAVE };
                 }
                 else
                 {
                     IsLoggingMasterModule = true;
-                    ModuleIds = new List<ModuleIds> { DiagProtocolInterface.DiagProtocolBase.ModuleIds.Ecm3Id };
+                    ModuleIds = new List<ModuleIds> { DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER };
                 }
             }
             else
             {
                 // Not dual ecu.
-                ModuleIds = new List<ModuleIds> { DiagProtocolInterface.DiagProtocolBase.ModuleIds.Ecm3Id };
+                ModuleIds = new List<ModuleIds> { DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER };
             }
             // The logger and the gauge service both get the same module list. The gauge service is
             // initialized per VIN, so the gauges follow the connected car.
@@ -342,7 +342,7 @@ namespace DortaVan.ViewModels
             var loggerSettings = LoadFromFile(customLoggerFile, defaultLoggerFile, HasDualEcus, false);
             // If no saved gauge belongs to the modules being logged, the settings are loaded again
             // with different flags so the saved layout matches the current module set. Example: a
-            // file saved for one ECU holds no Ecm2Id gauges, so switching to slave-only logging
+            // file saved for one ECU holds no DME_SLAVE gauges, so switching to slave-only logging
             // triggers the reload.
             if (loggerSettings.EcuGauges.Where(g => ModuleIds.Contains(g.ModuleId)).Count() < 1)
                 loggerSettings = LoadFromFile(customLoggerFile, defaultLoggerFile, true, HasDualEcus);

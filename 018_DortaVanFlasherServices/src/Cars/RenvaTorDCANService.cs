@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.DiagProtocolBase;
 using DortaVan.Flasher.Client.Logs;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars.Connectivity;
@@ -61,7 +61,7 @@ public class RenvaTorDCANService : IDCANService
                 carConnection = await _carConnectionService.Connect(nameof(RenvaTorDCANService), false);
             }
 
-            var moduleInfoMaster = await RenvaTorHelper.ReadVehicleInternal(_userDialogs,ModuleIds.MASTER, sgbdIndex);
+            var moduleInfoMaster = await RenvaTorHelper.ReadVehicleInternal(_userDialogs,ModuleIds.DME_MASTER, sgbdIndex);
             UniFlashModuleInfo moduleInfoSlave = null;
 
             // This runs before region validation, so bootloader state is saved even when the car
@@ -76,7 +76,7 @@ public class RenvaTorDCANService : IDCANService
             {
                 // The slave is read with shutdownKl15 false. Both modules' state and region are
                 // checked before the connected car is recorded.
-                moduleInfoSlave = await RenvaTorHelper.ReadVehicleInternal(_userDialogs, ModuleIds.SLAVE, sgbdIndex, shutdownKl15: false);
+                moduleInfoSlave = await RenvaTorHelper.ReadVehicleInternal(_userDialogs, ModuleIds.DME_SLAVE, sgbdIndex, shutdownKl15: false);
                 SaveOrUpdateModuleStateIfRequired(moduleInfoSlave);
                 codingDataSlave = TryReadCodingData(moduleInfoSlave.ModuleInfo);
                 EnsureCorrectRegion(moduleInfoSlave);

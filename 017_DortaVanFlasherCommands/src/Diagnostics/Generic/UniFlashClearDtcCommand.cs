@@ -9,8 +9,8 @@ using DortaVan.Flasher.Services.DevMode;
 using DortaVan.Localization.Resources;
 using NLog;
 using DiagProtocolInterface;
-using DiagProtocolInterface.UDS_BMW;
-using DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.UDS_BMW;
+using static DiagProtocolInterface.DiagProtocolBase;
 
 namespace DortaVan.Flasher.Commands.Diagnostics.Generic
 {
@@ -87,7 +87,7 @@ namespace DortaVan.Flasher.Commands.Diagnostics.Generic
                             // Clears all fault-code groups on the module that was just
                             // initialized.
                             UDS_ErrorCodes err = conn.Handler.ClearDiagnosticInformation(0xdf, UDS_DtcGroup.DTC_GROUP_ALL);
-                            if (err != UDS_ErrorCodes.NONE)
+                            if (err != UDS_ErrorCodes.UDS_NRC_NONE)
                             {
                                 Logger.Error("Could not ClearDiagnosticInformation funktional ALL modules AllDTC");
 

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DiagProtocolInterface;
-using DiagProtocolInterface.DiagProtocolBase;
-using DiagProtocolInterface.UDS_BMW;
+using static DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.UDS_BMW;
 using DortaVan.CustomCode.Options.DTC;
 using DortaVan.CustomCode.Options.DTC.Models;
 using DortaVan.Flasher.Commands.Models;
@@ -66,13 +66,13 @@ namespace DortaVan.Flasher.Commands.Diagnostics.Generic
 
                         var modulesToRead = new List<ModuleIds>
                         {
-                            ModuleIds.DMEMASTER_BOOT_SGDAT
+                            ModuleIds.DME_MASTER
                         };
 
                         if (car.DualEcus)
                         {
                             Logger.Info("Reading Slave DTC as well!");
-                            modulesToRead.Add(ModuleIds.DMESLAVE_BOOT_SGDAT);
+                            modulesToRead.Add(ModuleIds.DME_SLAVE);
                         }
 
                         foreach (var moduleId in modulesToRead)
@@ -82,7 +82,7 @@ namespace DortaVan.Flasher.Commands.Diagnostics.Generic
                             connection.Handler.UpdateActiveModuleId(moduleId);
                             // The active module id has to be set before ReadDtc, because the
                             // handler reads from whichever module is active at that moment.
-                            if (connection.Handler.ReadDtc(out var moduleDtcs_core, out var moduleDtcs_shadow) != UDS_ErrorCodes.OK)
+                            if (connection.Handler.ReadDtc(out var moduleDtcs_core, out var moduleDtcs_shadow) != UDS_ErrorCodes.UDS_NRC_NONE)
                             {
                                 Logger.Info("Error - Could not read DTC from module [{moduleId}]", moduleId);
 
@@ -100,7 +100,7 @@ namespace DortaVan.Flasher.Commands.Diagnostics.Generic
                                 // Slave codes carry a slave prefix so the same code from both
                                 // units can be told apart in the list. Master codes have no
                                 // prefix.
-                                var moduleDtcPrefix = moduleId.Equals(ModuleIds.DMESLAVE_BOOT_SGDAT) ? AppResources.ReadDtc_SlaveDme : string.Empty;
+                                var moduleDtcPrefix = moduleId.Equals(ModuleIds.DME_SLAVE) ? AppResources.ReadDtc_SlaveDme : string.Empty;
 
                                 foreach (var core in moduleDtcs_core)
                                 {

@@ -1,5 +1,5 @@
 using Acr.UserDialogs;
-using DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.DiagProtocolBase;
 using DortaVan.Ecu.Engine;
 using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services;
@@ -84,7 +84,7 @@ namespace DortaVan.Flasher.Commands.Diagnostics.Generic
 
                         // The car may be null here, and then the fallback index is passed as null.
                         // The programming check is turned on only for developers.
-                        var moduleInfoMaster = await RenvaTorHelper.ReadVehicleInternal(_engineMetadataResolver, _userDialogs, ModuleIds.DMEMASTER_BOOT_SGDAT,
+                        var moduleInfoMaster = await RenvaTorHelper.ReadVehicleInternal(_engineMetadataResolver, _userDialogs, ModuleIds.DME_MASTER,
                             car?.GetFallbackSgbdIndex(), enforceRead: true, disableConnectedVehicleMatch: true, isShadow: false,
                             enableProgrammingCheck: _appContext.IsDeveloper());
                         UniFlashModuleInfo moduleInfoSlave = null;
@@ -92,7 +92,7 @@ namespace DortaVan.Flasher.Commands.Diagnostics.Generic
                         // from the connected car's DualEcus flag.
                         if (moduleInfoMaster.ModuleInfo.dualEcus)
                         {
-                            moduleInfoSlave = await RenvaTorHelper.ReadVehicleInternal(_engineMetadataResolver, _userDialogs, ModuleIds.DMESLAVE_BOOT_SGDAT,
+                            moduleInfoSlave = await RenvaTorHelper.ReadVehicleInternal(_engineMetadataResolver, _userDialogs, ModuleIds.DME_SLAVE,
                                 car?.GetFallbackSgbdIndex(),
                                 enforceRead: true, disableConnectedVehicleMatch: true, isShadow: false,
                                 enableProgrammingCheck: _appContext.IsDeveloper());

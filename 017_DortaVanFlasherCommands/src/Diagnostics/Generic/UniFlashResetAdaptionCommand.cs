@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DiagProtocolInterface.DiagProtocolBase;
-using DiagProtocolInterface.UDS_BMW;
+using static DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.UDS_BMW;
 using DortaVan.Flasher.Commands.Diagnostics.Generic.Interfaces;
 using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services.AppContext;
@@ -66,11 +66,11 @@ public class UniFlashResetAdaptionCommand : IResetAdaptationCommand
                 {
                     RenvaTorHelper.RetryIgnitionOnViaCas();
                 }
-                var modules = new List<ModuleIds>{ModuleIds.ME90F_MASTER};
+                var modules = new List<ModuleIds>{ModuleIds.DME_MASTER};
                 if (car.DualEcus)
                 {
                     Logger.Info("Reset adaptions on Slave as well!");
-                    modules.Add(ModuleIds.ME90F_SLAVE);
+                    modules.Add(ModuleIds.DME_SLAVE);
                 }
                 foreach (var module in modules)
                 {
@@ -151,12 +151,12 @@ public class UniFlashResetAdaptionCommand : IResetAdaptationCommand
                         // option, and a negative response from either one ends the run.
                         if (reset != null && identifier != null)
                         {
-                            if (DortaVanCore._UDSDiagIf.RoutineControl(UDS_RoutineAction.start_Routine, UDS_RoutineIdentifier.resetMotronicAdaption, reset) != UDS_ErrorCodes.positiveResponse)
+                            if (DortaVanCore._UDSDiagIf.RoutineControl(UDS_RoutineAction.start_Routine, UDS_RoutineIdentifier.resetMotronicAdaption, reset) != UDS_ErrorCodes.UDS_NRC_NONE)
                             {
                                 Logger.Error("Error! " + AppResources.Adaptions_Reset_Error);
                                 throw new Exception(AppResources.Adaptions_Reset_Error);
                             }
-                            if (DortaVanCore._UDSDiagIf.RoutineControl(UDS_RoutineAction.start_Routine, UDS_RoutineIdentifier.motronicAdaptionReadiness, identifier) != UDS_ErrorCodes.positiveResponse)
+                            if (DortaVanCore._UDSDiagIf.RoutineControl(UDS_RoutineAction.start_Routine, UDS_RoutineIdentifier.motronicAdaptionReadiness, identifier) != UDS_ErrorCodes.UDS_NRC_NONE)
                             {
                                 Logger.Error("Error! " + AppResources.Adaptions_Reset_Error);
                                 throw new Exception(AppResources.Adaptions_Reset_Error);  

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DiagProtocolInterface.DiagProtocolBase;
-using DiagProtocolInterface.UDS_BMW;
+using static DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.UDS_BMW;
 using DortaVan.Flasher.Commands.Diagnostics.Generic.Interfaces;
 using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services.AppContext;
@@ -56,11 +56,11 @@ public class UniFlashResetEcuCommand : IResetEcuCommand
                 {
                     RenvaTorHelper.RetryIgnitionOnViaCas();
                 }
-                var modules = new List<ModuleIds>{ModuleIds.ME90F_MASTER};
+                var modules = new List<ModuleIds>{ModuleIds.DME_MASTER};
                 if (car.DualEcus)
                 {
                     Logger.Info("Hard resetting Slave as well!");
-                    modules.Add(ModuleIds.ME90F_SLAVE);
+                    modules.Add(ModuleIds.DME_SLAVE);
                 }
                 foreach (var module in modules)
                 {
@@ -72,7 +72,7 @@ public class UniFlashResetEcuCommand : IResetEcuCommand
                         Logger.Error("Error! " + AppResources.Flash_Msg_CouldNotInitModule);
                         throw new Exception(AppResources.Flash_Msg_CouldNotInitModule);
                     }
-                    if (conn.Handler.ECUReset(UDS_ResetMode.hardReset, module) != UDS_ErrorCodes.positiveResponse)
+                    if (conn.Handler.ECUReset(UDS_ResetMode.hardReset, module) != UDS_ErrorCodes.UDS_NRC_NONE)
                     {
                         Logger.Error("Error! " + AppResources.Flash_Msg_CouldNotResetEcu);
                         throw new Exception(AppResources.Flash_Msg_CouldNotResetEcu);

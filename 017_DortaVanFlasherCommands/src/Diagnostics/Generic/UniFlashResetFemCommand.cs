@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using DiagProtocolInterface.DiagProtocolBase;
-using DiagProtocolInterface.UDS_BMW;
+using static DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.UDS_BMW;
 using DortaVan.Flasher.Commands.Diagnostics.Generic.Interfaces;
 using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services.AppContext;
@@ -53,7 +53,7 @@ public class UniFlashResetFemCommand : IResetFemCommand
                 {
                     RenvaTorHelper.RetryIgnitionOnViaCas();
                 }
-                var compatibleEcu = ModuleIds.FRM_MASTER;
+                var compatibleEcu = ModuleIds.CAS;
                 Logger.Info("Hard reset module [{module}]...", compatibleEcu);
                 // Initialization must succeed before the reset. A failure throws and skips turning
                 // the ignition back off.
@@ -62,7 +62,7 @@ public class UniFlashResetFemCommand : IResetFemCommand
                     Logger.Error("Error! " + AppResources.Flash_Msg_CouldNotInitModule);
                     throw new Exception(AppResources.Flash_Msg_CouldNotInitModule);
                 }
-                if (conn.Handler.ECUReset(UDS_ResetMode.hardReset, compatibleEcu) != UDS_ErrorCodes.positiveResponse)
+                if (conn.Handler.ECUReset(UDS_ResetMode.hardReset, compatibleEcu) != UDS_ErrorCodes.UDS_NRC_NONE)
                 {
                     Logger.Error("Error! " + AppResources.Flash_Msg_CouldNotResetEcu);
                     throw new Exception(AppResources.Flash_Msg_CouldNotResetEcu);
