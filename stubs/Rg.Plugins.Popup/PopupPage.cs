@@ -1,0 +1,9 @@
+// Stands in for Rg.Plugins.Popup's PopupPage: a content page shown above the current page.
+using Xamarin.Forms;
+
+namespace Rg.Plugins.Popup.Pages
+{
+    public class PopupPage : ContentPage
+    {
+    }
+}
