@@ -138,6 +138,12 @@ namespace DortaVan.Ecu.Logger
                 {
                     await InitializeAsync();
 
+                    // With no reader nothing else in the pass waits, so the loop would spin.
+                    if (_moduleDataReaders.Count == 0)
+                    {
+                        await Task.Delay(100);
+                    }
+
                     foreach (var moduleData in _moduleDataReaders)
                     {
                         moduleData.EnsureValidModuleSelected();
@@ -224,8 +230,8 @@ namespace DortaVan.Ecu.Logger
         }
 
         /// <summary>
-        /// Fetches the enabled definitions for every module and rebuilds the readers only when a
-        /// fetched list differs by reference from the cached one.
+        /// Fetches the enabled definitions for every module and rebuilds the readers only when the
+        /// fetched codes differ from the cached ones.
         /// </summary>
         private async Task InitializeAsync()
         {
@@ -238,12 +244,12 @@ namespace DortaVan.Ecu.Logger
                 dynamicDefinitions[module.Key] = await _dynamicLoggerDefinitionRepository.GetEnabledAsync(module.Key, _context.CarInfo.VIN, definitions[module.Key]);
             }
 
-            // Compares list references, not their contents, so a repository that returns a new
-            // list each time forces a rebuild on every pass.
+            // Compares the definition codes, since the repositories may return a new list with the
+            // same content on each pass.
             if (_cachedDefinitions != null && 
                 _cachedDynamicDefinitions != null &&
-                _cachedDefinitions.All(x => x.Value == definitions[x.Key]) &&
-                _cachedDynamicDefinitions.All(x => x.Value == dynamicDefinitions[x.Key]))
+                _cachedDefinitions.All(x => CreateLoggerDefinitionsHash(x.Value, _cachedDynamicDefinitions[x.Key]) ==
+                                            CreateLoggerDefinitionsHash(definitions[x.Key], dynamicDefinitions[x.Key])))
             {
                 return;
             }

@@ -85,7 +85,7 @@ namespace DortaVan.Ecu.Client.Commands
             foreach (var bufferItems in memoryDataDefinitions)
             {
                 var startAddresses = bufferItems.Value.Select(x => x.StartAddress).ToArray();
-                var lengths = bufferItems.Value.Select(x => x.Length).ToArray();
+                var lengths = bufferItems.Value.Select(x => (uint)x.Length).ToArray();
 
                 var request = _ecuRequestBuilder.Create(connection.Context)
                     .DefineByMemoryAddress(bufferItems.Key, startAddresses, lengths)

@@ -1,3 +1,4 @@
+using System.Net;
 using MediatR;
 
 namespace DortaVan.Ecu.Client.Commands
@@ -7,6 +8,10 @@ namespace DortaVan.Ecu.Client.Commands
     /// </summary>
     public class GetDetectedEcuQuery : IRequest<GetDetectedEcuQueryResult>, IRetryableRequest<GetDetectedEcuQuery, GetDetectedEcuQueryResult>
     {
-
+        /// <summary>
+        /// When set (e.g. the dev-mode ENET address), the request goes to this endpoint only
+        /// instead of the broadcast addresses.
+        /// </summary>
+        public IPEndPoint Target { get; set; }
     }
 }

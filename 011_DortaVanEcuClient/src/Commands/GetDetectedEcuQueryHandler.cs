@@ -29,7 +29,9 @@ namespace DortaVan.Ecu.Client.Commands
 
         public async Task<GetDetectedEcuQueryResult> Handle(GetDetectedEcuQuery request, CancellationToken cancellationToken)
         {
-            IEnumerable<(string, IPAddress)> broadcastAddresses = GetBroadcastAddresses();
+            IEnumerable<(string, IPEndPoint)> broadcastAddresses = request.Target != null
+                ? new[] { ("Target", request.Target) }
+                : GetBroadcastAddresses().Select(x => (x.Item1, new IPEndPoint(x.Item2, OutboundPort)));
             using (var udpSocket = CreateUdpSocket())
             using (var semaphore = new SemaphoreSlim(0))
             {
@@ -39,7 +41,7 @@ namespace DortaVan.Ecu.Client.Commands
                 // arrive with no pending receive.
                 StartListening(udpSocket, semaphore, cancellationToken, results);
 
-                foreach ((string source, IPAddress address) in broadcastAddresses)
+                foreach ((string source, IPEndPoint address) in broadcastAddresses)
                 {
                     // Stops at the first address that produced a reply, so later fallback
                     // addresses are only tried when earlier ones stay silent.
@@ -71,12 +73,11 @@ namespace DortaVan.Ecu.Client.Commands
         /// caller moves on.
         /// </summary>
         private static async Task<bool> SendBroadcastAsync(UdpSocket udpSocket,
-            ConcurrentBag<GetDetectedEcuQueryResult> results, string source, IPAddress address)
+            ConcurrentBag<GetDetectedEcuQueryResult> results, string source, IPEndPoint remoteEp)
         {
             try
             {
-                Logger.Info("Sending identification request to {Source} {Address}", source, address);
-                IPEndPoint remoteEp = new IPEndPoint(address, OutboundPort);
+                Logger.Info("Sending identification request to {Source} {Address}", source, remoteEp);
                 udpSocket.SendTo(UdpIdentReq, remoteEp);
 
                 Stopwatch sw = Stopwatch.StartNew();
@@ -90,7 +91,7 @@ namespace DortaVan.Ecu.Client.Commands
             }
             catch (Exception e)
             {
-                Logger.Error(e, "SendBroadcastAsync error for {Source} {Address}", source, address);
+                Logger.Error(e, "SendBroadcastAsync error for {Source} {Address}", source, remoteEp);
                 return false;
             }
         }

@@ -32,8 +32,8 @@ namespace DortaVan.Ecu.Client.Commands
         {
             var svkRecords = new List<UDS_RecordIdentifier>
             {
-                UDS_RecordIdentifier.SVK_ALT,
-                UDS_RecordIdentifier.SVK_ALT2,
+                UDS_RecordIdentifier.SVK_BACKUP_01,
+                UDS_RecordIdentifier.SVK_BACKUP_02,
                 UDS_RecordIdentifier.SVK_AKTUELL
             };
 

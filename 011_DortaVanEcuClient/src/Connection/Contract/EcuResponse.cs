@@ -12,8 +12,8 @@ public class EcuResponse
     public byte[] Data { get; }
     public bool IsDataResponse { get; }
 
-    //Successful when the error code byte of the full response holds no error.
-    public bool Success => FullResponse is { Length: > 0 } && ((UDS_ErrorCodes)(FullResponse?.ElementAtOrDefault(2))!).In(UDS_ErrorCodes.UDS_NRC_NONE,
+    //Successful when a reply follows the 8 header bytes and it is no negative response (7F SID NRC) with an error code.
+    public bool Success => FullResponse is { Length: > 8 } && ((UDS_ErrorCodes)(FullResponse[8] == 0x7F ? FullResponse.ElementAtOrDefault(10) : 0)).In(UDS_ErrorCodes.UDS_NRC_NONE,
         UDS_ErrorCodes.UDS_TRANSPORT_ERR_NONE);
 
     private EcuResponse(byte[] fullResponse, byte[] data, bool isDataResponse)

@@ -18,7 +18,10 @@ public class RawEcuResponse
     public bool IsNack => HasMarker(MARKER_NACK);
     public bool IsData => HasMarker(MARKER_DATA);
     public long Timestamp { get; }
-    public UDS_ErrorCodes ErrorCode => (UDS_ErrorCodes)Data.ElementAtOrDefault(2);
+    /// <summary>
+    /// The code of a negative response (7F SID NRC after the 8 header bytes); none otherwise.
+    /// </summary>
+    public UDS_ErrorCodes ErrorCode => (UDS_ErrorCodes)(Data.ElementAtOrDefault(8) == 0x7F ? Data.ElementAtOrDefault(10) : 0);
 
     public RawEcuResponse(long timestamp, byte[] data)
     {

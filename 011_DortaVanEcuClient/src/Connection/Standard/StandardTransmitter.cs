@@ -59,8 +59,10 @@ namespace DortaVan.Ecu.Client.Connection.Standard
 
         private RawEcuResponse WriteAndReceiveAck(EcuRequest request)
         {
-            // Stale ack/nack frames from earlier requests are dropped before writing.
+            // Stale ack/nack and data frames from earlier requests (e.g. replies to tester present)
+            // are dropped before writing.
             _ackNackLocks.ClearWithEventSetQueue();
+            _dataLocks.ClearWithEventSetQueue();
 
             // At most two writes: a NACK triggers one resend. A missing or mismatched ack ends
             // with an empty response.

@@ -75,6 +75,13 @@ namespace DortaVan.Ecu.Client.Connection.Standard
                 }
 
                 var bytesRead = _stream.EndRead(ar);
+                // Zero bytes means the car closed the connection, so reading stops here instead of
+                // re-arming a read that ends at once again.
+                if (bytesRead == 0)
+                {
+                    return;
+                }
+
                 if (bytesRead > 0)
                 {
                     _lastTcpDiagRecTime = Stopwatch.StartNew();

@@ -2,8 +2,6 @@ using DortaVan.Ecu.Client.Connection.Contract;
 using DortaVan.Ecu.Logger.Configuration.Dev;
 using DortaVan.Ecu.Logger.Configuration.Dynamic;
 using DortaVan.Ecu.Logger.Configuration.Templates.Storage;
-using DortaVan.Ecu.Logger.Definitions;
-using DortaVan.Ecu.Logger.Definitions.Dynamic;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -23,20 +21,21 @@ namespace DortaVan.Ecu.Logger.Configuration.Logger
         /// </summary>
         private static readonly UDS_RecordIdentifier[] Buffers =
         {
-            UDS_RecordIdentifier.DTCStatus,
-            UDS_RecordIdentifier.FlashStatus,
-            UDS_RecordIdentifier.Throttle,
-            UDS_RecordIdentifier.KnockStart,
-            UDS_RecordIdentifier.Sensors,
-            UDS_RecordIdentifier.EGLPins,
-            UDS_RecordIdentifier.InjOnTime,
-            UDS_RecordIdentifier.FlashWrites,
-            UDS_RecordIdentifier.Buffer10,
-            UDS_RecordIdentifier.Buffer11,
-            UDS_RecordIdentifier.Buffer12,
-            UDS_RecordIdentifier.Buffer13,
-            UDS_RecordIdentifier.Buffer14,
-            UDS_RecordIdentifier.Buffer15
+            UDS_RecordIdentifier.MG1_DDDI_0,
+            UDS_RecordIdentifier.MG1_DDDI_1,
+            UDS_RecordIdentifier.MG1_DDDI_2,
+            UDS_RecordIdentifier.MG1_DDDI_3,
+            // Further free identifiers of the DDDI range (011 names the first four only).
+            (UDS_RecordIdentifier)0xF304,
+            (UDS_RecordIdentifier)0xF305,
+            (UDS_RecordIdentifier)0xF306,
+            (UDS_RecordIdentifier)0xF307,
+            (UDS_RecordIdentifier)0xF308,
+            (UDS_RecordIdentifier)0xF309,
+            (UDS_RecordIdentifier)0xF30A,
+            (UDS_RecordIdentifier)0xF30B,
+            (UDS_RecordIdentifier)0xF30C,
+            (UDS_RecordIdentifier)0xF30D
         };
 
         private readonly ILoggerDefinitionEcuPointersFactory _loggerDefinitionEcuPointersFactory;

@@ -49,9 +49,9 @@ public class LoggerDefinitionTemplateRepository : ILoggerDefinitionTemplateRepos
         // the architecture or engine string and must return true.
         v = items
             .Where(x => string.IsNullOrEmpty(x.EcuFilter)
-                        || _expressionEvaluator.Evaluate<string, bool>(x.EcuFilter, ecuArchitecture))
+                        || _expressionEvaluator.Evaluate<string, bool>(x.EcuFilter, ecuArchitecture, false))
             .Where(x => string.IsNullOrEmpty(x.EngineFilter)
-                        || _expressionEvaluator.Evaluate<string, bool>(x.EngineFilter, engine))
+                        || _expressionEvaluator.Evaluate<string, bool>(x.EngineFilter, engine, false))
             .Where(x => !x.DeveloperMode || _featureFlagAccessor.IncludeLoggerDefinitionsWithDeveloperMode).ToList();
 
         // Logs the count before and after filtering together with the surviving codes, to show why

@@ -5,7 +5,7 @@ namespace DortaVan.Ecu.Logger.Configuration.Templates.Files;
 /// </summary>
 public class TemplateFileOptions
 {
-    public TemplateFileOptions(int maximumDisplayInitiallyVisibleRecords)
+    public TemplateFileOptions(int maximumDisplayInitiallyVisibleRecords = 1000)
     {
         MaximumDisplayInitiallyVisibleRecords = maximumDisplayInitiallyVisibleRecords;
     }
