@@ -156,7 +156,7 @@ namespace DortaVan.Flasher.Services
             };
         }
 
-        private static EcuInfoDto GetEcuInfoDto(Models.Car target, Ecu ecu)
+        private static EcuInfoDto GetEcuInfoDto(Models.Car target, Cars.Ecu ecu)
         {
             if (ecu == null)
             {
@@ -172,7 +172,7 @@ namespace DortaVan.Flasher.Services
                 SweList = ecu.SweList,
                 SweBackupList = ConvertEcuSweBackupInfoClassItems(target.Supported, ecu.SweBackupList),
                 ManufacturingDate = ecu.ManufacturingDate,
-                DifVarianteList = ecu.DifVarianteList,
+                DifVarianteData = ecu.DifVarianteList?.Select(x => new DifVarianteDto { SweArt = x.SweArt, Data = x.Data }).ToList(),
                 CustomCodeApplied = ecu.CustomCodeVersionInstalled != "NotFound" ? ecu.CustomCodeVersionInstalled : ecu.CustomCodeApplied,
                 ILevel = ecu.ILevel,
                 A2Lstring = ecu.A2Lstring,

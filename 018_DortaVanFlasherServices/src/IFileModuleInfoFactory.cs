@@ -1,7 +1,6 @@
 using DortaVan.CustomCode;
 using DortaVan.Flasher.Services.Models;
 using DortaVan.Localization;
-using DortaVan.Platform.Utils.Zip;
 
 namespace DortaVan.Flasher.Services {
     /// <summary>

@@ -21,9 +21,8 @@ using DortaVan.Flasher.Services.CarLogger.Exporters.Providers;
 using DortaVan.Flasher.Services.DevMode;
 using DortaVan.Flasher.Services.FlasherState;
 using DortaVan.Flasher.Services.FlashCarAllowance;
-using DortaVan.Flasher.Services.Gauges;
 using DortaVan.Flasher.Services.LogsCloud;
-using DortaVan.Flasher.Services.LoggerPreferences;
+using DortaVan.Flasher.Services.CarLogger.LoggerPreferences;
 using DortaVan.Flasher.Services.NetworkPreferences;
 using DortaVan.Flasher.Services.Purchases;
 using DortaVan.Flasher.Services.Purchases.Validator;
@@ -31,6 +30,7 @@ using DortaVan.Flasher.Services.Rating;
 using DortaVan.Flasher.Services.Notifications;
 using DortaVan.Flasher.Services.User;
 using System;
+using Acr.UserDialogs;
 using Xamarin.Forms;
 
 namespace DortaVan.Flasher.Services
@@ -50,6 +50,21 @@ namespace DortaVan.Flasher.Services
             // Cache services go in first here, but Autofac resolves by registration, not by order,
             // so this placement carries no dependency.
             RegisterCacheServices(builder);
+
+            builder.RegisterModule<DortaVan.Files.FilesModule>();
+
+            builder.RegisterType<HttpClientFactory>()
+                .As<IHttpClientFactory>()
+                .IfNotRegistered(typeof(IHttpClientFactory))
+                .SingleInstance();
+
+            // The shop's address is read from the settings when the client is built.
+            builder.Register(c => new ShopService(c.Resolve<IHttpClientFactory>(), c.Resolve<IAppContext>().GetShopUrl()))
+                .As<IShopService>()
+                .SingleInstance();
+
+            builder.Register(c => UserDialogs.Instance)
+                .As<IUserDialogs>();
 
             builder.RegisterType<AppContextService>()
                 .As<IAppContextService>()
@@ -73,10 +88,6 @@ namespace DortaVan.Flasher.Services
 
             builder.RegisterType<LoggerFileNameFactory>()
                 .As<ILoggerFileNameFactory>()
-                .SingleInstance();
-
-            builder.RegisterType<GaugesService>()
-                .As<IGaugesService>()
                 .SingleInstance();
 
             builder.RegisterType<FilesService>()
@@ -187,14 +198,6 @@ namespace DortaVan.Flasher.Services
                 .As<IUserCustomTunerOpenner>()
                 .SingleInstance();
 
-            builder.RegisterType<ValueDefinitionRepository>()
-                .As<IValueDefinitionRepository>()
-                .SingleInstance();
-
-            builder.RegisterType<FileValueDefinitionRepository>()
-                .As<IFileValueDefinitionRepository>()
-                .SingleInstance();
-
             builder.RegisterType<JsonDataService>()
                 .As<IDataService>()
                 .SingleInstance();
@@ -285,6 +288,8 @@ namespace DortaVan.Flasher.Services
         /// </summary>
         static void RegisterCacheServices(ContainerBuilder builder)
         {
+            builder.RegisterModule<CacheModule>();
+
             builder
                 .RegisterType<AkavacheCacheServiceFactory>()
                 .AsSelf()

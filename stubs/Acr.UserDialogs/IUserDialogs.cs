@@ -12,6 +12,7 @@ namespace Acr.UserDialogs
         Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons);
         Task<PromptResult> PromptAsync(PromptConfig config, CancellationToken? cancelToken = null);
         IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true);
+        IDisposable Toast(string title, TimeSpan? dismissTimer = null);
     }
 
     public interface IProgressDialog : IDisposable

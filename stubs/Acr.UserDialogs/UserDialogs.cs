@@ -54,6 +54,15 @@ namespace Acr.UserDialogs
             return dialog;
         }
 
+        /// <summary>A toast is a short-lived message: shown beside the loading states until its timer ends.</summary>
+        public IDisposable Toast(string title, TimeSpan? dismissTimer = null)
+        {
+            var toast = new ProgressDialog(title);
+            toast.Show();
+            Task.Delay(dismissTimer ?? TimeSpan.FromSeconds(3)).ContinueWith(_ => toast.Hide());
+            return toast;
+        }
+
         private static Task<T> Show<T>(Func<Page, Task<T>> display)
             => Device.InvokeOnMainThreadAsync(() => display(DialogPage.Current
                 ?? throw new InvalidOperationException("No page is shown to hold the dialog.")));

@@ -94,6 +94,7 @@ namespace BackendServer
             });
 
             Post<CreateDatalogPackRequest>(app, "api/datalogs/createpack", state.CreateDatalogPack);
+            SpoolstreetRoutes.Map(app);
         }
 
         private static void Post<T>(IEndpointRouteBuilder app, string pattern, Func<T, object> handle) =>

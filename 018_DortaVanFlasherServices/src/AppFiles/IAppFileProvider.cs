@@ -10,6 +10,7 @@ namespace DortaVan.Flasher.Services.AppFiles {
         LoggerParamsDefinitions,
         FlashingOptionsDefinitions,
         DtcLocators,
+        Logger = LoggerParamsDefinitions,
     }
 
     public interface IAppFileProvider {

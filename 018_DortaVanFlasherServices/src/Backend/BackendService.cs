@@ -69,12 +69,12 @@ namespace DortaVan.Flasher.Services.Backend
 
         public async Task<MapDownloadResponse> DownloadChangeset(string fingerprint, int mapId, string md5)
         {
-            return await ExecuteWithErrorHandling(async client => await client.DownloadChangeset(fingerprint, mapId, md5));
+            return await ExecuteWithErrorHandling(async client => await client.DownloadChangeset(fingerprint, mapId));
         }
 
         public async Task<MapDownloadResponse> DownloadMap(string fingerprint, int mapId, string md5)
         {
-            return await ExecuteWithErrorHandling(async client => await client.DownloadMap(fingerprint, mapId, md5));
+            return await ExecuteWithErrorHandling(async client => await client.DownloadMap(fingerprint, mapId));
         }
 
         public async Task<FeedbackResponse> SendFeedback(FeedbackRequest request)

@@ -1,3 +1,4 @@
+using Autofac;
 using System;
 using DortaVan.Ecu.Common.Extensions;
 using DortaVan.Ecu.Logger;

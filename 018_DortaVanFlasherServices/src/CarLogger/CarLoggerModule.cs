@@ -21,6 +21,9 @@ using DortaVan.Flasher.Services.CarLogger.Gauges;
 using DortaVan.Flasher.Services.CarLogger.Gauges.Configuration.User;
 using DortaVan.Flasher.Services.CarLogger.LoggerPreferences;
 using DortaVan.Expressions;
+using DortaVan.Flasher.Client.Spoolstreet;
+using DortaVan.Flasher.Services.AppFiles;
+using Xamarin.Forms;
 
 namespace DortaVan.Flasher.Services.CarLogger
 {
@@ -41,6 +44,12 @@ namespace DortaVan.Flasher.Services.CarLogger
             builder.RegisterType<ConfigurableMeasurementNameProvider>().As<IConfigurableMeasurementNameProvider>().SingleInstance();
             builder.RegisterType<GaugeLogMeasurementTransformer>().As<IGaugeLogMeasurementTransformer>().SingleInstance();
             builder.RegisterType<LoggerAlertMeasurementHandlerFactory>().As<ILoggerAlertMeasurementHandlerFactory>().SingleInstance();
+            builder.RegisterType<SpoolstreetClient>().As<ISpoolstreetClient>().SingleInstance();
+            // The template app file (FilesModule's provider) comes before the user's file, which the repository reads last.
+            builder.Register(c => c.Resolve<LoggerTemplateAppFileProvider>()).As<ITemplateFileProvider>();
+            builder.RegisterType<LoggerTemplateUserFileProvider>().As<ILoggerTemplateUserFileProvider>().As<ITemplateFileProvider>().SingleInstance();
+            // The alert sound is played by the platform.
+            builder.Register(s => DependencyService.Get<ISoundPlayer>()).As<ISoundPlayer>();
         }
 
         /// <summary>

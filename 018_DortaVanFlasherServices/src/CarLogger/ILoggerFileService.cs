@@ -10,7 +10,7 @@ namespace DortaVan.Flasher.Services.CarLogger
     /// </summary>
     public interface ILoggerFileService
     {
-        Task<(byte[] bytes, LoggerFileAttributes attributes)> GetFile(string vin, string filename);
+        Task<(byte[] cnt, LoggerFileAttributes attrs)> GetFile(string vin, string filename);
         Task<IReadOnlyList<string>> GetLogFileNamesAsync(string vin);
         Task DeleteLogFilesAsync(string vin, params string[] names);
         Task RenameAsync(string vin, string oldFilename, string newFilename);

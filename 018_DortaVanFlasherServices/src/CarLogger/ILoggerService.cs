@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DortaVan.Flasher.Services.Gauges;
-using DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.DiagProtocolBase;
 
 namespace DortaVan.Flasher.Services.CarLogger
 {

@@ -12,8 +12,8 @@ using NLog;
 using UNI_Flash.Utils;
 using Xamarin.Essentials;
 
-using DiagProtocolInterface.DiagProtocolBase;
-using DiagProtocolInterface.UDS_BMW;
+using static DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.UDS_BMW;
 using DortaVan.Files;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Cache;
@@ -855,14 +855,14 @@ namespace DortaVan.Flasher.Services.CarLogger
         private async Task StartLogLoopInternal()
         {
             using var carConnection = await _carConnectionService.Connect("LoggerService", false);
-            carConnection.Handler.Initialize(global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME70, false, true);
+            carConnection.Handler.Initialize(global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER, false, true);
 
             //Getting the type of moduleIDs we should use                   
             ConnectedCar = await _dCANService.GetConnectedCar();
             if (ConnectedCar.DualEcus || FakeDualEcuLogging)
                 HasDualEcus = true;
 
-            var moduleInfo = await RenvaTorHelper.ReadVehicleInternal(_userDialogs, global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME70, ConnectedCar?.GetFallbackSgbdIndex(), false, true, false);
+            var moduleInfo = await RenvaTorHelper.ReadVehicleInternal(_userDialogs, global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER, ConnectedCar?.GetFallbackSgbdIndex(), false, true, false);
             // If the fingerprint read now differs from the stored car, logging is refused.
             // StopAsync sets the attempt count to 0, so no retry follows.
             if (ConnectedCar.Fingerprint != moduleInfo.Fingerprint)
@@ -888,10 +888,10 @@ namespace DortaVan.Flasher.Services.CarLogger
 
             var moduleLoggingPref = loggerConfiguration.ModuleLoggingPreference;
 
-            _isLoggingMaster = GetCurrentCustomOptions(ConnectedCar.VIN, global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME70).Count() >= 1;
+            _isLoggingMaster = GetCurrentCustomOptions(ConnectedCar.VIN, global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER).Count() >= 1;
             // The slave module is logged only if it has selected parameters and the preference is
             // not MasterOnly. These two flags decide which modules NotLoggingModule skips.
-            _isLoggingSlave = GetCurrentCustomOptions(ConnectedCar.VIN, global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME71).Count() >= 1 && moduleLoggingPref != ModuleLoggingPreferenceType.MasterOnly;
+            _isLoggingSlave = GetCurrentCustomOptions(ConnectedCar.VIN, global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_SLAVE).Count() >= 1 && moduleLoggingPref != ModuleLoggingPreferenceType.MasterOnly;
 
             _numberOfLoggedModules = 0;
             if (_isLoggingMaster) { _numberOfLoggedModules += 1; }
@@ -912,8 +912,8 @@ namespace DortaVan.Flasher.Services.CarLogger
                 {
                     ModuleIds = new List<ModuleIds>
                         {
-                            global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME70,
-                            global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME70
+                            global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER,
+                            global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER
                         };
                 }
                 else
@@ -923,21 +923,21 @@ namespace DortaVan.Flasher.Services.CarLogger
                         case ModuleLoggingPreferenceType.Both:
                             ModuleIds = new List<ModuleIds>
                             {
-                                global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME70,
-                                global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME71
+                                global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER,
+                                global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_SLAVE
                             };
                             break;
                         case ModuleLoggingPreferenceType.SlaveOnly:
                             ModuleIds = new List<ModuleIds>
                             {
-                                global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME71
+                                global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_SLAVE
                             };
                             break;
                         case ModuleLoggingPreferenceType.MasterOnly:
                         default:
                             ModuleIds = new List<ModuleIds>
                             {
-                                global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME70
+                                global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER
                             };
                             break;
                     }
@@ -947,7 +947,7 @@ namespace DortaVan.Flasher.Services.CarLogger
             {
                 ModuleIds = new List<ModuleIds>
                 {
-                    global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME70
+                    global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER
                 };
             }
 
@@ -1121,7 +1121,7 @@ namespace DortaVan.Flasher.Services.CarLogger
                     if (carConnection.Handler.DynamicallyDefineDataIdentifier_defineByMemoryAddress((ushort)DDDI_SlotId,
                             ecuValuesForAddressesAddr[moduleId].ToArray(),
                             ecuValuesListBytesLengthLen[moduleId].ToArray(), UDS_AddressFormat.NoAddressOrLenghtFormatId) !=
-                        global::DiagProtocolInterface.UDS_BMW.UDS_ErrorCodes.positiveResponse)
+                        global::DiagProtocolInterface.UDS_BMW.UDS_ErrorCodes.UDS_NRC_NONE)
                     {
                         Logger.Info("\n Could not DynamicallyDefineDataIdentifier_defineByMemoryAddress module, exiting");
                         Logger.Info("\n Failed to add addresses: {theaddress}", JsonConvert.SerializeObject(ecuValuesForAddressesAddr[moduleId]));
@@ -1138,7 +1138,7 @@ namespace DortaVan.Flasher.Services.CarLogger
                 {
                     if (carConnection.Handler.DynamicallyDefineDataIdentifier_defineByIdentifier((ushort)DDDI_SlotId,
                             ecuValuesListBytesLengthAddr[moduleId].ToArray(), ecuValuesListBytesMuliplicer[moduleId].ToArray(), ecuValuesListBytesLengthMul[moduleId].ToArray())
-                        != UDS_ErrorCodes.positiveResponse)
+                        != UDS_ErrorCodes.UDS_NRC_NONE)
                     {
                         Logger.Info("\n Could not DynamicallyDefineDataIdentifier_defineByIdentifier module, exiting");
                         Logger.Info("\n Failed to add IDs: {theid}", JsonConvert.SerializeObject(ecuValuesListBytesMuliplicer[moduleId]));
@@ -1188,7 +1188,7 @@ namespace DortaVan.Flasher.Services.CarLogger
 
                         carConnection.Handler.SetMaxWaitingTimeMilliSeconds(maxWaitingTimeMilliSeconds);
                         byte[] readBytes;
-                        if ((carConnection.Handler.ReadDataByIdentifier(DDDI_SlotId, out readBytes, ref blockLength, ref responseEcuId, true) == UDS_ErrorCodes.positiveResponse)
+                        if ((carConnection.Handler.ReadDataByIdentifier(DDDI_SlotId, out readBytes, ref blockLength, ref responseEcuId, true) == UDS_ErrorCodes.UDS_NRC_NONE)
                             && ((ModuleIds)responseEcuId == moduleId))
                         {
                             moduleLastEventTimestamp.AddOrUpdate(moduleId, DateTime.Now, (ModuleIds key, DateTime oldvalue) => DateTime.Now);
@@ -1406,16 +1406,16 @@ namespace DortaVan.Flasher.Services.CarLogger
 
 
         /// <summary>
-        /// Only IDME70 and IDME71 are tied to the master and slave flags. Any other module id is
+        /// Only DME_MASTER and DME_SLAVE are tied to the master and slave flags. Any other module id is
         /// always treated as logged.
         /// </summary>
         private bool NotLoggingModule(ModuleIds moduleId)
         {
             switch (moduleId)
             {
-                case global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME70:
+                case global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER:
                     return _isLoggingMaster != true;
-                case global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME71:
+                case global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_SLAVE:
                     return _isLoggingSlave != true;
                 default:
                     return false;
@@ -1588,7 +1588,7 @@ namespace DortaVan.Flasher.Services.CarLogger
             {
                 return true;
             }
-            if (moduleId != global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME70 && moduleId == global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.IDME71)
+            if (moduleId != global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER && moduleId == global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_SLAVE)
             {
                 return label.Contains(Localization.Resources.AppResources.GaugeModuleName_Slave, System.StringComparison.InvariantCultureIgnoreCase);
             }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DortaVan.Files.Planning;
 using DortaVan.Flasher.Client.Backend.Client.Contract;
 using DortaVan.Flasher.Services.Models;
 

@@ -25,7 +25,7 @@ namespace DortaVan.Flasher.Services.Cars
 
         public string ReleaseNotes { get; set; }
 
-        public SweVersion Swfl { get; set; }
+        public UNI_Flash.SweVersion Swfl { get; set; }
 
         public string ReleasedAtUtc { get; set; }
 
@@ -51,7 +51,7 @@ namespace DortaVan.Flasher.Services.Cars
                 CustomCodeVersion = dto.CustomCodeVersion,
                 UserAvailabilityLevel = dto.UserAvailabilityLevel,
                 ReleaseNotes = dto.ReleaseNotes,
-                Swfl = dto.Swfl == null ? null : new SweVersion
+                Swfl = dto.Swfl == null ? null : new UNI_Flash.SweVersion
                 {
                     Id = dto.Swfl.Id,
                     Major = (byte) dto.Swfl.Major,

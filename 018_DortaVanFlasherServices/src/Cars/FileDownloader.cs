@@ -36,9 +36,7 @@ namespace DortaVan.Flasher.Services.Cars
                     var carMapStorageService = _filesOnlineStorageFactory.Create();
 
                     Logger.Info("Downloading file with {mapId}/{fingerprint}/{fileType}", mapId,fingerprint,fileType);
-                    var map = fileType == FileType.CHANGESET
-                        ? await carMapStorageService.DownloadChangeset(fingerprint, mapId)
-                        : await carMapStorageService.DownloadMap(fingerprint, mapId);
+                    var map = await carMapStorageService.Download(fileType, fingerprint, mapId);
 
                     return GetResult(fingerprint, fileType, map, carMapStorageService);
                 }

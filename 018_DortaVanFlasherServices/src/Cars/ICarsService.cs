@@ -1,4 +1,4 @@
-using DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.DiagProtocolBase;
 using DortaVan.Flasher.Services.Models;
 using System.Collections.Generic;
 using System.IO;
@@ -39,5 +39,10 @@ namespace DortaVan.Flasher.Services.Cars
         Task<Car> FetchMaps(string fingerprint);
         Task<Car> GetLastConnectedCar();
         Task DeleteCarAsync(string fingerprint, string vIN);
+
+        Task<Car> GetCarByIdAsync(string id);
+        Task<Car> SaveCarAsync(Car car);
+        Task<MemoryStream> GetCarImageAsync(string fingerprint);
+        Task SetCarImageAsync(string fingerprint, Stream image);
     }
 }

@@ -8,6 +8,6 @@ namespace DortaVan.Flasher.Services.Cars
         /// <summary>
         /// Returns the descriptor together with its bytes, so the two stay paired.
         /// </summary>
-        Task<(FileDescriptor, byte[])> Download(string fingerprint, int mapId, FileType fileType);
+        Task<(FileDescriptor map, byte[] mapData)> Download(string fingerprint, int mapId, FileType fileType);
     }
 }

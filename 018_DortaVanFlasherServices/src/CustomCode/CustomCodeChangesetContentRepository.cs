@@ -110,7 +110,7 @@ namespace DortaVan.Flasher.Services.CustomCode
         /// Compares the hex form of the numeric id against the string id with case ignored. For
         /// example, 4660 becomes "1234".
         /// </summary>
-        private static bool IsEqual(UNI_Flash.SweVersion one, SweVersion second)
+        private static bool IsEqual(UNI_Flash.SweVersion one, DortaVan.CustomCode.Models.SweVersion second)
         {
             return one.Id.ToUpper() == second.Id.ToString("X").ToUpper()
                    && one.Major == second.Major

@@ -39,10 +39,6 @@ namespace DortaVan.Flasher.Services.CustomCode
                 .As<ICustomCodeResolver>()
                 .SingleInstance();
 
-            builder.RegisterType<StaticCustomCodeApplier>()
-                .As<IStaticCustomCodeApplier>()
-                .SingleInstance();
-
             // Two implementations are registered for ICustomCodeRepository. Autofac resolves the
             // last one for a single dependency and both for a collection, so their order matters.
             builder.RegisterType<StaticCustomCodeRepository>()

@@ -12,5 +12,13 @@ namespace DortaVan.Flasher.Services.DevMode
         bool IsDevUploadLoggerVariablesCsv();
 
         string GetEnetIp();
+
+        bool IsFakeLogging();
+
+        bool ShouldLogMasterAsSlave();
+
+        bool ShouldLogEcuCommunication();
+
+        int GetLoggerFileBufferSize();
     }
 }

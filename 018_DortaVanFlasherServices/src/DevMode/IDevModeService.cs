@@ -11,5 +11,12 @@ namespace DortaVan.Flasher.Services.DevMode
 
         void SetDevUploadLoggerVariablesCsv(bool value);
         void SetEnetIp(string ip);
+        void SetFakeLogging(bool value);
+        void SetMasterAsSlaveLogging(bool value);
+        void SetLogEcuCommunication(bool value);
+        void SetLoggerFileBufferSize(int value);
+
+        /// <summary>Reads every setting once, so later reads come from memory.</summary>
+        void Init();
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DortaVan.Ecu.Common.Extensions;
 using DortaVan.Flasher.Services.Models;
 using NLog;
 
@@ -26,8 +27,8 @@ namespace DortaVan.Flasher.Services.FlashCarAllowance
         }
         
         /// <summary>
-        /// Matching is by prefix with the ordinal-insensitive default StartsWith, so the ids passed
-        /// in must start with the bare prefix such as "stage1". Empty input yields every product.
+        /// Matching is by prefix with the ordinal-insensitive default StartsWith, on the bare prefix
+        /// such as "stage1" or on a full id such as "license.stage1.001". Empty input yields every product.
         /// </summary>
         public IEnumerable<string> GetNotCoveredProducts(IEnumerable<string> productIds)
         {
@@ -73,7 +74,7 @@ namespace DortaVan.Flasher.Services.FlashCarAllowance
             // Re-scans productIds on each call, so a lazy sequence is enumerated many times.
             bool HasMatchingProducts(string prefix)
             {
-                return productIds.Any(x => x.StartsWith(prefix));
+                return productIds.Any(x => x.StartsWith(prefix) || x.StartsWith("license." + prefix));
             }
         }
 
@@ -119,7 +120,7 @@ namespace DortaVan.Flasher.Services.FlashCarAllowance
             }
             
             if (productType.In(
-                FlashAllowanceProductType.All))
+                FlashAllowanceProductType.Flasher))
             {
                 yield return "license.flash.001";
             }

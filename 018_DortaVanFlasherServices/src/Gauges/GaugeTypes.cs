@@ -1,4 +1,4 @@
-using DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.DiagProtocolBase;
 
 namespace DortaVan.Flasher.Services.Gauges
 {

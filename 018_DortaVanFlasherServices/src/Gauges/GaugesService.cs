@@ -156,9 +156,9 @@ namespace DortaVan.Flasher.Services.Gauges
 
             if (!(gaugeTitle.Contains(AppResources.GaugeModuleName_Slave) || gaugeTitle.Contains(AppResources.GaugeModuleName_Master)))
             {
-                // AbsAirbagC gets the slave suffix; any other module gets the master suffix only
+                // DME_SLAVE gets the slave suffix; any other module gets the master suffix only
                 // with dual ECUs or more than one module.
-                if (moduleId != DiagProtocolInterface.DiagProtocolBase.ModuleIds.EngineC && moduleId == DiagProtocolInterface.DiagProtocolBase.ModuleIds.AbsAirbagC)
+                if (moduleId != DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_MASTER && moduleId == DiagProtocolInterface.DiagProtocolBase.ModuleIds.DME_SLAVE)
                 {
                     gaugeTitle += AppResources.GaugeModuleName_Slave;
                 }

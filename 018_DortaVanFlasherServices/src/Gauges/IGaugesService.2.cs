@@ -1,4 +1,4 @@
-using DiagProtocolInterface.DiagProtocolBase;
+using static DiagProtocolInterface.DiagProtocolBase;
 using System;
 using System.Collections.Generic;
 

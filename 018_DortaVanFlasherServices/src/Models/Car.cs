@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using DortaVan.Flasher.Services.AppContext;
@@ -7,6 +8,8 @@ using Newtonsoft.Json;
 
 namespace DortaVan.Flasher.Services.Models
 {
+    using Ecu = Cars.Ecu;
+
     /// <summary>
     /// Car data shared by the flasher services: identity, ECU state, maps and purchasable products.
     /// Flags are derived from whichever ECUs are present.
@@ -38,6 +41,13 @@ namespace DortaVan.Flasher.Services.Models
         public Ecu EcuSlave { get; set; }
         public bool DualEcus { get; set; }
         public ProductGroup Products { get; set; }
+        public CustomCodeChangesetCollection CustomCodeChangesets { get; set; }
+        public string ConnectionIpAddress { get; set; }
+        public int ConnectionPort { get; set; }
+        public string LastSucceddedFlashHistoryItemId { get; set; }
+        public DateTime LastServerSyncTimestamp { get; set; }
+        public DateTime LastLocalUpdateTimestamp { get; set; }
+        public List<string> SyncMessages { get; set; }
 
         /// <summary>
         /// Changesets and Products start empty so callers can enumerate them without null checks.

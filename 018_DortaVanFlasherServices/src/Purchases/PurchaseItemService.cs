@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using DortaVan.Flasher.Services.Models;
-using DortaVan.Flasher.Services.Purchases.Models;
 using DortaVan.Localization.Resources;
 using NLog;
 using Exceptions = DortaVan.Flasher.Services.Purchases.Validator;

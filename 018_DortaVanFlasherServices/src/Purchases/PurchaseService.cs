@@ -180,7 +180,7 @@ namespace DortaVan.Flasher.Services.Purchases
 
                 // In shop mode the backend must accept the record first. A failure throws before
                 // anything is cached.
-                if (_appContext.RetailMode == RetailMode.Shop)
+                if (_appContext.RetailMode == RetailModeEnum.DortaVan)
                 {
                     await RedeemPurchase(fingerprint, inAppPurchase);
                 }

@@ -48,7 +48,7 @@ namespace DortaVan.Flasher.Services.Purchases
 				{
 					Fingerprint = fingerprint,
 					ProductId = productId,
-					PurchaseOrigin = PurchaseOrigin.MGShop,
+					PurchaseOrigin = PurchaseOrigin.Shop,
 					PurchaseToken = orderItemRef.OrderItemId,
 					SyncId = null,
 					UserContext = user.Context,

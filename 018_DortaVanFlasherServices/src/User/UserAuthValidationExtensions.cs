@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Acr.UserDialogs.Infrastructure;
-using DortaVan.Flasher.Services.Base;
 using DortaVan.Flasher.Client.Shop.Contract;
 using Xamarin.Essentials;
 using DortaVan.Localization;

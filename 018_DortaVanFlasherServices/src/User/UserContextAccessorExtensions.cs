@@ -156,6 +156,19 @@ namespace DortaVan.Flasher.Services.User
             return IsDeveloper(appContext) || IsTesterAntilagCustomCodeV69(appContext);
         }
 
+        public static bool HasLoggerDevModeParamsAccess(this IAppContext appContext)
+        {
+            return IsDeveloper(appContext);
+        }
+
+        /// <summary>
+        /// A custom code released for a user availability level is open to the role of that name.
+        /// </summary>
+        public static bool IsInCustomCodeRole(this IAppContext appContext, string role)
+        {
+            return IsInRole(appContext, role);
+        }
+
         /// <summary>
         /// Returns false when nobody is signed in or Roles is null. Role names are compared exactly
         /// and are case-sensitive, so "dealer" does not match "Dealer".

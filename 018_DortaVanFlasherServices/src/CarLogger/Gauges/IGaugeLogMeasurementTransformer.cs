@@ -5,8 +5,8 @@ namespace DortaVan.Flasher.Services.CarLogger.Gauges {
     /// Converts a gauge's range to another unit and returns the matching display precision.
     /// </summary>
     public interface IGaugeLogMeasurementTransformer {
-        (double Min, double Max, int Precision) TransformByUnit(string sourceGroup, string sourceUnit, double sourceMin, double sourceMax, string destinationUnit);
+        (double transformedMin, double transformedMax, int displayPrecision) TransformByUnit(string sourceGroup, string sourceUnit, double sourceMin, double sourceMax, string destinationUnit);
 
-        (double Min, double Max, int Precision) TransformByUnit(LogMeasurement measurement, string sourceUnit, double sourceMin, double sourceMax);
+        (double transformedMin, double transformedMax, int displayPrecision) TransformByUnit(LogMeasurement measurement, string sourceUnit, double sourceMin, double sourceMax);
     }
 }

@@ -9,5 +9,11 @@ namespace DortaVan.Flasher.Services.Cars.Files
         STOCK = 0,
         CHANGESET = 1,
         USER_CUSTOM = 2,
+        APP_FILE = 3,
+        CUSTOM_CODE_CHANGESET = 4,
+        // Spellings of newer callers.
+        StockMap = STOCK,
+        StockMapFile = STOCK,
+        Custom = USER_CUSTOM,
     }
 }

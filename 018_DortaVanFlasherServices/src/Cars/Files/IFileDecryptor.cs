@@ -10,5 +10,7 @@ namespace DortaVan.Flasher.Services.Cars.Files
         /// </summary>
         Task<byte[]> Decrypt(FileDescriptor map);
         Task<byte[]> Decrypt(FileDescriptor map, byte[] data);
+        /// <summary>Decrypts the stored file with the given key instead of the descriptor's.</summary>
+        Task<byte[]> Decrypt(string key, FileDescriptor map);
     }
 }

@@ -31,5 +31,16 @@ namespace DortaVan.Flasher.Services.Cars.Files
         /// The parameter is named stockMap but takes a Changeset. It checks the changeset's file.
         /// </summary>
         Task<bool> Exists(string fingerprint, Changeset stockMap);
+
+        /// <summary>
+        /// The files of a car lie in its VIN's folder; these overloads take the VIN with the
+        /// fingerprint. Only files missing or changed (other MD5) are downloaded.
+        /// </summary>
+        Task<IReadOnlyList<FileDescriptor>> DownloadFiles(string vin, string fingerprint, StockMap stockMap,
+            IEnumerable<Changeset> changesets, IEnumerable<CustomMap> customMaps, IEnumerable<CustomCodeChangeset> customCodeChangesets);
+        Task<bool> Exists(string vin, string fingerprint, StockMap stockMap);
+        Task<bool> Exists(string vin, string fingerprint, Changeset changeset);
+        Task<bool> Exists(string vin, string fingerprint, CustomCodeChangeset customCodeChangeset);
+        Task<byte[]> GetData(string vin, string fingerprint, CustomCodeChangeset customCodeChangeset);
     }
 }

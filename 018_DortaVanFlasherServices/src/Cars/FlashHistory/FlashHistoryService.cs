@@ -6,7 +6,6 @@ using DortaVan.Flasher.Client.Backend.Client.Contract;
 using DortaVan.Flasher.Services.Backend;
 using DortaVan.Cache;
 using DortaVan.Flasher.Services.NetworkPreferences;
-using DortaVan.Flasher.Services.Tokens;
 using NLog;
 
 namespace DortaVan.Flasher.Services.Cars.FlashHistory
@@ -182,9 +181,7 @@ namespace DortaVan.Flasher.Services.Cars.FlashHistory
         }
 
         /// <summary>
-        /// The background path uploads pending items but never saves the collection. The assigned
-        /// Ids are written to the cache only if this instance is the one cached, or if Sync saves
-        /// it later.
+        /// The background path uploads pending items and saves the collection with the Ids they got.
         /// </summary>
         private async Task SyncNotSavedHistoryItems(string fingerprint)
         {
@@ -192,7 +189,8 @@ namespace DortaVan.Flasher.Services.Cars.FlashHistory
             {
                 Logger.Info("Syncing flash history items instantly due to network preference configuration");
                 var items = await GetFlashHistory(fingerprint);
-                await SyncNotSavedHistoryItems(fingerprint, items);
+                if (await SyncNotSavedHistoryItems(fingerprint, items))
+                    await SetToCache(fingerprint, items);
             }
             catch (Exception exception)
             {

@@ -39,7 +39,7 @@ namespace DortaVan.Flasher.Services.Purchases.Validator
         /// </summary>
         public async Task PrepareValidation(string fingerprint)
         {
-            if (_appContext.RetailMode != RetailMode.Default)
+            if (_appContext.RetailMode != RetailModeEnum.DortaVan)
             {
                 //Online validation not applicable in retail mode
                 return;

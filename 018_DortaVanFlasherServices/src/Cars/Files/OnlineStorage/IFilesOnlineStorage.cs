@@ -12,5 +12,7 @@ namespace DortaVan.Flasher.Services.Cars.Files.OnlineStorage
         Task<MapDownloadResponse> DownloadMap(string fingerprint, int mapId);
         Task<MapDownloadResponse> DownloadChangeset(string fingerprint, int mapId);
         string GetCarDecryptionKey(string fingerprint, int mapId);
+        /// <summary>Downloads a file of any type (stock map, changeset, custom map, custom code changeset, app file).</summary>
+        Task<MapDownloadResponse> Download(FileType fileType, string fingerprint, int mapId);
     }
 }
