@@ -58,6 +58,8 @@ namespace CarSimulator
             Routines[0xF030] = (m, o) => Array.Empty<byte>();                                 // reset adaptation values
             Routines[0xF031] = (m, o) => Array.Empty<byte>();                                 // adaptation readiness
             Routines[0x1001] = IgnitionPower;
+            Routines[0x0F0B] = (m, o) => Actuator(m, 0x0F0B, o);                               // wastegate
+            Routines[0x0F0C] = (m, o) => Actuator(m, 0x0F0C, o);                               // exhaust flap
         }
 
         public byte[] Handle(EcuModule module, byte[] request)
@@ -319,6 +321,19 @@ namespace CarSimulator
             else
                 throw new NegativeResponse(RequestOutOfRange);
             return Array.Empty<byte>();
+        }
+
+        /// <summary>DME actuator position: 00 closed, 01 open (held in IoControls), 02 back to the DME; echoes it. Engine off, terminal 15 on.</summary>
+        protected virtual byte[] Actuator(EcuModule m, ushort id, byte[] options)
+        {
+            Require(m.Address == Car.DmeMaster || m.Address == Car.DmeSlave, RequestOutOfRange);
+            Require(options.Length == 1 && options[0] <= 2, RequestOutOfRange);
+            Require(m.Car.IgnitionOn && m.Car.EngineRpm == 0, ConditionsNotCorrect);
+            if (options[0] == 2)
+                m.IoControls.Remove(id);
+            else
+                m.IoControls[id] = options;
+            return options;
         }
 
         /// <summary>Odd level: seed (zeros when unlocked). Even level: key = every seed byte XOR 0x5A.</summary>

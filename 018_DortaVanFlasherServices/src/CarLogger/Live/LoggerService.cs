@@ -109,13 +109,12 @@ namespace DortaVan.Flasher.Services.CarLogger
                     builder.WithSlaveEcuLogging((car.EcuSlave ?? car.EcuMaster).GetLoggerCarModuleInfo());
                 }
 
+                var alertHandler = await _loggerAlertMeasurementHandlerFactory.CreateAsync(car);
                 var gaugeHandler = new GaugeLoggerMeasurementHandler(_devModeAccessor, _gaugeLogDefinitionConfigurationService, _gaugeLogMeasurementTransformer);
                 gaugeHandler.DefinitionsUpdated += OnGaugeDefinitionsUpdated;
                 gaugeHandler.Measured += OnGaugeMeasured;
                 var fileHandler = new LoggerFileMeasurementHandler(car, _loggerFileService, _loggerFileNameFactory, _flashHistoryService, _autoLogDetector, _measurementNameProvider);
                 fileHandler.IsLoggingChanged += OnLoggingToFileChanged;
-
-                var alertHandler = await _loggerAlertMeasurementHandlerFactory.CreateAsync(car);
 
                 ILoggerScope scope;
                 try

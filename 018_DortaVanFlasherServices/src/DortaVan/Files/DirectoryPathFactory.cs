@@ -19,7 +19,7 @@ namespace DortaVan.Files
         public string GetDataPath() => Ensure("data");
         public string GetMapsPath() => Ensure("maps");
         public string GetLoggerPath() => Ensure("logger");
-        public string GetCarLoggerPath(string vin) => Ensure("cars", vin, "logger");
+        public string GetCarLoggerPath(string vin) => Ensure("logger", vin);
         public string GetCarMapsPath(string vin) => Ensure("cars", vin, "maps");
         public string GetPublicStoragePath() => Ensure("public");
         public string GetSharePath() => Ensure("share");
