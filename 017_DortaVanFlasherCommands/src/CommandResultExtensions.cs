@@ -11,12 +11,12 @@ namespace DortaVan.Flasher.Commands
 		/// Bootloader, unlock and manufacturing fields come from the module info object itself, and
 		/// the rest from its ModuleInfo.
 		/// </summary>
-		public static ReadModuleCommandResult ToReadModuleResult(this UniFlashModuleInfo moduleInfoMaster, bool notSupported, UniFlashModuleInfo moduleInfoSlave = null)
+		public static ReadModuleCommandResult ToReadModuleResult(this UniFlashModuleInfo moduleInfoMaster, bool isShadow, UniFlashModuleInfo moduleInfoSlave = null)
 		{
 			var c = new Services.Models.Car();
 			var ecumaster = new Services.Cars.Ecu();
-			// The flag is stored exactly as passed, with no inversion.
-			c.Supported = notSupported;
+			// A shadow read (of a vehicle that is not supported) gives an unsupported car.
+			c.Supported = !isShadow;
 			c.Name = moduleInfoMaster.ModuleInfo.name;
 			c.SgbdIndex = moduleInfoMaster.ModuleInfo.SGBDIndex;
 			c.VIN = moduleInfoMaster.ModuleInfo.VIN;

@@ -1,4 +1,4 @@
-using DortaVan.Flasher.Commands.Models;
+using DortaVan.CustomCode.Options.Configuration.User;
 using System;
 using System.Collections.Generic;
 
@@ -19,6 +19,6 @@ namespace DortaVan.Flasher.Commands
         /// <summary>
         /// Receives the option model before the command is executed.
         /// </summary>
-        void Init(BaseCustomOptions customOptions);
+        void Init(CustomOptionsUserConfiguration customOptions);
     }
 }

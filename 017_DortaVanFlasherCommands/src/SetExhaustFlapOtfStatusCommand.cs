@@ -7,7 +7,6 @@ using DortaVan.Flasher.Services.Cars.Connectivity;
 using DortaVan.Flasher.Services.DevMode;
 using DortaVan.Flasher.Services.Models;
 using NLog;
-using DortaVan.Localization.DiagnosticMessages;
 using DortaVan.Ecu.Logger.Configuration.Templates.Storage;
 
 namespace DortaVan.Flasher.Commands
@@ -75,11 +74,9 @@ namespace DortaVan.Flasher.Commands
                             (uint)_locator_Confirm_Positive.DataLength,
                             connectedCar.EcuArchitecture);
 
-                        // A non-success from the helper maps to Fail, leaving Error for
-                        // exceptions.
                         _lastResult = (new CommandResult() { 
                             Message = result.Message,
-                            Result = result.success ? CommandResultType.Success : CommandResultType.Fail
+                            Result = result.success ? CommandResultType.Completed : CommandResultType.Error
                         });
                     }
                     catch (Exception ex)

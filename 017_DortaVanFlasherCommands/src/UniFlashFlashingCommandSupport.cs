@@ -357,7 +357,7 @@ namespace DortaVan.Flasher.Commands
                         Logger.Info("Power gauge option is not enabled");
                     }
 
-                    if (_customOptions.PowerGauge)
+                    if (_customOptions.TorqueGauge)
                     {
                         Logger.Info("applying torque gauges...");
                         string _featureName = "Torque Gauge";

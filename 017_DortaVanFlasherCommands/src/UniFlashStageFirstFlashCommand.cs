@@ -6,7 +6,6 @@ using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;
-using DortaVan.Flasher.Services.Cars.Calibration;
 using DortaVan.Flasher.Services.Cars.Connectivity;
 using DortaVan.Flasher.Services.Cars.FlashHistory;
 using DortaVan.Flasher.Services.Cars.Files;
@@ -41,10 +40,10 @@ public class UniFlashStageFirstFlashCommand : UniFlashStageFlashCommand, IStageF
         IAppContext appContext, 
         ICarConnectionService carConnectionService,
         IUserDialogs userDialogs) 
-        : base(StageType.FirstFlash, mapToFlashResolver, dataService, dCANService, carsService, carCompatabilityService, directoryPathFactory, dME8XYSumService, inAppPurchasesPurchasesAccessor, devModeAccessor, filesService, flashHistoryService, appContext, carConnectionService, userDialogs)
+        : base(StageType.Stage1, mapToFlashResolver, dataService, dCANService, carsService, carCompatabilityService, directoryPathFactory, dME8XYSumService, inAppPurchasesPurchasesAccessor, devModeAccessor, filesService, flashHistoryService, appContext, carConnectionService, userDialogs)
     {
         // Sets Stage again to the same value given to the base constructor; the two must stay
         // equal.
-        Stage = StageType.FirstFlash;
+        Stage = StageType.Stage1;
     }
 }

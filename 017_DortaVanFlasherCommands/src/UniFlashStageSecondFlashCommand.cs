@@ -6,7 +6,6 @@ using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;
-using DortaVan.Flasher.Services.Cars.Calibration;
 using DortaVan.Flasher.Services.Cars.Connectivity;
 using DortaVan.Flasher.Services.Cars.FlashHistory;
 using DortaVan.Flasher.Services.Cars.Files;
@@ -22,7 +21,7 @@ namespace DortaVan.Flasher.Commands;
 
 /// <summary>
 /// Stage-two flash; the whole flash flow is in UniFlashStageFlashCommand and is chosen by
-/// StageType.SecondFlash.
+/// StageType.Stage2.
 /// </summary>
 public class UniFlashStageSecondFlashCommand : UniFlashStageFlashCommand, IStageSecondFlashCommand
 {
@@ -41,10 +40,10 @@ public class UniFlashStageSecondFlashCommand : UniFlashStageFlashCommand, IStage
         IAppContext appContext, 
         ICarConnectionService carConnectionService,
         IUserDialogs userDialogs)
-        : base(StageType.SecondFlash, mapToFlashResolver, dataService, dCANService, carsService, carCompatabilityService, directoryPathFactory, dME8XYSumService, inAppPurchasesPurchasesAccessor, devModeAccessor, filesService, flashHistoryService, appContext, carConnectionService, userDialogs)
+        : base(StageType.Stage2, mapToFlashResolver, dataService, dCANService, carsService, carCompatabilityService, directoryPathFactory, dME8XYSumService, inAppPurchasesPurchasesAccessor, devModeAccessor, filesService, flashHistoryService, appContext, carConnectionService, userDialogs)
     {
         // Must match the StageType passed to the base constructor above, or the base class and
         // Stage would disagree.
-        Stage = StageType.SecondFlash;
+        Stage = StageType.Stage2;
     }    
 }

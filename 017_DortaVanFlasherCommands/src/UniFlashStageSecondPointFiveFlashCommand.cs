@@ -6,7 +6,6 @@ using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;
-using DortaVan.Flasher.Services.Cars.Calibration;
 using DortaVan.Flasher.Services.Cars.Connectivity;
 using DortaVan.Flasher.Services.Cars.FlashHistory;
 using DortaVan.Flasher.Services.Cars.Files;
@@ -22,7 +21,7 @@ namespace DortaVan.Flasher.Commands;
 
 /// <summary>
 /// Stage 2.5 flash; the flow is the shared UniFlashStageFlashCommand one, chosen by
-/// StageType.SecondPointFiveFlash.
+/// StageType.Stage2_5.
 /// </summary>
 public class UniFlashStageSecondPointFiveFlashCommand : UniFlashStageFlashCommand, IStageSecondPointFiveFlashCommand
 {
@@ -41,9 +40,9 @@ public class UniFlashStageSecondPointFiveFlashCommand : UniFlashStageFlashComman
         IAppContext appContext,
         ICarConnectionService carConnectionService,
         IUserDialogs userDialogs) 
-        : base(StageType.SecondPointFiveFlash, mapToFlashResolver, dataService, dCANService, carsService, carCompatabilityService, directoryPathFactory, dME8XYSumService, inAppPurchasesPurchasesAccessor, devModeAccessor, filesService, flashHistoryService, appContext, carConnectionService, userDialogs)
+        : base(StageType.Stage2_5, mapToFlashResolver, dataService, dCANService, carsService, carCompatabilityService, directoryPathFactory, dME8XYSumService, inAppPurchasesPurchasesAccessor, devModeAccessor, filesService, flashHistoryService, appContext, carConnectionService, userDialogs)
     {
         // Repeats the stage passed to the base constructor; change the two together.
-        Stage = StageType.SecondPointFiveFlash;
+        Stage = StageType.Stage2_5;
     }
 }

@@ -3,7 +3,6 @@ using DortaVan.Files;
 using DortaVan.Flasher.Services;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;
-using DortaVan.Flasher.Services.Cars.Calibration;
 using DortaVan.Flasher.Services.Cars.Connectivity;
 using DortaVan.Flasher.Services.Cars.FlashHistory;
 using DortaVan.Flasher.Services.Cars.Files;

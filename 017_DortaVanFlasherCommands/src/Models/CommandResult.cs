@@ -5,6 +5,16 @@ namespace DortaVan.Flasher.Commands.Models
     /// </summary>
     public class CommandResult
     {
+        public CommandResult()
+        {
+        }
+
+        public CommandResult(string message, CommandResultType result)
+        {
+            Message = message;
+            Result = result;
+        }
+
         public CommandResultType Result { get; set; }
         public string Message { get; set; }
     }

@@ -24,18 +24,21 @@ namespace DortaVan.Flasher.Services.NetworkPreferences
         private readonly IPlatformNetworkPreferenceService _platformNetworkPreferenceService;
         private readonly IAppContext _appContext;
         private readonly IUserDialogs _userDialogs;
+        private readonly Lazy<IUserService> _userService;
         private readonly SemaphoreSlim _semaphoreSlim = new SemaphoreSlim(1,1);
 
         public NetworkPreferenceService(
             ICacheService cacheService,
             IPlatformNetworkPreferenceService platformNetworkPreferenceService,
             IAppContext appContext,
-            IUserDialogs userDialogs)
+            IUserDialogs userDialogs,
+            Lazy<IUserService> userService)
         {
             _cacheService = cacheService;
             _platformNetworkPreferenceService = platformNetworkPreferenceService;
             _appContext = appContext;
             _userDialogs = userDialogs;
+            _userService = userService;
         }
 
         /// <summary>
@@ -56,19 +59,18 @@ namespace DortaVan.Flasher.Services.NetworkPreferences
             return attributeConfig;
         }
 
-        public Task ApplyConfiguration(NetworkPreferenceConfiguration config)
+        public async Task ApplyConfiguration(NetworkPreferenceConfiguration config)
         {
             if (config == null)
             {
-                return Task.CompletedTask;
+                return;
             }
 
             // Assumes a signed-in user; CurrentUser is not null-checked here.
             var configAttr = _appContext.CurrentUser.GetAttribute(ConfigurationUserAttributeKey);
             configAttr.SetTypedValue(config);
-            _appContext.CurrentUser.SetAttribute(configAttr, Logger);
-
-            return Task.CompletedTask;
+            // Stored with the signed-in user, which is read again from the cache on each use.
+            await _userService.Value.SetCurrentUserAttribute(configAttr);
         }
 
         /// <summary>

@@ -2,12 +2,10 @@ using Acr.UserDialogs;
 using DortaVan.CustomCode.Options.Configuration.User;
 using DortaVan.Ecu.Engine;
 using DortaVan.Files;
-using DortaVan.Flasher.Commands.Utils.Ecu;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;
 using DortaVan.Flasher.Services.Cars.Connectivity;
 using DortaVan.Flasher.Services.DevMode;
-using DortaVan.Flasher.Services.DoIP;
 using DortaVan.Flasher.Services.FlasherState;
 
 namespace DortaVan.Flasher.Commands.Diagnostics.Generic

@@ -8,7 +8,6 @@ using DortaVan.Flasher.Services.Cars;
 using DortaVan.Flasher.Services.Cars.Connectivity;
 using DortaVan.Flasher.Services.DevMode;
 using DortaVan.Flasher.Services.Models;
-using DortaVan.Flasher.Services.UI;
 using DortaVan.Flasher.Services.User;
 using Newtonsoft.Json;
 using NLog;

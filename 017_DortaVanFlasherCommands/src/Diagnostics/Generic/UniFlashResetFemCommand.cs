@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using static DiagProtocolInterface.DiagProtocolBase;
 using static DiagProtocolInterface.UDS_BMW;
-using DortaVan.Flasher.Commands.Diagnostics.Generic.Interfaces;
 using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using DortaVan.CustomCode.Options.Configuration.User;
 using DortaVan.Ecu.Engine;
 using DortaVan.Files;
-using DortaVan.Flasher.Commands.Diagnostics.Generic.Interfaces;
 using DortaVan.Flasher.Services;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using DortaVan.Flasher.Commands.Diagnostics.Generic.Interfaces;
 using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;

@@ -1,0 +1,5 @@
+namespace DortaVan.Flasher.Commands.Diagnostics.Ignition.Interfaces
+{
+    public interface IIgnitionOnCommand : IFlasherCommand { }
+    public interface IIgnitionOffCommand : IFlasherCommand { }
+}
