@@ -48,15 +48,16 @@ namespace DortaVan.Flasher.Services.Cars.Files.OnlineStorage
     {
         private readonly IBackendClientFactory _backendClientFactory;
         private readonly IAppContext _appContext;
-        private readonly ICarsService _carsService;
+        // Lazy: the car service reaches this factory through the app files updater.
+        private readonly Lazy<ICarsService> _carsService;
 
-        public FileOnlineStorageFactory(IBackendClientFactory backendClientFactory, IAppContext appContext, ICarsService carsService)
+        public FileOnlineStorageFactory(IBackendClientFactory backendClientFactory, IAppContext appContext, Lazy<ICarsService> carsService)
         {
             _backendClientFactory = backendClientFactory;
             _appContext = appContext;
             _carsService = carsService;
         }
 
-        public IFilesOnlineStorage Create() => new FilesOnlineStorage(_backendClientFactory.Create(_appContext.GetBackendUrl()), _carsService);
+        public IFilesOnlineStorage Create() => new FilesOnlineStorage(_backendClientFactory.Create(_appContext.GetBackendUrl()), _carsService.Value);
     }
 }
