@@ -40,6 +40,17 @@ namespace DortaVan.Flasher.Services
         }
         
         /// <summary>
+        /// Runs the processor for one item after another; the first failure stops the rest.
+        /// </summary>
+        public static async Task ForEachAsync<TIn>(this IEnumerable<TIn> inputEnumerable, Func<TIn, Task> asyncProcessor)
+        {
+            foreach (var input in inputEnumerable)
+            {
+                await asyncProcessor(input).ConfigureAwait(false);
+            }
+        }
+
+        /// <summary>
         /// Starts a task for every item at once but lets at most parallelismCount run the processor
         /// concurrently; parallelismCount must be at least 1. The first failure is rethrown only
         /// after all items finish.

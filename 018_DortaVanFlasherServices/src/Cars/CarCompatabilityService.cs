@@ -1,4 +1,7 @@
+using DortaVan.CustomCode;
+using DortaVan.CustomCode.Services;
 using DortaVan.Flasher.Services.AppContext;
+using DortaVan.Flasher.Services.Cars.Files;
 using DortaVan.Flasher.Services.Cars.FlashHistory;
 using DortaVan.Flasher.Services.Models;
 using DortaVan.Flasher.Services.User;
@@ -16,17 +19,28 @@ public class CarCompatabilityService : ICarCompatabilityService
 {
   private readonly IAppContext _appContext;
   private readonly IFlashHistoryService _flashHistoryService;
+  private readonly IFilesService _filesService;
+  private readonly IFileDecryptor _fileDecryptor;
+  private readonly IReferenceFileVersionExtractor _referenceFileVersionExtractor;
+  private readonly ICustomCodeResolver _customCodeResolver;
   private string customCodeVersion69 = "v6.9";
   private string customCodeVersion60 = "v6.0";
   private string customCodeVersion54 = "v5.4";
   private string customCodeVersion35 = "v3.5";
   private string customCodeVersion02 = "v0.2";
   private string customCodeVersionNotSupported = "Not Supported";
+  private static readonly Version TcuLimiterStaticMinVersion = new Version(0, 2);
+  private static readonly Version TcuLimiterDynamicMinVersion = new Version(0, 5);
 
-  public CarCompatabilityService(IAppContext appContext, IFlashHistoryService flashHistoryService)
+  public CarCompatabilityService(IAppContext appContext, IFlashHistoryService flashHistoryService, IFilesService filesService,
+    IFileDecryptor fileDecryptor, IReferenceFileVersionExtractor referenceFileVersionExtractor, ICustomCodeResolver customCodeResolver)
   {
     _appContext = appContext;
     _flashHistoryService = flashHistoryService;
+    _filesService = filesService;
+    _fileDecryptor = fileDecryptor;
+    _referenceFileVersionExtractor = referenceFileVersionExtractor;
+    _customCodeResolver = customCodeResolver;
   }
 
   /// <summary>
@@ -646,6 +660,99 @@ public class CarCompatabilityService : ICarCompatabilityService
       return true;
     }
     return false;
+  }
+
+  /// <summary>
+  /// Forms taking the target custom code version: the feature needs the car's support and a custom
+  /// code (0.0 stands for none); the switchable map cutoff follows custom code 6+.
+  /// </summary>
+  public double GetSwtichableMapMinSupportedVersion(Car car, Version customCodeVersion) =>
+    GetSwtichableMapMinSupportedVersion(car, customCodeVersion >= new Version(6, 0));
+
+  public bool IsSwitchableMapSupportedCar(Car car, Version customCodeVersion) => HasCustomCode(customCodeVersion) && IsSwitchableMapSupportedCar(car);
+
+  public bool IsBurbleOTFSupportedCar(Car car, Version customCodeVersion) => HasCustomCode(customCodeVersion) && IsBurbleOTFSupportedCar(car);
+
+  public bool IsMaxCoolingSupportedCar(Car car, Version customCodeVersion) => HasCustomCode(customCodeVersion) && IsMaxCoolingSupportedCar(car);
+
+  public bool IsAntilagSupportedCar(Car car, Version customCodeVersion) => HasCustomCode(customCodeVersion) && IsAntilagSupportedCar(car);
+
+  private static bool HasCustomCode(Version customCodeVersion) => customCodeVersion != null && customCodeVersion > new Version(0, 0);
+
+  /// <summary>The cooling code drives the radiator flap, so it goes with max cooling.</summary>
+  public bool IsRadiatorFlapSupportedCar(Car car)
+  {
+    return IsMaxCoolingSupportedCar(car);
+  }
+
+  public bool IsAntilagIgnitionCutSupportedCar(Car car)
+  {
+    if (IsAntilagIgnitionCutSupportedEngine(car) && IsAntilagSupportedSoftware(car.GetPstIdFromStockFile(), car.GetPstMajorFromStockFile(), car.GetPstMinorFromStockFile(), car.GetPstPatchFromStockFile()))
+    {
+      return true;
+    }
+    return false;
+  }
+
+  /// <summary>
+  /// The antilag calibration slot of the engine: 1 for B58, 2 for B58H, 0 for engines without antilag.
+  /// </summary>
+  public int GetAntilagEngineSlot(Car car)
+  {
+    if (car.IsB58H()) return 2;
+    if (car.IsB58()) return 1;
+    return 0;
+  }
+
+  /// <summary>
+  /// The TCU limiter bypass came with custom code v0.2 as a static torque limit; from v0.5 on it is
+  /// patched dynamically.
+  /// </summary>
+  public bool IsTcuLimiterStaticMethodSupportedCustomCodeVersion(Version customCodeVersion)
+  {
+    return customCodeVersion != null && customCodeVersion >= TcuLimiterStaticMinVersion && customCodeVersion < TcuLimiterDynamicMinVersion;
+  }
+
+  /// <summary>
+  /// The custom code releases for the car's downloaded stock map; none while it is not downloaded or
+  /// is no reference file of the car's ECU.
+  /// </summary>
+  public async Task<CustomCodeOverview[]> GetCustomCodeOverviewByStockMap(Car car)
+  {
+    if (car?.StockMap == null || !await _filesService.Exists(car.VIN, car.Fingerprint, car.StockMap))
+    {
+      return Array.Empty<CustomCodeOverview>();
+    }
+    return await GetCustomCodeOverview(car, await _filesService.GetData(car.Fingerprint, car.StockMap));
+  }
+
+  /// <summary>
+  /// The custom code releases for a stored map file (e.g. a custom map); none when it cannot be
+  /// decrypted for this car or is no reference file.
+  /// </summary>
+  public async Task<CustomCodeOverview[]> GetCustomCodeOverviewByMapContent(Car car, FileDescriptor fileDescriptor)
+  {
+    var content = await _fileDecryptor.Decrypt(fileDescriptor);
+    return content == null ? Array.Empty<CustomCodeOverview>() : await GetCustomCodeOverview(car, content);
+  }
+
+  private async Task<CustomCodeOverview[]> GetCustomCodeOverview(Car car, byte[] content)
+  {
+    try
+    {
+      return await _customCodeResolver.ResolveAvailableAsync(_referenceFileVersionExtractor.Extract(content, car.EcuArchitecture));
+    }
+    catch (Exception e)
+    {
+      Logger.Warn(e, "No custom code for the map of {fingerprint}", car.Fingerprint);
+      return Array.Empty<CustomCodeOverview>();
+    }
+  }
+
+  static bool IsAntilagIgnitionCutSupportedEngine(Car car)
+  {
+    // Like the other features, the hybrid (H) variant is left out.
+    return car.IsB58() && !car.IsB58H();
   }
 
   static bool IsHpfpSupportedEngine(Car car)

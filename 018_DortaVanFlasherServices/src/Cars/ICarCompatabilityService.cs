@@ -1,4 +1,7 @@
+using DortaVan.CustomCode;
+using DortaVan.Flasher.Services.Cars.Files;
 using DortaVan.Flasher.Services.Models;
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -54,5 +57,21 @@ namespace DortaVan.Flasher.Services.Cars
         bool IsFlameMapSupportedCar(Car car);
         bool IsStartupRoarSupportedCar(Car car);
         bool IsTcuLimiterBypassSupportedCar(Car car);
+        double GetSwtichableMapMinSupportedVersion(Car car, Version customCodeVersion);
+        bool IsSwitchableMapSupportedCar(Car car, Version customCodeVersion);
+        bool IsBurbleOTFSupportedCar(Car car, Version customCodeVersion);
+        bool IsMaxCoolingSupportedCar(Car car, Version customCodeVersion);
+        bool IsAntilagSupportedCar(Car car, Version customCodeVersion);
+        bool IsRadiatorFlapSupportedCar(Car car);
+        bool IsAntilagIgnitionCutSupportedCar(Car car);
+        int GetAntilagEngineSlot(Car car);
+        /// <summary>
+        /// True for the custom code versions that limit the TCU torque statically; later ones
+        /// patch it dynamically.
+        /// </summary>
+        bool IsTcuLimiterStaticMethodSupportedCustomCodeVersion(Version customCodeVersion);
+        /// <summary>Newest first, as the custom code resolver lists them; empty when none fit.</summary>
+        Task<CustomCodeOverview[]> GetCustomCodeOverviewByStockMap(Car car);
+        Task<CustomCodeOverview[]> GetCustomCodeOverviewByMapContent(Car car, FileDescriptor fileDescriptor);
     }
 }
