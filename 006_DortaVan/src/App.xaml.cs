@@ -47,7 +47,7 @@ namespace DortaVan
         private Xamarin.Forms.Page GetMainPage()
         {
             // Makes the window shrink for the soft keyboard on Android.
-            this.On<Xamarin.Forms.PlatformConfiguration.Android>().SetWindowSoftInputModeAdjust(WindowSoftInputModeAdjust.Resize);
+            this.On<Xamarin.Forms.PlatformConfiguration.Android>().UseWindowSoftInputModeAdjust(WindowSoftInputModeAdjust.Resize);
             // Needs DependencyResolver.Register, which has already run in the synchronous part of
             // InitializeAppServices.
             var bootstrapService = DependencyResolver.Resolve<IApplicationBootstrapService>();

@@ -24,6 +24,17 @@ public class TraceableCommand : ICommand
 		remove { _command.CanExecuteChanged -= value; }
 	}
 
+	/// <summary>
+	/// Traced under the name of the method given.
+	/// </summary>
+	public TraceableCommand(Action<object> execute) : this(execute, execute.Method.Name)
+	{
+	}
+
+	public TraceableCommand(Action execute) : this(execute, execute.Method.Name)
+	{
+	}
+
 	public TraceableCommand( Action<object> execute, string callerName)
 	{
 		_command = new Command(execute);

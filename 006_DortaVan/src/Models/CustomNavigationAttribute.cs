@@ -7,7 +7,7 @@ namespace DortaVan.Models
     /// Only one of the three settings is set per constructor. The properties left unset stay null
     /// or false.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Field)]
     public class CustomNavigationAttribute : Attribute
     {
         public RetailModeEnum? DisabledForMode { get; }

@@ -1,5 +1,4 @@
-using DortaVan.Flasher.Services;
-using DortaVan.Utils.Attributes;
+using AppContext = DortaVan.Flasher.Services.AppContext;
 
 namespace DortaVan.Models
 {
@@ -93,7 +92,7 @@ namespace DortaVan.Models
         /// <summary>
         /// Takes a retail mode from AppContext instead of a page or flag.
         /// </summary>
-        [CustomNavigation(AppContext.RetailModeEnum.BackendApis)]
+        [CustomNavigation(AppContext.RetailModeEnum.China)]
         Feedback,
 
         StageVersions,

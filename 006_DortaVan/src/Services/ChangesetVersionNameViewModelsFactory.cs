@@ -77,10 +77,10 @@ namespace DortaVan.Services
                     versionNameGroup.Key,
                     isNew,
                     releaseDate,
-                    id: lastRelease.Id,
-                    lastVersionNumber: lastRelease.VersionNumber,
-                    versionNumbers: versionNumbers,
-                    checkedChanged: checkedChanged));
+                    changesetId: lastRelease.Id,
+                    newestVersionNumber: lastRelease.VersionNumber,
+                    versionNumberViewModels: versionNumbers,
+                    checkedAction: checkedChanged));
             }
 
             await TryToCheckLastFlashedItem(result, car);

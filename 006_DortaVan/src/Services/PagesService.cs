@@ -104,16 +104,16 @@ namespace DortaVan.Services
                 case PageType.Login:
                     // The retail mode is read from the context on every call, not captured in the
                     // constructor, so a change of mode affects the next Login request.
-                    if (_appContext.RetailMode == RetailModeEnum.Mail)
+                    if (_appContext.RetailMode == RetailModeEnum.DortaVan)
                     {
                         return new LoginPage();
                     }
 
-                    if (_appContext.RetailMode == RetailModeEnum.Sms)
+                    if (_appContext.RetailMode == RetailModeEnum.China)
                     {
                         return new SmsLoginPage();
                     }
-                    // A retail mode other than Mail or Sms leaves the switch here, so a Login
+                    // A retail mode other than DortaVan (e-mail) or China (SMS) leaves the switch here, so a Login
                     // request then fails with the same exception as an unknown identifier.
                     break;
                 case PageType.User:

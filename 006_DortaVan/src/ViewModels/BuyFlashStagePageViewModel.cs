@@ -15,8 +15,6 @@ using DortaVan.Flasher.Services.FlashCarAllowance;
 using DortaVan.Flasher.Services.Models;
 using DortaVan.Flasher.Services.Purchases;
 using DortaVan.Flasher.Services.Purchases.Validator;
-using DortaVan.Flasher.Services.Stock.Downloaders;
-using DortaVan.Flasher.Services.Stock.Writers;
 using DortaVan.Helpers;
 using DortaVan.Localization.Resources;
 using DortaVan.Models;
@@ -55,7 +53,7 @@ namespace DortaVan.ViewModels
 
       public bool CommandVisible { get => _commandVisible; private set => this.SetProperty(ref _commandVisible, value); }
       public bool IsBought => _flashAllowanceItem.IsBought;
-      public bool CanOpenProductPage => !_flashAllowanceItem.IsBought && _appContext.RetailMode != RetailModeEnum.Client;
+      public bool CanOpenProductPage => !_flashAllowanceItem.IsBought && _appContext.RetailMode != RetailModeEnum.China;
       public bool CanDownloadStage => _flashAllowanceItem.Stage == StageType.Stock;
       public ObservableCollection<ProductLinkViewModel> IncludedInProducts { get => _includedInProducts; private set => this.SetProperty(ref _includedInProducts, value); }
 
@@ -264,7 +262,7 @@ namespace DortaVan.ViewModels
                NextPageArguments = _flashAllowanceItem
             });
          }
-         else if (ex.Reason == CannotRedeemItemReason.ProductItemNotPurchased && _appContext.RetailMode == RetailModeEnum.Global)
+         else if (ex.Reason == CannotRedeemItemReason.ProductItemNotPurchased && _appContext.RetailMode == RetailModeEnum.DortaVan)
          {
             var open = await _userDialogs.ConfirmAsync(AppResources.Redemption_OpenShopWebsite, okText: AppResources.Yes, cancelText: AppResources.No);
             if (open)

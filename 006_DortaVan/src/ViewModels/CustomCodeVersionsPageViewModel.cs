@@ -8,9 +8,7 @@ using DortaVan.Flasher.Commands;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;
 using DortaVan.Flasher.Services.Cars.FlashHistory;
-using DortaVan.Flasher.Services.Cars.FlashHistory.Models;
 using DortaVan.Flasher.Services.Cars.Files;
-using DortaVan.Flasher.Services.Extensions;
 using DortaVan.Flasher.Services.Models;
 using DortaVan.Flasher.Services.User;
 using DortaVan.Models;
@@ -19,8 +17,6 @@ using DortaVan.Services;
 using NLog;
 using System;
 using Acr.UserDialogs;
-using BrameVex.Core.Logging;
-using DortaVan.Ecu.Logger.Loggers;
 using Xamarin.Essentials;
 
 namespace DortaVan.ViewModels

@@ -878,7 +878,7 @@ namespace DortaVan.ViewModels
                     await Launcher.OpenAsync(new Uri("https://www.instagram.com/femtoevo"));
                 }
             }
-            else if (_appContext.RetailMode == RetailModeEnum.App)
+            else if (_appContext.RetailMode == RetailModeEnum.China)
             {
                 await _userDialogs.AlertAsync(AppResources.ActivateEcu_Error_NewBtldSecurity);
             }

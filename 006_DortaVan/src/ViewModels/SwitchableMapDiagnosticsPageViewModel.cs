@@ -1,5 +1,3 @@
-using BrameVex.Core.Logging;
-using DortaVan.Ecu.Logger.Loggers;
 using DortaVan.Services;
 using NLog;
 using DortaVan.Flasher.Commands;
@@ -15,16 +13,13 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using DortaVan.CustomCode;
-using DortaVan.Flasher.Commands.Models.DiagnosticCommands;
 using Newtonsoft.Json;
 using System.Linq;
 using DortaVan.Localization.Resources;
 using DortaVan.Files;
 using Xamarin.Essentials;
 using DortaVan.CustomCode.Options.DTC;
-using DortaVan.Flasher.Services.Models.Options.DTC;
 using DortaVan.CustomCode.Options;
-using DortaVan.Flasher.Shop.Services.Flasher;
 
 
 namespace DortaVan.ViewModels

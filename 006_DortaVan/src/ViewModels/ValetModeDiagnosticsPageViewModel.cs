@@ -1,5 +1,3 @@
-using BrameVex.Core.Logging;
-using DortaVan.Ecu.Logger.Loggers;
 using DortaVan.Flasher.Commands;
 using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services.Cars;

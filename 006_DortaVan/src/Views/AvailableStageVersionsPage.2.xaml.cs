@@ -1,4 +1,3 @@
-using DortaVan.Features.Flash;
 using Xamarin.Forms.Xaml;
 
 namespace DortaVan.Views 

@@ -1,12 +1,9 @@
 using DortaVan.Flasher.Services;
 using DortaVan.ViewModels;
-using DortaVan.Ecu.Client.Models.Interfaces;
-using BrameVex.Core.Model;
 using DortaVan.Models;
 using NLog;
 using DortaVan.Ecu.Logger;
 using Rg.Plugins.Popup.Extensions;
-using DortaVan.Popups;
 using DortaVan.CustomCode;
 using FFImageLoading.Forms;
 using Xamarin.Forms;

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 namespace DortaVan.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/BuyFlashStagePage.xaml")]
     public partial class BuyFlashStagePage : BasePage
     {
         /// <summary>

@@ -1,4 +1,3 @@
-using DortaVan.Flasher.Client.Common.ViewModels;
 using DortaVan.Helpers;
 using DortaVan.Models;
 using DortaVan.Services;

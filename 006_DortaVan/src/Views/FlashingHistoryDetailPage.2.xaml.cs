@@ -1,6 +1,3 @@
-using DortaVan.Files;
-using DortaVan.Files.Common;
-using BrameVex.Core;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
@@ -9,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DortaVan.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FlashingHistoryDetailPage : BasePage
     {
     }

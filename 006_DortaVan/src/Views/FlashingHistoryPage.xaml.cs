@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using DortaVan.Models;
 using DortaVan.ViewModels;
 using DortaVan.Helpers;
-using DortaVan.Data;
 using FFImageLoading.Forms;
 using DortaVan.Behaviors;
 using Xamarin.Forms.Xaml;

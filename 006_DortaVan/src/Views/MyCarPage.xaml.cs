@@ -1,4 +1,3 @@
-using DortaVan.Controls;
 using DortaVan.Helpers;
 using DortaVan.Models;
 using DortaVan.ViewModels;

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 using DortaVan.Helpers;
 using DortaVan.Ecu.Common;
 using DortaVan.ViewModels;
-using DortaVan.Views.Template.ListItem;
 using Xamarin.Forms.DataGrid;
 using Xamarin.Forms.DataGrid.Converters;
 using DortaVan.Localization;

@@ -6,7 +6,7 @@ namespace DortaVan.Views
 {
 	public partial class StageVersionsPage : global::DortaVan.Views.BasePage
 	{
-		private ViewCell LoadDataTemplate()
+		private ViewCell LoadVersionTemplate()
 		{
 			var grid = new Grid
 			{

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 namespace DortaVan.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/UserMessagePopup.xaml")]
     public partial class UserMessagePopup : BasePopup
     {
         public UserMessagePopup() : base(DependencyResolver.Resolve<UserMessagePopupViewModel>(), PopupType.UserMessage)

@@ -1,4 +1,3 @@
-using DortaVan.Flasher.Services.CarLogger.AutoLayout.Configuration.Storage.Preferences;
 using DortaVan.Models;
 using System.Threading.Tasks;
 

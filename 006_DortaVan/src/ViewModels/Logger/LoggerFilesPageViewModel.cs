@@ -3,7 +3,6 @@ using DortaVan.Files;
 using DortaVan.Flasher.Services.CarLogger;
 using DortaVan.Flasher.Services.CarLogger.Exporters;
 using DortaVan.Flasher.Services.Models;
-using DortaVan.Flasher.Services.Privacy;
 using DortaVan.Localization;
 using DortaVan.Localization.Resources;
 using DortaVan.Models;

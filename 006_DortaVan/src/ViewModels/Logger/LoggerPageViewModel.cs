@@ -9,7 +9,6 @@ using DortaVan.Localization.Resources;
 using DortaVan.Models;
 using DortaVan.Services;
 using Xamarin.Forms;
-using static DortaVan.Flasher.Services.FlashCarAllowance.EnumExtensions;
 
 namespace DortaVan.ViewModels.Logger
 {

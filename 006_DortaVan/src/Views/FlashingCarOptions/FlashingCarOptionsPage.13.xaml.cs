@@ -1,5 +1,3 @@
-using BrameVex.CustomCode;
-using DortaVan.Analytics;
 using DortaVan.CustomCode.Options;
 using DortaVan.CustomCode.Options.DTC;
 using DortaVan.Ecu.Client;
@@ -12,18 +10,11 @@ using DortaVan.ViewModels.FlashingCarOptions;
 using DortaVan.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Syncfusion.SfTabView.XForms;
 
 namespace DortaVan.Views.FlashingCarOptions
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FlashingCarOptionsPage : BasePage
     {
-        public FlashingCarOptionsPage()
-        {
-            InitializeComponent();
-        }
-
         private View CreateFlexFuelOptionsTemplate()
         {
             var root = new StackLayout { Orientation = StackOrientation.Vertical };
@@ -159,24 +150,6 @@ namespace DortaVan.Views.FlashingCarOptions
             slotLayout.Children.Add(slider);
 
             return slotLayout;
-        }
-
-        /// <summary>
-        /// A key defined on the page wins over the application resource with the same key; a key in
-        /// neither dictionary is left to the application indexer to handle.
-        /// </summary>
-        private object FindResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-            return Application.Current.Resources[key];
-        }
-
-        private static string Translate(string key)
-        {
-            // ProvideValue gets a null service provider here, so the translation must not depend
-            // on XAML context.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
         }
     }
 }

@@ -8,6 +8,8 @@ namespace DortaVan.Views.FlashingCarOptions
     {
         private sealed partial class CustomCodeMenuTemplate
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var root = new StackLayout { Orientation = StackOrientation.Vertical };

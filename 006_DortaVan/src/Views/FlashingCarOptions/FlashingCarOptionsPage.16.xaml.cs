@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace DortaVan.Views.FlashingCarOptions
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FlashingCarOptionsPage : BasePage
     {
-        public FlashingCarOptionsPage()
-        {
-            Xamarin.Forms.Xaml.Extensions.LoadFromXaml((object)this, typeof(FlashingCarOptionsPage));
-        }
-
         private DataTemplate CreateExhaustFlapOnTheFlyMaxLoadTemplate()
         {
             return new DataTemplate(() =>

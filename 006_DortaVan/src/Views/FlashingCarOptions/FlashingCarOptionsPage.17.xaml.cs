@@ -1,8 +1,5 @@
 using Acr.UserDialogs;
 using DortaVan.Ecu.Client;
-using DortaVan.Ecu.Client.Services;
-using DortaVan.Flasher.Client.Common.Services;
-using DortaVan.Flasher.ViewModels.Page.FlashingCarOptions;
 using DortaVan.Helpers;
 using SlideOverKit;
 using Xamarin.Forms;
@@ -10,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DortaVan.Views.FlashingCarOptions
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class FlashingCarOptionsPage : BasePage
 	{
 		private View CreateValetOptionsTemplate()
@@ -56,23 +52,6 @@ namespace DortaVan.Views.FlashingCarOptions
 			slider.SetBinding(Slider.ValueProperty, new Binding(propertyName));
 			option.Children.Add(slider);
 			return option;
-		}
-
-		/// <summary>
-		/// Page resources take precedence over application resources. A key missing from both makes
-		/// the application indexer throw.
-		/// </summary>
-		private object FindResource(string key)
-		{
-			object value;
-			if (Resources != null && Resources.TryGetValue(key, out value))
-				return value;
-			return Application.Current.Resources[key];
-		}
-
-		private static string Translate(string key)
-		{
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
 		}
 	}
 }

@@ -106,16 +106,14 @@ namespace DortaVan.Views.FlashingCarOptions
             antilagVisibility.Bindings.Add(new Binding("IsVisible", BindingMode.OneWay));
             antilagVisibility.Bindings.Add(new Binding("BindingContext.IsChecked", BindingMode.OneWay, source: DcatRow));
             antilagRow.SetBinding(IsVisibleProperty, antilagVisibility);
-            var antilagTemplate = new DataTemplate();
-            ((IDataTemplate)antilagTemplate).LoadTemplate = new bz { root = this, parentValues = TemplateParents(antilagTemplate, antilagRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var antilagTemplate = CreateAntilagTemplate();
             antilagRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, antilagTemplate);
             optionsLayout.Children.Add(antilagRow);
 
             optionsLayout.Children.Add(CreateOptionRow("IntakeInstalled"));
 
             var hpfpRow = CreateOptionRow("HPFPInstalled");
-            var hpfpTemplate = new DataTemplate();
-            ((IDataTemplate)hpfpTemplate).LoadTemplate = new ca { root = this, parentValues = TemplateParents(hpfpTemplate, hpfpRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var hpfpTemplate = CreateInstalledHardwareTemplate();
             hpfpRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, hpfpTemplate);
             optionsLayout.Children.Add(hpfpRow);
 
@@ -123,14 +121,12 @@ namespace DortaVan.Views.FlashingCarOptions
             optionsLayout.Children.Add(CreateOptionRow("TcuLimiterDynamic"));
 
             var tcuLimiterStaticRow = CreateOptionRow("TcuLimiterStatic");
-            var tcuLimiterStaticTemplate = new DataTemplate();
-            ((IDataTemplate)tcuLimiterStaticTemplate).LoadTemplate = new cb { root = this, parentValues = TemplateParents(tcuLimiterStaticTemplate, tcuLimiterStaticRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var tcuLimiterStaticTemplate = CreateTcuLimiterStaticTemplate();
             tcuLimiterStaticRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, tcuLimiterStaticTemplate);
             optionsLayout.Children.Add(tcuLimiterStaticRow);
 
             var coldStartDeleteRow = CreateOptionRow("ColdStartDelete", bindIsVisible: false);
-            var coldStartDeleteTemplate = new DataTemplate();
-            ((IDataTemplate)coldStartDeleteTemplate).LoadTemplate = new cc { root = this, parentValues = TemplateParents(coldStartDeleteTemplate, coldStartDeleteRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var coldStartDeleteTemplate = CreateColdStartDeleteTemplate();
             coldStartDeleteRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, coldStartDeleteTemplate);
             optionsLayout.Children.Add(coldStartDeleteRow);
 
@@ -139,56 +135,47 @@ namespace DortaVan.Views.FlashingCarOptions
             optionsLayout.Children.Add(CreateOptionRow("RadiatorFlap"));
 
             var powerGaugeRow = CreateOptionRow("PowerGauge");
-            var powerGaugeTemplate = new DataTemplate();
-            ((IDataTemplate)powerGaugeTemplate).LoadTemplate = new cd { root = this, parentValues = TemplateParents(powerGaugeTemplate, powerGaugeRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var powerGaugeTemplate = new DataTemplate(CreatePowerGaugeOptionsView);
             powerGaugeRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, powerGaugeTemplate);
             optionsLayout.Children.Add(powerGaugeRow);
 
             var torqueGaugeRow = CreateOptionRow("TorqueGauge");
-            var torqueGaugeTemplate = new DataTemplate();
-            ((IDataTemplate)torqueGaugeTemplate).LoadTemplate = new ce { root = this, parentValues = TemplateParents(torqueGaugeTemplate, torqueGaugeRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var torqueGaugeTemplate = new DataTemplate(LoadTorqueGaugesTemplate);
             torqueGaugeRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, torqueGaugeTemplate);
             optionsLayout.Children.Add(torqueGaugeRow);
 
             var burbleRow = CreateOptionRow("Burble", bindIsVisible: false);
-            var burbleTemplate = new DataTemplate();
-            ((IDataTemplate)burbleTemplate).LoadTemplate = new cf { root = this, parentValues = TemplateParents(burbleTemplate, burbleRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var burbleTemplate = CreateBurbleTemplate();
             burbleRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, burbleTemplate);
             optionsLayout.Children.Add(burbleRow);
 
             var coolingRow = CreateOptionRow("Cooling");
-            var coolingTemplate = new DataTemplate();
-            ((IDataTemplate)coolingTemplate).LoadTemplate = new cg { root = this, parentValues = TemplateParents(coolingTemplate, coolingRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var coolingTemplate = CreateCoolingTemplate();
             coolingRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, coolingTemplate);
             optionsLayout.Children.Add(coolingRow);
 
             var startupRoarRow = CreateOptionRow("StartupRoar");
-            var startupRoarTemplate = new DataTemplate();
-            ((IDataTemplate)startupRoarTemplate).LoadTemplate = new ch { root = this, parentValues = TemplateParents(startupRoarTemplate, startupRoarRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var startupRoarTemplate = CreateStartupRoarTemplate();
             startupRoarRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, startupRoarTemplate);
             optionsLayout.Children.Add(startupRoarRow);
 
             var lsdInstalledRow = CreateOptionRow("LsdInstalled", bindIsVisible: false);
-            var lsdInstalledTemplate = new DataTemplate();
-            ((IDataTemplate)lsdInstalledTemplate).LoadTemplate = new ci { root = this, parentValues = TemplateParents(lsdInstalledTemplate, lsdInstalledRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var lsdInstalledTemplate = CreateLsdInstalledFinalDriveTemplate();
             lsdInstalledRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, lsdInstalledTemplate);
             optionsLayout.Children.Add(lsdInstalledRow);
 
             var torqueByGearRow = CreateOptionRow("TorqueByGear", bindIsVisible: false);
-            var torqueByGearTemplate = new DataTemplate();
-            ((IDataTemplate)torqueByGearTemplate).LoadTemplate = new cj { root = this, parentValues = TemplateParents(torqueByGearTemplate, torqueByGearRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var torqueByGearTemplate = CreateTorqueByGearTemplate();
             torqueByGearRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, torqueByGearTemplate);
             optionsLayout.Children.Add(torqueByGearRow);
 
             var idleRpmRow = CreateOptionRow("IdleRpm", bindIsVisible: false);
-            var idleRpmTemplate = new DataTemplate();
-            ((IDataTemplate)idleRpmTemplate).LoadTemplate = new ck { root = this, parentValues = TemplateParents(idleRpmTemplate, idleRpmRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var idleRpmTemplate = new DataTemplate(new IdleRpmTargetTemplate(this).LoadDataTemplate);
             idleRpmRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, idleRpmTemplate);
             optionsLayout.Children.Add(idleRpmRow);
 
             var ethanolSupportRow = CreateOptionRow("EthanolSupport");
-            var ethanolSupportTemplate = new DataTemplate();
-            ((IDataTemplate)ethanolSupportTemplate).LoadTemplate = new cl { root = this, parentValues = TemplateParents(ethanolSupportTemplate, ethanolSupportRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var ethanolSupportTemplate = new DataTemplate(CreateFlexFuelOptionsTemplate);
             ethanolSupportRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, ethanolSupportTemplate);
             optionsLayout.Children.Add(ethanolSupportRow);
 
@@ -196,24 +183,21 @@ namespace DortaVan.Views.FlashingCarOptions
             nameScope.RegisterName("CustomCodeMenuRow", CustomCodeMenuRow);
             if (CustomCodeMenuRow.StyleId == null)
                 CustomCodeMenuRow.StyleId = "CustomCodeMenuRow";
-            var customCodeMenuTemplate = new DataTemplate();
-            ((IDataTemplate)customCodeMenuTemplate).LoadTemplate = new cm { root = this, parentValues = TemplateParents(customCodeMenuTemplate, CustomCodeMenuRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var customCodeMenuTemplate = new DataTemplate(new CustomCodeMenuTemplate { parentValues = TemplateParents(null, CustomCodeMenuRow, optionsLayout, mainGrid) }.LoadDataTemplate);
             CustomCodeMenuRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, customCodeMenuTemplate);
             optionsLayout.Children.Add(CustomCodeMenuRow);
 
             optionsLayout.Children.Add(CreateCustomCodeHint("FlashingCarOptionsPage_MarkCcmForExhaustFlapOnTheFly", "ExhaustFlapOnTheFly"));
 
             var exhaustFlapOnTheFlyRow = CreateCustomCodeOptionRow("ExhaustFlapOnTheFly");
-            var exhaustFlapOnTheFlyTemplate = new DataTemplate();
-            ((IDataTemplate)exhaustFlapOnTheFlyTemplate).LoadTemplate = new cn { root = this, parentValues = TemplateParents(exhaustFlapOnTheFlyTemplate, exhaustFlapOnTheFlyRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var exhaustFlapOnTheFlyTemplate = CreateExhaustFlapOnTheFlyMaxLoadTemplate();
             exhaustFlapOnTheFlyRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, exhaustFlapOnTheFlyTemplate);
             optionsLayout.Children.Add(exhaustFlapOnTheFlyRow);
 
             optionsLayout.Children.Add(CreateCustomCodeHint("FlashingCarOptionsPage_MarkCcmForValetMode", "ValetMode"));
 
             var valetModeRow = CreateCustomCodeOptionRow("ValetMode");
-            var valetModeTemplate = new DataTemplate();
-            ((IDataTemplate)valetModeTemplate).LoadTemplate = new co { root = this, parentValues = TemplateParents(valetModeTemplate, valetModeRow, optionsLayout, mainGrid) }.LoadDataTemplate;
+            var valetModeTemplate = new DataTemplate(CreateValetOptionsTemplate);
             valetModeRow.SetValue(CustomOptionCheckboxRow.ItemTemplateProperty, valetModeTemplate);
             optionsLayout.Children.Add(valetModeRow);
 

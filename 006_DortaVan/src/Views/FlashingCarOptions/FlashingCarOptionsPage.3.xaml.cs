@@ -1,5 +1,4 @@
 using DortaVan.Helpers;
-using DortaVan.Views.BaseClasses;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -104,12 +103,6 @@ namespace DortaVan.Views.FlashingCarOptions {
             radioButton.SetBinding(ToggleButton.TextProperty, optionPath + ".Option");
             radioButton.SetBinding(ToggleButton.IsCheckedProperty, optionPath + ".IsChecked");
             return radioButton;
-        }
-
-        private static string Translate(string key) {
-            // ProvideValue gets a null service provider, so this only works while
-            // TranslateExtension never reads it; the cast assumes the extension returns a string.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
         }
     }
 }

@@ -27,21 +27,13 @@ namespace DortaVan.Views.FlashingCarOptions
 	using FFImageLoading.Forms;
 	using Microsoft.AppCenter.Analytics;
 	using NLog;
-	using Syncfusion.SfListView.XForms;
 	using Newtonsoft.Json;
 	using Plugin.InputKit.Shared.Controls;
 	using Plugin.Multilingual;
 	using DortaVan.Views;
 	
-	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("Views/FlashingCarOptions/FlashingCarOptionsPage.xaml")]
 	public partial class FlashingCarOptionsPage : BasePage
 	{		
-		public FlashingCarOptionsPage()
-		{
-			InitializeComponent ();
-		}
-
 		private View CreatePowerGaugeOptionsView()
 		{
 			var powerGaugeOptions = new StackLayout

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DortaVan.Views.FlashingCarOptions
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class FlashingCarOptionsPage : BasePage
 	{
 	}

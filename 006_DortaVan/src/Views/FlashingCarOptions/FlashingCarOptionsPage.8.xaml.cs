@@ -5,28 +5,8 @@ namespace DortaVan.Views.FlashingCarOptions
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FlashingCarOptionsPage : BasePage
     {
-        private string StartupRoarDuration, StartupRoarAggression;
-
-        public FlashingCarOptionsPage(FlashingCarOptionsPageModel model)
-        {
-            // These strings are captured once, before the view is built, and do not follow later
-            // changes to the model.
-            StartupRoarDuration = model.StartupRoarDuration.ToString();
-            StartupRoarAggression = model.StartupRoarAggression.ToString();
-
-            this.InitializeComponent();
-
-            // Views created from the template inherit this context, so the bare property paths in
-            // the bindings resolve against the model.
-            this.BindingContext = model;
-
-
-
-        }
-
         // Template with the start-up roar duration and aggression sliders
         private DataTemplate CreateStartupRoarTemplate()
         {
@@ -99,13 +79,6 @@ namespace DortaVan.Views.FlashingCarOptions
                     Children = { durationSection, aggressionSection }
                 };
             });
-        }
-
-        private static string Translate(string key)
-        {
-            // The extension receives no service provider here, so only its Text key drives the
-            // lookup.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
         }
 
         private IValueConverter GetConverter(string key)

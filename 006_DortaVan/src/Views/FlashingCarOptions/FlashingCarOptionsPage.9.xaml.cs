@@ -1,7 +1,4 @@
-using DortaVan.Flasher.Client.Common.Models;
 using DortaVan.Helpers;
-using DortaVan.Views.CarSelection;
-using Syncfusion.XForms.Gauges;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,4 @@
 using System.Linq;
-using BrameVex.Platform.Utils;
 using DortaVan.Flasher.Client.Common;
 using DortaVan.Helpers;
 using DortaVan.Models;

@@ -1,12 +1,9 @@
 using BrameVex.DiagProtocolInterface;
 using DortaVan.Ecu.Client;
 using DortaVan.Flasher.Commands;
-using DortaVan.Flasher.Commands.Logging;
-using DortaVan.Flasher.Services.Models.Logger;
 using DortaVan.Helpers;
 using DortaVan.Logging;
 using DortaVan.Localization;
-using DortaVan.Ecu.ECUResponses;
 using DortaVan.ViewModels.Logger;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
