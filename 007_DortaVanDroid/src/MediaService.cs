@@ -2,6 +2,8 @@ using System.IO;
 using Android.Graphics;
 using DortaVan.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DortaVan.Droid.MediaService))]
+
 namespace DortaVan.Droid
 {
     public class MediaService : IMediaService

@@ -17,7 +17,7 @@ namespace Acr.UserDialogs
 
     public interface IProgressDialog : IDisposable
     {
-        string Title { get; }
+        string Title { get; set; }
         bool IsShowing { get; }
         void Show();
         void Hide();

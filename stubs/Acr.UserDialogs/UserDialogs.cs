@@ -73,9 +73,23 @@ namespace Acr.UserDialogs
 
         private sealed class ProgressDialog : IProgressDialog
         {
-            public ProgressDialog(string title) => Title = title;
+            private string _title;
 
-            public string Title { get; }
+            public ProgressDialog(string title) => _title = title;
+
+            /// <summary>A new title of an open loading state is shown at once.</summary>
+            public string Title
+            {
+                get => _title;
+                set
+                {
+                    _title = value;
+                    if (IsShowing)
+                    {
+                        DialogPage.OnLoadingTitleChanged();
+                    }
+                }
+            }
             public bool IsShowing { get; private set; }
 
             public void Show()

@@ -17,7 +17,7 @@ namespace DortaVan.Converters
 
             switch (commandResult)
             {
-                case CommandResultType.Success:
+                case CommandResultType.Completed:
 
                     return Application.Current.Resources["PrimarySuccessTextColor"];
 

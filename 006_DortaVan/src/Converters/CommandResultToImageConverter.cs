@@ -26,7 +26,7 @@ namespace DortaVan.Converters
         {
             switch (commandResult)
             {
-                case CommandResultType.Success:
+                case CommandResultType.Completed:
 
                     return "communicate60.png";
 

@@ -18,7 +18,7 @@ namespace DortaVan.Converters
 
             switch (commandResult)
             {
-                case CommandResultType.Success:
+                case CommandResultType.Completed:
 
                     return AppResources.Success;
 

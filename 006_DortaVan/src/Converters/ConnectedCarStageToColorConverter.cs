@@ -20,11 +20,11 @@ namespace DortaVan.Converters
             {
                 switch (stage.Value)
                 {
-                    case StageType.CustomMap:
+                    case StageType.Custom:
 
                         return Application.Current.Resources["AccentSuccessTextColor"];
 
-                    case StageType.Super:
+                    case StageType.Stage3:
                     case StageType.Stage1:
                     case StageType.Stage2:
                     case StageType.Stage2_5:
@@ -33,7 +33,7 @@ namespace DortaVan.Converters
                 }
             }
 
-            // Null, Stock, NotSet and any unlisted stage all fall through to the warning colour.
+            // Null, Stock, None and any unlisted stage all fall through to the warning colour.
             return Application.Current.Resources["PrimaryWarningTextColor"];
         }
 

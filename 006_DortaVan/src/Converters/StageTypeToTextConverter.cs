@@ -28,9 +28,9 @@ namespace DortaVan.Converters
             // ToUpper here uses the current culture, so casing follows the device language.
             var stageText = stageType switch
             {
-                StageType.NotSet => "-",
-                StageType.Super => AppResources.Stage_Super.ToUpper(),
-                StageType.CustomMap => AppResources.Stage_CustomMap.ToUpper(),
+                StageType.None => "-",
+                StageType.Stage3 => AppResources.Stage_Super.ToUpper(),
+                StageType.Custom => AppResources.Stage_CustomMap.ToUpper(),
                 StageType.Stage1 => AppResources.Stage_Stage1.ToUpper(),
                 StageType.Stage2 => AppResources.Stage_Stage2.ToUpper(),
                 StageType.Stage2_5 => AppResources.Stage_Stage2_5.ToUpper(),

@@ -11,6 +11,7 @@ using DortaVan.Logging;
 using DortaVan.Logging.Layouts;
 using DortaVan.Services;
 using DortaVan.ViewModels;
+using DortaVan.ViewModels.Logger.Services;
 using Xamarin.Forms;
 
 namespace DortaVan.Helpers
@@ -46,6 +47,7 @@ namespace DortaVan.Helpers
             builder.RegisterType<MessageOfTheDayService>().As<IMessageOfTheDayService>().SingleInstance();
             builder.RegisterType<CarMapPicker>().As<ICarMapPicker>().SingleInstance();
             builder.RegisterType<ShareStockMapCommand>().AsSelf();
+            builder.RegisterType<GaugeItemViewModelsFactory>().As<IGaugeItemViewModelsFactory>();
 
             builder.RegisterType<LoggingInitializer>().As<ILoggingInitializer>().SingleInstance();
             builder.RegisterAssemblyTypes(typeof(AppContextLayoutRenderer).Assembly)
@@ -54,9 +56,11 @@ namespace DortaVan.Helpers
                 .SingleInstance();
 
             // A new view model per page; the status bar (the Android bar buttons resolve it on every
-            // click) and the pending page (a popup over it re-creates the page) keep one each.
+            // click) and the pending page (a popup over it re-creates the page) keep one each. View models
+            // with only private constructors are made by their own factory methods, not by the container.
             builder.RegisterAssemblyTypes(typeof(DependencyResolver).Assembly)
                 .AssignableTo<BaseViewModel>()
+                .Where(t => t.GetConstructors().Length > 0)
                 .AsSelf();
             builder.RegisterType<StatusBarViewModel>().AsSelf().SingleInstance();
             builder.RegisterType<PendingPageViewModel>().AsSelf().SingleInstance();

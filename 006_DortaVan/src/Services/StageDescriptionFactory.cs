@@ -33,7 +33,7 @@ namespace DortaVan.Services
             {
                 case FlashAllowanceProductType.Flasher:
                     return GetFlasherDescription(car);
-                case FlashAllowanceProductType.OtsMapBundle:
+                case FlashAllowanceProductType.OtsBundle:
                     return GetOtsBundlerDescription(car);
                 case FlashAllowanceProductType.Ultimate:
                     return GetUltimateDescription(car);
@@ -41,11 +41,11 @@ namespace DortaVan.Services
                     return GetCustomMapDescription(car);
                 case FlashAllowanceProductType.Stock:
                     return GetStockDescription(car);
-                case FlashAllowanceProductType.StageOne:
+                case FlashAllowanceProductType.OtsStage1:
                     return await GetStage1DescriptionAsync(car, flashAllowanceItem);
-                case FlashAllowanceProductType.StageTwo:
+                case FlashAllowanceProductType.OtsStage2:
                     return await GetStage2DescriptionAsync(car, flashAllowanceItem);
-                case FlashAllowanceProductType.StageTwoPointFive:
+                case FlashAllowanceProductType.OtsStage2_5:
                     return await GetStage25DescriptionAsync(car, flashAllowanceItem);
                 default:
                     return new StageDescription();
@@ -53,13 +53,13 @@ namespace DortaVan.Services
         }
 
         /// <summary>
-        /// Always asks for the non-China slot list. The lines are joined with '\n' here, and the
+        /// Always asks for the requested product's slot list, not the last flashed one. The lines are joined with '\n' here, and the
         /// stage builders split them again, trim each one and drop blank ones.
         /// </summary>
         private async Task<string> GetSwitchableMapsDescriptionAsync(Car car, FlashAllowanceItem flashAllowanceItem)
         {
             var switchableMapsSlotDescriptionList
-                = await _carCompatabilityService.GetSwitchableMapsSlotDescriptionListAsync(car, isChinaRequested: false,
+                = await _carCompatabilityService.GetSwitchableMapsSlotDescriptionListAsync(car, useLastFlashedChangeset: false,
                     flashAllowanceItem.ProductType, null);
             return string.Join('\n', switchableMapsSlotDescriptionList.ToArray());
         }
@@ -341,11 +341,11 @@ namespace DortaVan.Services
             var supportedFuelList = new List<string>();
             
             var stageType =
-                productType == FlashAllowanceProductType.StageOne
+                productType == FlashAllowanceProductType.OtsStage1
                     ? StageType.Stage1
-                    : (productType == FlashAllowanceProductType.StageTwo
+                    : (productType == FlashAllowanceProductType.OtsStage2
                         ? StageType.Stage2
-                        : (productType == FlashAllowanceProductType.StageTwoPointFive
+                        : (productType == FlashAllowanceProductType.OtsStage2_5
                             ? StageType.Stage2_5
                             : StageType.Stock));
 

@@ -7,6 +7,7 @@ using System.Windows.Input;
 using Acr.UserDialogs;
 using DortaVan.CustomCode;
 using DortaVan.CustomCode.Storage.Changesets;
+using DortaVan.Ecu.Common.Extensions;
 using DortaVan.Flasher.Commands;
 using DortaVan.Flasher.Services.AppContext;
 using DortaVan.Flasher.Services.Cars;
@@ -144,7 +145,7 @@ namespace DortaVan.ViewModels
          // Order matters: an unbought item that can be redeemed is redeemed first; one that cannot
          // be redeemed needs a flasher license; a bought, flashable item is flashed only if a
          // flasher license is among the purchases for this car's fingerprint.
-         if (!_flashAllowanceItem.IsBought && _flashAllowanceItem.CanRedeem)
+         if (!_flashAllowanceItem.IsBought && _flashAllowanceItem.Redeemable)
          {
             await RedeemItem();
             return;
@@ -254,7 +255,7 @@ namespace DortaVan.ViewModels
       private async Task HandleCannotRedeemItemException(CannotRedeemItemException ex)
       {
          await _userDialogs.AlertAsync(ex.Message, okText: AppResources.Ok);
-         if (ex.Reason == CannotRedeemItemReason.NotLogged)
+         if (ex.Reason == CannotRedeemItemReason.NotAuthenticated)
          {
             await _navigationService.NavigateAsync(PageType.Login, new LoginPageNavigationArgs
             {
@@ -262,7 +263,7 @@ namespace DortaVan.ViewModels
                NextPageArguments = _flashAllowanceItem
             });
          }
-         else if (ex.Reason == CannotRedeemItemReason.ProductItemNotPurchased && _appContext.RetailMode == RetailModeEnum.DortaVan)
+         else if (ex.Reason == CannotRedeemItemReason.PurchaseToRedeemDoesntExists && _appContext.RetailMode == RetailModeEnum.DortaVan)
          {
             var open = await _userDialogs.ConfirmAsync(AppResources.Redemption_OpenShopWebsite, okText: AppResources.Yes, cancelText: AppResources.No);
             if (open)
@@ -297,7 +298,7 @@ namespace DortaVan.ViewModels
             await _userDialogs.AlertAsync(AppResources.StockFile_DoesntExist, okText: AppResources.Ok);
             return;
          }
-         else if (_flashAllowanceItem.Stage == StageType.Stock || _flashAllowanceItem.Stage == StageType.Activation)
+         else if (_flashAllowanceItem.Stage == StageType.Stock || _flashAllowanceItem.Stage == StageType.Activated)
          {
             // Stock and Activation ask whether to relock the ECU; relocking restores the backup,
             // otherwise the stage command writes the stock map.
@@ -447,10 +448,10 @@ namespace DortaVan.ViewModels
       {
          switch (_flashAllowanceItem.Stage)
          {
-            case StageType.Activation:
+            case StageType.Activated:
                return DependencyResolver.Resolve<IActivateCarFlashCommand>();
 
-            case StageType.CustomMap:
+            case StageType.Custom:
                return DependencyResolver.Resolve<ICustomMapFlashCommand>();
 
             case StageType.Stage1:
@@ -459,7 +460,7 @@ namespace DortaVan.ViewModels
             case StageType.Stage2:
                return DependencyResolver.Resolve<IStageSecondFlashCommand>();
 
-            case StageType.StageSecondPointFive:
+            case StageType.Stage2_5:
                return DependencyResolver.Resolve<IStageSecondPointFiveFlashCommand>();
 
             case StageType.Stock:
@@ -490,21 +491,21 @@ namespace DortaVan.ViewModels
       {
          var availablePurchases = await _purchaseService.GetPurchases(_connectedCar.Fingerprint);
          var list = new List<StageType>();
-         if (_flashAllowanceItem.ProductType.In(FlashAllowanceProductType.Stage1)
+         if (_flashAllowanceItem.ProductType.In(FlashAllowanceProductType.OtsStage1)
              && !_connectedCar.Changesets.HasChangesets(StageType.Stage1)
              && availablePurchases.HasStage1())
          {
             list.Add(StageType.Stage1);
          }
 
-         if (_flashAllowanceItem.ProductType.In(FlashAllowanceProductType.Stage2)
+         if (_flashAllowanceItem.ProductType.In(FlashAllowanceProductType.OtsStage2)
              && !_connectedCar.Changesets.HasChangesets(StageType.Stage2)
              && availablePurchases.HasStage2())
          {
             list.Add(StageType.Stage2);
          }
 
-         if ((_flashAllowanceItem.ProductType.In(FlashAllowanceProductType.StageFlashTool, FlashAllowanceProductType.StageFlashToolYear))
+         if ((_flashAllowanceItem.ProductType.In(FlashAllowanceProductType.OtsBundle, FlashAllowanceProductType.Ultimate))
              && !_connectedCar.Changesets.Any()
              && availablePurchases.HasAnyStage())
          {

@@ -97,11 +97,11 @@ namespace DortaVan.ViewModels
             // shows no popup at all.
             if (e is VehicleNotSupportedException exception)
             {
-                if (exception.Reason == VehicleNotSupportedException.ReasonType.ModelLine)
+                if (exception.Reason == VehicleNotSupportedException.ReasonType.UnsupportedModule)
                 {
                     await ShowErrorUserMessage(AppResources.UnsupportedModule);
                 }
-                else if (exception.Reason == VehicleNotSupportedException.ReasonType.Region)
+                else if (exception.Reason == VehicleNotSupportedException.ReasonType.UnsupportedRegion)
                 {
                     await ShowErrorUserMessage(AppResources.Car_Region_Unsupported_Message);
                 }
@@ -118,7 +118,7 @@ namespace DortaVan.ViewModels
             // actually ran.
             CommandResult fakeResult = new CommandResult
             {
-                Message = message, Result = CommandResultType.Failure
+                Message = message, Result = CommandResultType.Error
             };
             await _navigationService.NavigateToPopupAsync(PopupType.UserMessage,
                 new UserMessageCommandResult("PendingPageBackNavigationMessage", fakeResult)

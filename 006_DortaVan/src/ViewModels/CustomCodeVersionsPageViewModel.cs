@@ -125,7 +125,7 @@ namespace DortaVan.ViewModels
                             if (!c.Version.Version.Equals(_connectedCar.EcuMaster?.CustomCodeVersionInstalled ?? "",
                                     StringComparison.OrdinalIgnoreCase))
                             {
-                                if (_args.StageType != StageType.CustomMap)
+                                if (_args.StageType != StageType.Custom)
                                 {
                                    isAlreadyFlashed = true;
                                 }
@@ -220,7 +220,7 @@ namespace DortaVan.ViewModels
 
             // For custom maps, the chosen version is stored on the flash command and the stage
             // versions page is skipped.
-            if (_args.StageType == StageType.CustomMap && _args.FlasherCommand is ICustomMapFlashCommand cmd)
+            if (_args.StageType == StageType.Custom && _args.FlasherCommand is ICustomMapFlashCommand cmd)
             {
                 cmd.TargetCustomCodeVersion = ccDest;
 

@@ -145,7 +145,7 @@ public class CustomMapFilesPageViewModel : BaseOptionsPageViewModel
         }
         else if (notDeprecatedCCs.Count > 1)
         {
-            var args = new CustomCodeVersionsPageNavigationArgs(notDeprecatedCCs, StageType.Fl, _args.FlasherCommand);
+            var args = new CustomCodeVersionsPageNavigationArgs(notDeprecatedCCs, StageType.Custom, _args.FlasherCommand);
             await navigationService.NavigateAsync(PageType.CustomCodeVersions, args);
         }
         else

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Input;
 
 namespace DortaVan.ViewModels
 {
@@ -10,6 +11,8 @@ namespace DortaVan.ViewModels
 
         public string Option { get; }
         public string Info { get; set; }
+        /// <summary>Opens the option's own settings; its CanExecute is asked again when IsChecked changes.</summary>
+        public ICommand CustomizeCommand { get; set; }
 
         public bool IsChecked
         {
@@ -20,10 +23,11 @@ namespace DortaVan.ViewModels
                 // The callback runs on every assignment, even when the value is unchanged and no
                 // change notification is raised.
                 onChanged?.Invoke(value);
+                (CustomizeCommand as TraceableCommand)?.ChangeCanExecute();
             }   
         }
 
-        public CustomOptionViewModel(string option, string info, Action<bool> onChanged)
+        public CustomOptionViewModel(string option, string info, Action<bool> onChanged = null)
         {
             Option = option;
             Info = info;

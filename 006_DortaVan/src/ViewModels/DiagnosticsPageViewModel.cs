@@ -592,7 +592,7 @@ namespace DortaVan.ViewModels
                 {
                     await _readModuleCommand.ExecuteAsync();
                     var result = _readModuleCommand.GetResult();
-                    if (result.Result == CommandResultType.Success)
+                    if (result.Result == CommandResultType.Completed)
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
@@ -682,7 +682,7 @@ namespace DortaVan.ViewModels
                 {
                     await _readPartialEcuCommand.ExecuteAsync();
                     var result = _readPartialEcuCommand.GetResult();
-                    if (result.Result == CommandResultType.Success)
+                    if (result.Result == CommandResultType.Completed)
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         {
@@ -771,7 +771,7 @@ namespace DortaVan.ViewModels
                 {
                     await _readEcuCalibrationCommand.ExecuteAsync();
                     var result = _readEcuCalibrationCommand.GetResult();
-                    if (result.Result == CommandResultType.Success)
+                    if (result.Result == CommandResultType.Completed)
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         {

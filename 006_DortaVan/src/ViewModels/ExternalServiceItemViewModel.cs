@@ -52,19 +52,19 @@ namespace DortaVan.ViewModels
             get => AuthTypes.FirstOrDefault(vm => vm.Type == _model.AuthenticationType) ?? AuthTypes.FirstOrDefault();
             set
             {
-                // A null selection resets to the first allowed type, or UserApiKey when no allowed
+                // A null selection resets to the first allowed type, or User when no allowed
                 // types exist; the nullable cast lets FirstOrDefault yield null instead of the
                 // enum's default.
                 _model.AuthenticationType = value?.Type ?? _model.AllowedAuthenticationTypes
                     ?.Select(s => (ExporterProviderAuthenticationType?)s)
-                    .FirstOrDefault() ?? ExporterProviderAuthenticationType.UserApiKey;
+                    .FirstOrDefault() ?? ExporterProviderAuthenticationType.User;
 
                 OnPropertyChanged(nameof(AuthenticationType));
                 OnPropertyChanged(nameof(ShouldPresentApiKeyInput));
 
-                // Switching to None clears the stored key, which also sets Modified when a key was
+                // Switching to Anonymous clears the stored key, which also sets Modified when a key was
                 // present.
-                if (_model.AuthenticationType == ExporterProviderAuthenticationType.None)
+                if (_model.AuthenticationType == ExporterProviderAuthenticationType.Anonymous)
                 {
                     ApiKey = null;
                 }
@@ -87,7 +87,7 @@ namespace DortaVan.ViewModels
             }
         }
 
-        public bool ShouldPresentApiKeyInput => _model.AuthenticationType == ExporterProviderAuthenticationType.UserApiKey;
+        public bool ShouldPresentApiKeyInput => _model.AuthenticationType == ExporterProviderAuthenticationType.User;
 
         public bool Modified { get => _modified; set => SetProperty(ref _modified, value); }
 

@@ -62,7 +62,7 @@ namespace DortaVan.ViewModels
             sb.Append(stageTypeToTextConverter.Convert(_model.StageType, null, null, null));
 
             // Version name and number are shown only for these stage types.
-            if (_model.StageType.In(StageType.Marshak, StageType.Marshak2, StageType.Ori, StageType.Custom))
+            if (_model.StageType.In(StageType.Stage1, StageType.Stage2, StageType.Stage2_5, StageType.Stage3, StageType.Custom))
             {
                 if (!string.IsNullOrEmpty(_model.VersionName))
                 {
@@ -82,7 +82,7 @@ namespace DortaVan.ViewModels
 
             // ROM details are appended only for successful flashes, trimmed of surrounding
             // whitespace.
-            if (_model.StageType == StageType.Rom && _model.Success && !string.IsNullOrEmpty(_model.Details))
+            if (_model.StageType == StageType.Custom && _model.Success && !string.IsNullOrEmpty(_model.Details))
             {
                 sb.Append(" " + _model.Details.Trim());
             }

@@ -1215,7 +1215,7 @@ namespace DortaVan.ViewModels
                 var lastFlashMap = await _carCompatabilityService.GetSwitchableMapsSlotDescriptionListAsync(
                     ConnectedCar,
                     true,
-                    FlashAllowanceProductType.Ots);
+                    FlashAllowanceProductType.OtsBundle);
 
                 // A blank line separates each description in the alert text.
                 SwitchableMapsSlotDescriptionList = string.Join("\n\n", lastFlashMap.ToArray());
@@ -1251,7 +1251,7 @@ namespace DortaVan.ViewModels
             // default, so a car with no successful flash throws here.
             switch (_lastFlashed?.StageType)
             {
-                case StageType.Unknown:
+                case StageType.None:
                     stage = "-";
 
                     ShowLastFlashedOtsMap = false;
@@ -1305,7 +1305,7 @@ namespace DortaVan.ViewModels
 
                     break;
 
-                case StageType.Stage25:
+                case StageType.Stage2_5:
 
                     stage = AppResources.Stage_Stage2_5.ToUpper();
 
@@ -1314,7 +1314,7 @@ namespace DortaVan.ViewModels
                     break;
 
                 case StageType.Stock:
-                case StageType.FullRestore:
+                case StageType.CustomStock:
 
                     stage = AppResources.Stage_Stock.ToUpper();
 

@@ -22,11 +22,8 @@ namespace DortaVan.ViewModels
 
         public ICommand BackToMainMenuCommand { get; }
 
-        public CommandResult Result
-        {
-            get => _result;
-            private set => SetProperty(ref _result, value);
-        }
+        /// <summary>The result's kind; no result counts as an error.</summary>
+        public CommandResultType Result => _result?.Result ?? CommandResultType.Error;
 
         public string Message => _result?.Message;
 
@@ -34,7 +31,8 @@ namespace DortaVan.ViewModels
 
         public override Task OnNavigatedToAsync(PageType previousPage, object arg)
         {
-            Result = arg as CommandResult;
+            _result = arg as CommandResult;
+            OnPropertyChanged(nameof(Result));
             OnPropertyChanged(nameof(Message));
             OnPropertyChanged(nameof(Success));
             return base.OnNavigatedToAsync(previousPage, arg);

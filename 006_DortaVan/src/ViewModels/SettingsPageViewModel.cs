@@ -143,14 +143,14 @@ namespace DortaVan.ViewModels
             // casting PreferenceType to the matching enum.
             InternetPreferenceTypes = new ObservableCollection<PreferenceTypeViewModel>
             {
-                new PreferenceTypeViewModel(InternetConnectionPreferenceType.PreferCable),
-                new PreferenceTypeViewModel(InternetConnectionPreferenceType.PreferEnet)
+                new PreferenceTypeViewModel(InternetConnectionPreferenceType.WiFi),
+                new PreferenceTypeViewModel(InternetConnectionPreferenceType.Cellular)
             };
 
             EnetPreferenceTypes = new ObservableCollection<PreferenceTypeViewModel>
             {
-                new PreferenceTypeViewModel(EnetConnectionPreferenceType.TestFirstThenNotTest),
-                new PreferenceTypeViewModel(EnetConnectionPreferenceType.NotTest)
+                new PreferenceTypeViewModel(EnetConnectionPreferenceType.WiFi),
+                new PreferenceTypeViewModel(EnetConnectionPreferenceType.Ethernet)
             };
         }
 
@@ -158,12 +158,12 @@ namespace DortaVan.ViewModels
         {
             _previousPage = previousPage;
 
-            // Localhost providers are filtered out here. They are never shown and never passed to
+            // File providers are filtered out here. They are never shown and never passed to
             // SetProviderSettings.
             var providerApis = await _exporterProviderSettingsService.GetAll();
 
             var externalServicesItems = providerApis
-                .Where(x => x.Type != ExporterProviderType.Localhost)
+                .Where(x => x.Type != ExporterProviderType.File)
                 .Select(s => new ExternalServiceItemViewModel(s))
                 .ToList();
 
@@ -234,10 +234,10 @@ namespace DortaVan.ViewModels
                     // Every shown provider is passed, not only the modified ones.
                     var providers = ExternalServiceItems.Select(si => si.GetModel()).ToList();
 
-                    // A Bearer provider with an empty API key aborts the whole submit before
+                    // A User provider with an empty API key aborts the whole submit before
                     // anything is saved, including network preferences. The finally block still
                     // clears IsBusy.
-                    if (providers.Any(c => c.AuthenticationType == ExporterProviderAuthenticationType.Bearer &&
+                    if (providers.Any(c => c.AuthenticationType == ExporterProviderAuthenticationType.User &&
                                            string.IsNullOrEmpty(c.UserApiKey)))
                     {
                         await _userDialogs.AlertAsync(AppResources.ExternalServices_ApiKeyMustBeFilled, AppResources.Error, AppResources.Ok);

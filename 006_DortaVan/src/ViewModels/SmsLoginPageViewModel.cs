@@ -196,6 +196,43 @@ namespace DortaVan.ViewModels
         }
 
         /// <summary>
+        /// The first step sends the verification code; once the code field is shown, the code signs
+        /// the user in. A rejected code shows its message in place of the in-progress text.
+        /// </summary>
+        private async void Login()
+        {
+            try
+            {
+                SetMessage(AppResources.Login_InProgress);
+                SetIsBusyWithCommandExecutionNotification(true);
+
+                if (!await _connectivityStatusAccessor.IsConnected())
+                {
+                    await _userDialogs.AlertAsync(AppResources.InternetConnectionRequired, null, AppResources.Ok);
+                    SetMessage(null);
+                    return;
+                }
+
+                if (VerificationCodeVisible)
+                    await SignIn();
+                else
+                    await AuthenticateBySms();
+            }
+            catch (UserAuthenticationException e)
+            {
+                SetMessage(e.LoginResult == CustomerLoginResults.WrongPassword ? AppResources.Login_InvalidVerificationCode : e.Message);
+            }
+            catch (Exception)
+            {
+                SetMessage(AppResources.Error_Occured);
+            }
+            finally
+            {
+                SetIsBusyWithCommandExecutionNotification(false);
+            }
+        }
+
+        /// <summary>
         /// The status is turned into a resource key by name, e.g. VerificationSent becomes
         /// "SMS_Login_AuthStatus_VerificationSent". Renaming an enum member needs a matching
         /// resource entry.

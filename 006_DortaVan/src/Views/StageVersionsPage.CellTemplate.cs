@@ -102,7 +102,7 @@ namespace DortaVan.Views
 
 				var versionNameLabel = new Label
 				{
-					FontSize = (double)Resource("SmallFontSize"),
+					FontSize = (OnIdiom<double>)Resource("SmallFontSize"),
 					LineBreakMode = LineBreakMode.TailTruncation
 				};
 				versionNameLabel.SetBinding(Label.TextProperty, new Binding("VersionName", BindingMode.OneWay, (IValueConverter)Resource("VersionNameToTextConverter")));
@@ -138,7 +138,7 @@ namespace DortaVan.Views
 
 				var showMoreLabel = new Label
 				{
-					FontSize = (double)Resource("SmallFontSize"),
+					FontSize = (OnIdiom<double>)Resource("SmallFontSize"),
 					FontAttributes = FontAttributes.Italic,
 					Text = Translate("AvailableStageVersion_ShowMore")
 				};
@@ -148,7 +148,7 @@ namespace DortaVan.Views
 
 				var showLessLabel = new Label
 				{
-					FontSize = (double)Resource("SmallFontSize"),
+					FontSize = (OnIdiom<double>)Resource("SmallFontSize"),
 					FontAttributes = FontAttributes.Italic,
 					Text = Translate("AvailableStageVersion_ShowLess")
 				};

@@ -48,7 +48,7 @@ namespace DortaVan.Views
 			var titleLabel = new Label
 			{
 				Style = (Style)Application.Current.Resources["LabelPageTitleStyle"],
-				FontSize = (double)Application.Current.Resources["PrimaryFontSize"],
+				FontSize = (OnIdiom<double>)Application.Current.Resources["PrimaryFontSize"],
 				HorizontalOptions = LayoutOptions.Center,
 				Text = (string)new TranslateExtension { Text = "AvailableStageVersion_Title" }.ProvideValue(null)
 			};

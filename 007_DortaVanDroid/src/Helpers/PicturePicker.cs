@@ -3,6 +3,8 @@ using System.Threading.Tasks;
 using Android.Content;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DortaVan.Droid.Helpers.PicturePicker))]
+
 namespace DortaVan.Droid.Helpers
 {
     public class PicturePicker : DortaVan.Helpers.IPicturePicker

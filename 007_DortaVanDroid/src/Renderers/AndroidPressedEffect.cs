@@ -17,8 +17,8 @@ using View = Android.Views.View;
 using XamarinTapGestureRecognizer = Xamarin.Forms.TapGestureRecognizer;
 using XamarinView = Xamarin.Forms.View;
 
-[assembly: ResolutionGroupName("MotorGauge")]
-[assembly: ExportEffect(typeof(AndroidPressedEffect), "AndroidPressedEffect")]
+[assembly: ResolutionGroupName("DortaVan.Behaviors")]
+[assembly: ExportEffect(typeof(AndroidPressedEffect), "PressedEffect")]
 
 namespace DortaVan.Droid.Renderers
 {

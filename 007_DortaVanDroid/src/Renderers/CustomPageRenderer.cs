@@ -12,6 +12,8 @@ using DortaVan.Views;
 using Xamarin.Forms;
 using CarConnectivity = DortaVan.Flasher.Services.Models.CarConnectivity;
 
+[assembly: ExportRenderer(typeof(BasePage), typeof(DortaVan.Droid.Renderers.CustomPageRenderer))]
+
 namespace DortaVan.Droid.Renderers
 {
     /// <summary>
@@ -81,10 +83,10 @@ namespace DortaVan.Droid.Renderers
             int connectivityDrawableResource;
             switch (Page.CarConnectivity)
             {
-                case CarConnectivity.JustConnected:
+                case CarConnectivity.CarConnected:
                     tooltipText = AppResources.Car_Connectivity_Connected;
                     break;
-                case CarConnectivity.JustEnetConnected:
+                case CarConnectivity.EnetConnected:
                     tooltipText = AppResources.Car_Connectivity_EnetConnected;
                     break;
                 default:
@@ -95,10 +97,10 @@ namespace DortaVan.Droid.Renderers
             // added to both switches or the two will disagree.
             switch (Page.CarConnectivity)
             {
-                case CarConnectivity.JustConnected:
+                case CarConnectivity.CarConnected:
                     connectivityDrawableResource = 2131165374;
                     break;
-                case CarConnectivity.JustEnetConnected:
+                case CarConnectivity.EnetConnected:
                     connectivityDrawableResource = 2131165375;
                     break;
                 default:

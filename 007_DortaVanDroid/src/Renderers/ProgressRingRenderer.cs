@@ -8,6 +8,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using ProgressRingView = DortaVan.Views.Controls.ProgressRing;
 
+[assembly: ExportRenderer(typeof(ProgressRingView), typeof(DortaVan.Droid.Renderers.ProgressRingRenderer))]
+
 namespace DortaVan.Droid.Renderers
 {
 

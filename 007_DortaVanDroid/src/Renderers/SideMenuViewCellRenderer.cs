@@ -3,6 +3,8 @@ using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportCell(typeof(DortaVan.Views.Controls.SideMenuViewCell), typeof(DortaVan.Droid.Renderers.SideMenuViewCellRenderer))]
+
 namespace DortaVan.Droid.Renderers
 {
     public class SideMenuViewCellRenderer : ViewCellRenderer

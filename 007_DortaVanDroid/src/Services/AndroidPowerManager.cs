@@ -7,6 +7,8 @@ using DortaVan.Flasher.Services.Cars;
 using NLog;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DortaVan.Droid.Services.AndroidPowerManager))]
+
 namespace DortaVan.Droid.Services
 {
     public class AndroidPowerManager : IPowerManager

@@ -4,6 +4,8 @@ using Android.Content.Res;
 using Android.Media;
 using DortaVan.Flasher.Services.CarLogger.Alerts;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DortaVan.Droid.Services.AndroidSoundPlayer))]
+
 namespace DortaVan.Droid.Services
 {
     /// <summary>

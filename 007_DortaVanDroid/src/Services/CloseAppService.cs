@@ -1,5 +1,7 @@
 using DortaVan.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DortaVan.Droid.Services.CloseAppService))]
+
 namespace DortaVan.Droid.Services
 {
     public class CloseAppService : ICloseAppService

@@ -2,6 +2,8 @@ using System.Runtime.InteropServices;
 using DortaVan.Flasher.Commands;
 using DortaVan.Flasher.Services.Cars;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DortaVan.Droid.Services.DME8XYSumService))]
+
 namespace DortaVan.Droid.Services
 {
     public class DME8XYSumService : IDME8XYSumService

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using DortaVan.Files;
 using DortaVan.Flasher.Client.Backend.Client.Contract;
 
@@ -25,6 +26,18 @@ namespace DortaVan.Flasher.Services.Cars
         public SweVersion Swfl { get; set; }
 
         public SweVersion Swfk { get; set; }
+
+        /// <summary>The engine power as the backend names it, e.g. "250KW".</summary>
+        public string PowerLevel { get; set; }
+
+        /// <summary>
+        /// True when the power in kW lies strictly between min and max; false when it is not known.
+        /// </summary>
+        public bool PowerBetween(int min, int max)
+        {
+            var digits = new string((PowerLevel ?? "").TakeWhile(char.IsDigit).ToArray());
+            return int.TryParse(digits, out var kw) && kw > min && kw < max;
+        }
 
         public bool Exists(IDirectoryPathFactory directoryPathFactory)
         {
@@ -54,6 +67,7 @@ namespace DortaVan.Flasher.Services.Cars
                 Md5 = dto.Md5,
                 ReleasedAtUtc = dto.ReleasedAtUtc,
                 Engine = dto.Engine,
+                PowerLevel = dto.PowerLevel,
                 Btld = new SweVersion
                 {
                     Id = dto.Btld.Id,

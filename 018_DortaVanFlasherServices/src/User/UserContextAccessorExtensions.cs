@@ -161,6 +161,11 @@ namespace DortaVan.Flasher.Services.User
             return IsDeveloper(appContext);
         }
 
+        public static bool AllowToUploadCustomLoggerVariablesFile(this IAppContext appContext)
+        {
+            return IsDeveloper(appContext) || IsTuner(appContext) || IsTroubleshooter(appContext) || IsBetaTester(appContext);
+        }
+
         /// <summary>
         /// A custom code released for a user availability level is open to the role of that name.
         /// </summary>

@@ -48,6 +48,8 @@ namespace Acr.UserDialogs.Infrastructure
             LoadingChanged?.Invoke(null, EventArgs.Empty);
         }
 
+        internal static void OnLoadingTitleChanged() => LoadingChanged?.Invoke(null, EventArgs.Empty);
+
         internal static void RemoveLoading(IProgressDialog dialog)
         {
             lock (OpenLoadings)

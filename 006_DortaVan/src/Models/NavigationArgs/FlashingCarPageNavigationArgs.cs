@@ -17,9 +17,9 @@ namespace DortaVan.Models.NavigationArgs
 
         public FlashingCarPageNavigationArgs()
         {
-            // Defaults to the warning texts for StageType.Stage. Callers can replace them after
+            // Defaults to the warning texts for a stage flash (Stage1). Callers can replace them after
             // construction.
-            WarningInfos = FlashingCarWarningInfo.GetWarningInfos(StageType.Stage);
+            WarningInfos = FlashingCarWarningInfo.GetWarningInfos(StageType.Stage1);
         }
     }
 }

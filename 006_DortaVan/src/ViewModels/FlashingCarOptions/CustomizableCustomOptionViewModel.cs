@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using DortaVan.Models;
 using DortaVan.Services;
 using DortaVan.ViewModels.FlashingCarOptions.Models;
@@ -15,7 +14,7 @@ namespace DortaVan.ViewModels.FlashingCarOptions
         private readonly INavigationService _navigationService;
 
         public CustomizableCustomOptionViewModel(string option, string info, INavigationService navigationService)
-            : base(option, info, null)
+            : base(option, info)
         {
             _navigationService = navigationService;
             CustomizeCommand = new TraceableCommand(Customize, nameof(Customize));
@@ -24,8 +23,6 @@ namespace DortaVan.ViewModels.FlashingCarOptions
         public DataTemplate ItemTemplate { get; set; }
 
         public object ItemTemplateViewModel { get; set; }
-
-        public ICommand CustomizeCommand { get; }
 
         private async void Customize()
         {

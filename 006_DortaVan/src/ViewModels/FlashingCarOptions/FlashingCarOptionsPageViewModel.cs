@@ -1410,12 +1410,13 @@ namespace DortaVan.ViewModels.FlashingCarOptions
 
             _removeUserDtcCodes = new CustomOptionViewModel(
                 AppResources.CO_RemoveUserDtcCodes,
-                AppResources.CO_RemoveUserDtcCodes_Info,
-                new TraceableCommand(
+                AppResources.CO_RemoveUserDtcCodes_Info)
+            {
+                CustomizeCommand = new TraceableCommand(
                     CustomizeUserDtcCodes,
                     x => _removeUserDtcCodes?.IsChecked ?? false,
                     nameof(CustomizeUserDtcCodes))
-            );
+            };
 
             DefaultCommand = new TraceableCommand(OnDefault, nameof(OnDefault));
         }

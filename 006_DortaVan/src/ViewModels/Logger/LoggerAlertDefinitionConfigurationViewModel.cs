@@ -59,7 +59,7 @@ namespace DortaVan.ViewModels.Logger
         /// </summary>
         public string Arguments => AlertType?.PreferenceType switch
         {
-            LoggerAlertType.InRange or LoggerAlertType.NotInRange => string.Format("{0:F2} <> {1:F2}", _config.Arguments.ElementAt(0), _config.Arguments.ElementAt(1)),
+            LoggerAlertType.InsideRange or LoggerAlertType.OutsideRange => string.Format("{0:F2} <> {1:F2}", _config.Arguments.ElementAt(0), _config.Arguments.ElementAt(1)),
             _ => _config.Arguments.ElementAt(0).ToString("F2")
         };
         public bool Enabled

@@ -85,7 +85,7 @@ namespace DortaVan.ViewModels.Logger
             PresentationTypes = new ObservableCollection<PreferenceTypeViewModel>
             {
                 new PreferenceTypeViewModel(GaugePresentationType.Circular),
-                new PreferenceTypeViewModel(GaugePresentationType.Linear)
+                new PreferenceTypeViewModel(GaugePresentationType.Rectangle)
             };
 
             DefaultsCommand = new TraceableCommand(Defaults);

@@ -48,7 +48,7 @@ namespace DortaVan.ViewModels.Logger
             // text or the Add calls throw.
             var commands = new Dictionary<string, Action>
             {
-                [AppResources.LoggerDisplayPage_Misc_SetAllToCircularType] = () => { Gauges.SetAllToType(GaugePresentationType.Circle); },
+                [AppResources.LoggerDisplayPage_Misc_SetAllToCircularType] = () => { Gauges.SetAllToType(GaugePresentationType.Circular); },
                 [AppResources.LoggerDisplayPage_Misc_SetAllToRectangleType] = () => { Gauges.SetAllToType(GaugePresentationType.Rectangle); }
             };
 

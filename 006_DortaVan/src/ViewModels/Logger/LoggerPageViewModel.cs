@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using DortaVan.Ecu.Common.Extensions;
 using DortaVan.Flasher.Services.CarLogger;
 using DortaVan.Flasher.Services.CarLogger.LoggerPreferences;
 using DortaVan.Flasher.Services.Cars.Connectivity;
@@ -110,7 +111,7 @@ namespace DortaVan.ViewModels.Logger
                 // on, and the car reported as Connected. If any one fails, the user has to start
                 // it through TryStartLoggerCommand.
                 if (!LoggerStarted && preferences.StartLoggerInstantlyOnPageNavigation &&
-                    _carConnectivityStatusChecker.Status == Flasher.Services.Models.CarConnectivity.Connected)
+                    _carConnectivityStatusChecker.Status == Flasher.Services.Models.CarConnectivity.CarConnected)
                 {
                     await TryStartLoggerServiceFromUserRequest();
                 }

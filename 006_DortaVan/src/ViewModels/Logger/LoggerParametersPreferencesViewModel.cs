@@ -82,10 +82,10 @@ public class LoggerParametersPreferencesViewModel : BaseViewModel
         {
             _devModeService.SetMasterAsSlaveLogging(value);
             // Turning master-as-slave logging on or off resets the module preference to
-            // CommunicationWithFaultTypeEvent; First throws if that entry is ever removed from
+            // MasterOnly; First throws if that entry is ever removed from
             // ModuleLoggingPreferenceTypes.
             SelectedLoggerPreference = ModuleLoggingPreferenceTypes
-                .First(x => (ModuleLoggingPreferenceType)x.PreferenceType == ModuleLoggingPreferenceType.CommunicationWithFaultTypeEvent);
+                .First(x => (ModuleLoggingPreferenceType)x.PreferenceType == ModuleLoggingPreferenceType.MasterOnly);
             // Relies on OnNavigatedToAsync having loaded _loggerPreferences and _connectedCar;
             // toggling before that dereferences a null _loggerPreferences.
             ModuleLoggingPreferenceSelectionVisible = _loggerPreferences.CanSelectModuleLoggingPreferences(_connectedCar, _devModeService);
@@ -196,9 +196,9 @@ public class LoggerParametersPreferencesViewModel : BaseViewModel
         // instances, since selection is found by matching PreferenceType against them.
         ModuleLoggingPreferenceTypes = new ObservableCollection<PreferenceTypeViewModel>
         {
-            new PreferenceTypeViewModel(ModuleLoggingPreferenceType.CommunicationOnly),
-            new PreferenceTypeViewModel(ModuleLoggingPreferenceType.CommunicationWithFaultTypeEvent),
-            new PreferenceTypeViewModel(ModuleLoggingPreferenceType.CommunicationWithAllEventTypes)
+            new PreferenceTypeViewModel(ModuleLoggingPreferenceType.Both),
+            new PreferenceTypeViewModel(ModuleLoggingPreferenceType.MasterOnly),
+            new PreferenceTypeViewModel(ModuleLoggingPreferenceType.SlaveOnly)
         };
         UploadLoggerVariablesCommand = new TraceableCommand(UploadLoggerVariables, "UploadLoggerVariables");
         ShowDualEcuLoggingInfoCommand = new TraceableCommand(ShowDualEcuLoggingInfo, "ShowDualEcuLoggingInfo");
@@ -219,7 +219,7 @@ public class LoggerParametersPreferencesViewModel : BaseViewModel
         }
 
         SelectedLoggerPreference = ModuleLoggingPreferenceTypes.First(x =>
-            (ModuleLoggingPreferenceType)x.PreferenceType == ModuleLoggingPreferenceType.CommunicationWithFaultTypeEvent);
+            (ModuleLoggingPreferenceType)x.PreferenceType == ModuleLoggingPreferenceType.MasterOnly);
         PresentA2lMeasurementName = false;
         StartLoggerInstantlyOnPageNavigation = CarLoggerPreferenceConfiguration.GetDefaultStartLoggerInstantlyOnPageNavigation(_connectedCar);
         // Default buffer size of 10,000; the unit is whatever the dev-mode service interprets it
@@ -242,7 +242,7 @@ public class LoggerParametersPreferencesViewModel : BaseViewModel
 
         CarLoggerPreferenceConfiguration config = _loggerPreferences.Clone();
         config.ModuleLoggingPreference =
-            (ModuleLoggingPreferenceType?)SelectedLoggerPreference?.PreferenceType ?? ModuleLoggingPreferenceType.CommunicationWithFaultTypeEvent;
+            (ModuleLoggingPreferenceType?)SelectedLoggerPreference?.PreferenceType ?? ModuleLoggingPreferenceType.MasterOnly;
         config.PresentA2lMeasurementName = PresentA2lMeasurementName;
         config.StartLoggerInstantlyOnPageNavigation = StartLoggerInstantlyOnPageNavigation;
         return config;
@@ -355,8 +355,8 @@ public class LoggerParametersPreferencesViewModel : BaseViewModel
         _loggerPreferences = await _loggerPreferenceService.GetCarConfiguration();
         LogMasterModuleAsSlaveVisible = _devModeService.IsDevMode();
         FakeValueLoggingVisible = _appContext.IsDeveloper();
-        LogEcuCommunicationVisible = _appContext.CanLogEcuFrames();
-        LoggerFileBufferSizeVisible = _appContext.CanAdjustLoggerFileBufferSize();
+        LogEcuCommunicationVisible = _appContext.HasLoggerDevModeParamsAccess();
+        LoggerFileBufferSizeVisible = _appContext.HasLoggerDevModeParamsAccess();
         PresentA2lMeasurementName = _loggerPreferences.PresentA2lMeasurementName;
         StartLoggerInstantlyOnPageNavigation = _loggerPreferences.StartLoggerInstantlyOnPageNavigation;
         FakeValueLogging = _devModeService.IsFakeLogging();

@@ -1,3 +1,4 @@
+using DortaVan.ViewModels;
 using DortaVan.ViewModels.FlashingCarOptions;
 using Xamarin.Forms;
 
@@ -6,7 +7,8 @@ namespace DortaVan.Views.Controls
     /// <summary>
     /// One option row: check box, name and info of the option it is bound to. An option with
     /// settings (ItemTemplate) gets a button that opens them while it is checked; the template binds
-    /// to the view model of the row's parent (the options page's).
+    /// to the view model of the row's parent (the options page's). An option with a
+    /// CustomizeCommand of its own gets the same button.
     /// </summary>
     public class CustomOptionCheckboxRow : ContentView
     {
@@ -60,6 +62,10 @@ namespace DortaVan.Views.Controls
             {
                 customizable.ItemTemplate = ItemTemplate;
                 customizable.ItemTemplateViewModel = Parent?.BindingContext;
+                _settingsButton.SetBinding(IsVisibleProperty, "IsChecked");
+            }
+            else if (customizable == null && BindingContext is CustomOptionViewModel { CustomizeCommand: not null })
+            {
                 _settingsButton.SetBinding(IsVisibleProperty, "IsChecked");
             }
             else

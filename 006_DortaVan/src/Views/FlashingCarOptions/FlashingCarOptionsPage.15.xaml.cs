@@ -30,7 +30,7 @@ namespace DortaVan.Views.FlashingCarOptions
 
                 root.Children.Add(new Label
                 {
-                    FontSize = (double)FindResource("ExtraSmallFontSize"),
+                    FontSize = (OnIdiom<double>)FindResource("ExtraSmallFontSize"),
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     Text = Translate("CO_CustomCodeMenuDelayToEnter_Info")
                 });
@@ -55,7 +55,7 @@ namespace DortaVan.Views.FlashingCarOptions
 
                 root.Children.Add(new Label
                 {
-                    FontSize = (double)FindResource("ExtraSmallFontSize"),
+                    FontSize = (OnIdiom<double>)FindResource("ExtraSmallFontSize"),
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     Text = Translate("CO_CustomCodeMenuTimeout_Info")
                 });

@@ -40,7 +40,7 @@ namespace DortaVan.Views.FlashingCarOptions
 
                 var info = new Label
                 {
-                    FontSize = (double)FindPageResource("ExtraSmallFontSize"),
+                    FontSize = (OnIdiom<double>)FindPageResource("ExtraSmallFontSize"),
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     Text = TranslateKey("CO_ExhaustFlapOnTheFlyMaxLoad_Info")
                 };

@@ -42,7 +42,7 @@ namespace DortaVan.Views.FlashingCarOptions
 			option.Children.Add(header);
 			option.Children.Add(new Label
 			{
-				FontSize = (double)FindResource("ExtraSmallFontSize"),
+				FontSize = (OnIdiom<double>)FindResource("ExtraSmallFontSize"),
 				HorizontalOptions = LayoutOptions.StartAndExpand,
 				Text = Translate("CO_" + propertyName + "_Info")
 			});

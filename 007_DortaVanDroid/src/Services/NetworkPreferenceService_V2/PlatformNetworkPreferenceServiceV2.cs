@@ -2,6 +2,8 @@ using DortaVan.Flasher.Services.NetworkPreferences;
 using System;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DortaVan.Droid.Services.NetworkPreferenceService_V2.PlatformNetworkPreferenceServiceV2))]
+
 namespace DortaVan.Droid.Services.NetworkPreferenceService_V2
 {
     /// <summary>

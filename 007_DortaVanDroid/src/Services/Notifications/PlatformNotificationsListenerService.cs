@@ -4,8 +4,11 @@ using Android.App;
 using Android.OS;
 using WindowsAzure.Messaging.NotificationHubs;
 using DortaVan.Flasher.Services.Notifications;
+using DortaVan.Localization.Resources;
 using NLog;
 using Application = Android.App.Application;
+
+[assembly: Xamarin.Forms.Dependency(typeof(DortaVan.Droid.Services.Notifications.PlatformNotificationsListenerService))]
 
 namespace DortaVan.Droid.Services.Notifications
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DortaVan.Flasher.Client.Backend.Client.Contract;
 using DortaVan.Flasher.Services.Models;
 
@@ -24,6 +25,11 @@ namespace DortaVan.Flasher.Services.Cars.FlashHistory
 
         public string CustomOptions { get; set; }
 
+        public List<int> ChangesetPatchIds { get; set; }
+
+        /// <summary>Sent to the backend: an item gets its Id when it is synced.</summary>
+        public bool Synced => !string.IsNullOrEmpty(Id);
+
         /// <summary>
         /// Calls ToUniversalTime on both timestamps. A value whose Kind is Unspecified is treated
         /// as local and shifted, so callers should store times with Kind set to Utc.
@@ -45,7 +51,8 @@ namespace DortaVan.Flasher.Services.Cars.FlashHistory
                 MasterEcu = MasterEcu,
                 CustomCodeVersion = CustomCodeVersion,
                 AppInfo = AppInfo,
-                CustomOptions = CustomOptions
+                CustomOptions = CustomOptions,
+                ChangesetPatchIds = ChangesetPatchIds
             };
         }
 
@@ -73,7 +80,8 @@ namespace DortaVan.Flasher.Services.Cars.FlashHistory
                 VersionNumber = dto.VersionNumber,
                 CustomCodeVersion = dto.CustomCodeVersion,
                 AppInfo = dto.AppInfo,
-                CustomOptions = dto.CustomOptions
+                CustomOptions = dto.CustomOptions,
+                ChangesetPatchIds = dto.ChangesetPatchIds
             };
         }
     }

@@ -55,7 +55,7 @@ namespace DortaVan.Views.Logger.Behaviors
                 case GaugePresentationType id:
                     result = id switch
                     {
-                        GaugePresentationType.RollTape => (Color)Application.Current.Resources["PrimarySuccessTextColor"],
+                        GaugePresentationType.Rectangle => (Color)Application.Current.Resources["PrimarySuccessTextColor"],
                         _ => (Color)Application.Current.Resources["AccentSuccessTextColor"],
                     };
                     break;
@@ -69,11 +69,11 @@ namespace DortaVan.Views.Logger.Behaviors
                 case LoggerAlertType id:
                     result = id switch
                     {
-                        LoggerAlertType.Primary => (Color)Application.Current.Resources["PrimarySuccessTextColor"],
-                        LoggerAlertType.Important => (Color)Application.Current.Resources["PrimaryImportantTextColor"],
-                        LoggerAlertType.Success => (Color)Application.Current.Resources["AccentSuccessTextColor"],
-                        LoggerAlertType.SuccessAlt => (Color)Application.Current.Resources["GaugeValueLinePrimaryColor"],
-                        LoggerAlertType.Accent => (Color)Application.Current.Resources["GaugeValuePrimaryColor"],
+                        LoggerAlertType.Above => (Color)Application.Current.Resources["PrimarySuccessTextColor"],
+                        LoggerAlertType.Below => (Color)Application.Current.Resources["PrimaryImportantTextColor"],
+                        LoggerAlertType.Equals => (Color)Application.Current.Resources["AccentSuccessTextColor"],
+                        LoggerAlertType.OutsideRange => (Color)Application.Current.Resources["GaugeValueLinePrimaryColor"],
+                        LoggerAlertType.InsideRange => (Color)Application.Current.Resources["GaugeValuePrimaryColor"],
                         _ => throw new System.NotImplementedException("Not supported logger alert type"),
                     };
                     break;

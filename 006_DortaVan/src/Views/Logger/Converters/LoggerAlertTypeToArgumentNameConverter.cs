@@ -23,11 +23,11 @@ namespace DortaVan.Views.Logger.Converters
             var param = (string)parameter;
             var result = type switch
             {
-                LoggerAlertType.Threshold or LoggerAlertType.Precise or LoggerAlertType.Dtc
+                LoggerAlertType.Above or LoggerAlertType.Below or LoggerAlertType.Equals
                     => AppResources.LoggerAlertType_ArgumentName_Value,
-                LoggerAlertType.RangeExit or LoggerAlertType.RangeEntry
+                LoggerAlertType.OutsideRange or LoggerAlertType.InsideRange
                     when param == "0" => AppResources.LoggerAlertType_ArgumentName_Min,
-                LoggerAlertType.RangeExit or LoggerAlertType.RangeEntry
+                LoggerAlertType.OutsideRange or LoggerAlertType.InsideRange
                     when param == "1" => AppResources.LoggerAlertType_ArgumentName_Max,
                 _ => throw new InvalidOperationException("Not supported alert type")
             };

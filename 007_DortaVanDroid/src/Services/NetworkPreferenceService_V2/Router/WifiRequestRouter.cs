@@ -9,6 +9,8 @@ using Android.OS;
 using NLog;
 using Application = Android.App.Application;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DortaVan.Droid.Services.NetworkPreferenceService_V2.Router.WifiRequestRouter))]
+
 namespace DortaVan.Droid.Services.NetworkPreferenceService_V2.Router
 {
     /// <summary>
