@@ -34,7 +34,7 @@ namespace DortaVan.Converters
                 StageType.Stage1 => AppResources.Stage_Stage1.ToUpper(),
                 StageType.Stage2 => AppResources.Stage_Stage2.ToUpper(),
                 StageType.Stage2_5 => AppResources.Stage_Stage2_5.ToUpper(),
-                StageType.Stock => AppResources.Stage_Stock.ToUpper(),
+                StageType.Stock or StageType.Activated => AppResources.Stage_Stock.ToUpper(),
                 _ => throw new InvalidOperationException($"Cannot convert {stageType} stage to text"),
             };
 

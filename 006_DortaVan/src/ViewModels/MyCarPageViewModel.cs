@@ -1247,9 +1247,8 @@ namespace DortaVan.ViewModels
             CustomBinaryVisible = false;
             CustomBinaryText = string.Empty;
 
-            // A null history item gives a null StageType, which matches no case and falls to
-            // default, so a car with no successful flash throws here.
-            switch (_lastFlashed?.StageType)
+            // A car with no successful flash (no history item) shows the unknown stage "-".
+            switch (_lastFlashed?.StageType ?? StageType.None)
             {
                 case StageType.None:
                     stage = "-";
@@ -1315,6 +1314,8 @@ namespace DortaVan.ViewModels
 
                 case StageType.Stock:
                 case StageType.CustomStock:
+                // The activation flash writes the stock map (017).
+                case StageType.Activated:
 
                     stage = AppResources.Stage_Stock.ToUpper();
 

@@ -182,9 +182,12 @@ namespace DortaVan.Views
 				return cell;
 			}
 
-			private static object Resource(string key)
+			/// <summary>The page's own resources (its converters), searched before the app's.</summary>
+			internal ResourceDictionary PageResources { get; set; }
+
+			private object Resource(string key)
 			{
-				return Application.Current.Resources[key];
+				return PageResources != null && PageResources.TryGetValue(key, out var value) ? value : Application.Current.Resources[key];
 			}
 
 			private static string Translate(string key)

@@ -65,7 +65,7 @@ namespace DortaVan.Views
 			};
 			Grid.SetRow(versionsList, 1);
 			versionsList.SetBinding(ListView.ItemsSourceProperty, "VersionNameViewModels");
-			versionsList.GroupHeaderTemplate = new DataTemplate(new StageVersionCellTemplate().LoadDataTemplate);
+			versionsList.GroupHeaderTemplate = new DataTemplate(new StageVersionCellTemplate { PageResources = resources }.LoadDataTemplate);
 			versionsList.ItemTemplate = new DataTemplate(LoadVersionTemplate);
 			root.Children.Add(versionsList);
 

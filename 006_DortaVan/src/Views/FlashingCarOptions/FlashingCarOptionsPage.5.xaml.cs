@@ -8,7 +8,7 @@ namespace DortaVan.Views.FlashingCarOptions
     {
         /// <summary>
         /// Builds the torque gauge options panel in code so each unit's converter can be taken from
-        /// this page's Resources at build time.
+        /// the resources at build time.
         /// </summary>
         private object LoadTorqueGaugesTemplate()
         {
@@ -16,9 +16,8 @@ namespace DortaVan.Views.FlashingCarOptions
             {
                 HorizontalOptions = LayoutOptions.EndAndExpand
             };
-            // The converter is looked up by key in this page's Resources, so the page must have
-            // loaded that resource before this runs, or the lookup throws.
-            torqueGaugeValue_Nm.SetBinding(Label.TextProperty, new Binding("TorqueGaugeMax_Nm", converter: (IValueConverter) this.Resources["TorqueGauge_Nm_ToTextConverter"]));
+            // The converter is looked up by key in this page's Resources, then the app's (App.xaml).
+            torqueGaugeValue_Nm.SetBinding(Label.TextProperty, new Binding("TorqueGaugeMax_Nm", converter: (IValueConverter) FindResource("TorqueGauge_Nm_ToTextConverter")));
 
             // Maximum is set before Minimum: Xamarin.Forms rejects a Minimum above the current
             // Maximum, and the default Maximum is 1.
@@ -60,7 +59,7 @@ namespace DortaVan.Views.FlashingCarOptions
             {
                 HorizontalOptions = LayoutOptions.EndAndExpand
             };
-            torqueGaugeValue_lbft.SetBinding(Label.TextProperty, new Binding("TorqueGaugeMax_lbft", converter: (IValueConverter) this.Resources["TorqueGauge_lbft_ToTextConverter"]));
+            torqueGaugeValue_lbft.SetBinding(Label.TextProperty, new Binding("TorqueGaugeMax_lbft", converter: (IValueConverter) FindResource("TorqueGauge_lbft_ToTextConverter")));
 
             // The lb-ft range runs from 1 to 10 while Nm runs from 1 to 12; the three ranges are
             // set separately and nothing here ties one unit to another.
@@ -98,7 +97,7 @@ namespace DortaVan.Views.FlashingCarOptions
             {
                 HorizontalOptions = LayoutOptions.EndAndExpand
             };
-            torqueGaugeValue_kgm.SetBinding(Label.TextProperty, new Binding("TorqueGaugeMax_kgm", converter: (IValueConverter) this.Resources["TorqueGauge_kgm_ToTextConverter"]));
+            torqueGaugeValue_kgm.SetBinding(Label.TextProperty, new Binding("TorqueGaugeMax_kgm", converter: (IValueConverter) FindResource("TorqueGauge_kgm_ToTextConverter")));
 
             // Maximum goes first for the same reason as the Nm slider; the kg-m slider covers only
             // 1 to 4.
