@@ -38,14 +38,9 @@ namespace AndroidHost
             Android.App.Application.DataDirectory = data;
             foreach (var (key, value) in preferences)
                 Xamarin.Essentials.Preferences.Set(key, value);
-#if DORTAVAN_DROID
             var screen = AndroidRuntime.Start(data, () => new DortaVan.Droid.DortaVanApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer),
                 () => new DortaVan.Droid.MainActivity());
             return Run(screen);
-#else
-            Console.Error.WriteLine("The app (007) is not in this build yet (B14, issue 15).");
-            return 1;
-#endif
         }
 
         /// <summary>tap N, type N text, back, answer BUTTON [text], show, quit.</summary>
