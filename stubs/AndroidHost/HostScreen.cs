@@ -231,6 +231,9 @@ namespace AndroidHost
             {
                 case Label label:
                     Number(items, text, depth, "label", label.Text ?? label.FormattedText?.ToString());
+                    foreach (var span in label.FormattedText?.Spans ?? Enumerable.Empty<Span>())
+                        if (span.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() is { Count: > 0 } spanTaps)
+                            Number(items, text, depth + 1, "tappable", span.Text, () => spanTaps.ForEach(t => t.SendTapped(label)));
                     return;
                 case Xamarin.Forms.Button button:
                     Number(items, text, depth, "button", button.Text + (button.IsEnabled ? "" : " (disabled)"), () => Click(button));

@@ -219,6 +219,17 @@ namespace BackendServer
         }
 
         /// <summary>
+        /// The shop's admin gives the customer a role.
+        /// </summary>
+        public void AddRole(string email, string role)
+        {
+            lock (_sync)
+            {
+                (FindByEmail(email) ?? throw new InvalidOperationException($"No customer {email}")).Roles.Add(role);
+            }
+        }
+
+        /// <summary>
         /// Redeems one unit of the customer's order item; returns the refusal text, or null when redeemed.
         /// </summary>
         public string RedeemOrderItem(UserCredentials credentials, string orderItemId, string productId, string vin)
