@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
@@ -15,6 +14,7 @@ using DortaVan.Localization;
 using DortaVan.Localization.Resources;
 using DortaVan.Models;
 using DortaVan.Services;
+using UNI_Flash.Utils;
 using Xamarin.Essentials;
 
 namespace DortaVan.ViewModels
@@ -123,13 +123,22 @@ namespace DortaVan.ViewModels
             });
             if (!result.Ok)
                 return;
-            if (!IPAddress.TryParse(result.Text?.Trim(), out var ip))
+            EnetAddress address;
+            try
+            {
+                address = EnetAddress.Parse(result.Text);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+            {
+                address = null;
+            }
+            if (address == null)
             {
                 await _userDialogs.AlertAsync(AppResources.About_OverrideEnetIp_InvalidIp, null, AppResources.Ok);
                 return;
             }
 
-            _devModeService.SetEnetIp(ip.ToString());
+            _devModeService.SetEnetIp(address.ToString());
             await _userDialogs.AlertAsync(AppResources.About_OverrideEnetIp_Ok, null, AppResources.Ok);
         }
 
