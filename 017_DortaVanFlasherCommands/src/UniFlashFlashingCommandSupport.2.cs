@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using DortaVan.CustomCode.Options;
@@ -42,6 +44,10 @@ namespace DortaVan.Flasher.Commands
         public ICustomCodeDevelopmentSwitchesFactory DevelopmentSwitchesFactory { get; set; }
         public IFileModuleInfoFactory FileModuleInfoFactory { get; set; }
         public IFileDecryptor FileDecryptor { get; set; }
+
+        /// <summary>The options the command applies: the switches of the option model it takes.</summary>
+        public override IReadOnlyList<string> GetCustomOptions() =>
+            typeof(CustomOptionsUserConfiguration).GetProperties().Where(p => p.PropertyType == typeof(bool)).Select(p => p.Name).ToList();
 
         public override void Init(CustomOptionsUserConfiguration customOptions)
         {

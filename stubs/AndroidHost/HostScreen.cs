@@ -294,6 +294,11 @@ namespace AndroidHost
             for (var g = 0; g < groups; g++)
             {
                 var cells = list.IsGroupingEnabled ? templated.GetGroup(g) : templated;
+                if (list.IsGroupingEnabled && cells.HeaderContent is ViewCell header && header.View != null)
+                {
+                    Number(items, text, depth, "group", FirstText(header.View));
+                    Walk(header.View, items, text, depth + 1);
+                }
                 for (var i = 0; i < cells.Count; i++)
                 {
                     var (group, index, cell) = (g, i, cells[i]);

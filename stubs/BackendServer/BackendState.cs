@@ -60,7 +60,7 @@ namespace BackendServer
                     CustomMaps = entry?.CustomMaps ?? new(),
                     CustomCodes = entry?.CustomCodes ?? new(),
                     Messages = entry?.Messages ?? new(),
-                    EngineCode = request.EngineCode,
+                    EngineCode = entry?.EngineCode ?? request.EngineCode,
                     CarName = request.CarName,
                     CarPictureMd5 = Md5(car.Picture),
                     EcuInfoMaster = EcuInfo(request.EcuInfoMaster),
@@ -270,7 +270,7 @@ namespace BackendServer
         }
 
         private CatalogueEntry Entry(CarRecord car) =>
-            car?.Info == null ? null : Catalogue.Find(car.Info.EngineCode, car.Info.EcuInfoMaster?.A2Lstring);
+            car?.Info == null ? null : Catalogue.Find(car.Info.EngineCode, car.Info.EcuInfoMaster?.A2Lstring, car.Info.EcuInfoMaster?.SweList);
 
         private static EcuInfoResponse EcuInfo(EcuInfoDto ecu) => ecu == null ? null : new EcuInfoResponse
         {

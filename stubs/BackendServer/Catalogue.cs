@@ -62,11 +62,19 @@ namespace BackendServer
             return catalogue;
         }
 
-        public CatalogueEntry Find(string engineCode, string a2l)
+        /// <summary>
+        /// The car's entry by its engine code or, as a car read first has none, by the SWFL ids of its master
+        /// DME's software list (SWFL-id-version) against the stock map's; an entry with an A2L needs that A2L.
+        /// </summary>
+        public CatalogueEntry Find(string engineCode, string a2l, List<string> sweList = null)
         {
-            return Cars.FirstOrDefault(c => string.Equals(c.EngineCode, engineCode, StringComparison.OrdinalIgnoreCase)
+            var swfl = sweList?.Where(x => x.StartsWith("SWFL-", StringComparison.OrdinalIgnoreCase)).Select(x => HexId(x.Split('-')[1])).ToList();
+            return Cars.FirstOrDefault(c => (string.Equals(c.EngineCode, engineCode, StringComparison.OrdinalIgnoreCase)
+                                             || swfl?.Contains(HexId(c.StockMap?.Swfl?.Id)) == true)
                                             && (c.A2l == null || c.A2l == a2l));
         }
+
+        private static uint? HexId(string id) => uint.TryParse(id, System.Globalization.NumberStyles.HexNumber, null, out var value) ? value : null;
 
         /// <summary>
         /// File name of a download kind's id (the route's segment: maps, custom, changesets, changesetpatches,
@@ -87,7 +95,17 @@ namespace BackendServer
             };
         }
 
-        public byte[] Read(string filename) => File.ReadAllBytes(Path.Combine(_filesFolder, filename));
+        /// <summary>The file's content; a large map may be kept gzipped beside its name (name.gz).</summary>
+        public byte[] Read(string filename)
+        {
+            var path = Path.Combine(_filesFolder, filename);
+            if (File.Exists(path))
+                return File.ReadAllBytes(path);
+            using var gzip = new System.IO.Compression.GZipStream(File.OpenRead(path + ".gz"), System.IO.Compression.CompressionMode.Decompress);
+            using var content = new MemoryStream();
+            gzip.CopyTo(content);
+            return content.ToArray();
+        }
 
         public string Md5(string filename) => Hex(MD5.HashData(Read(filename)));
 

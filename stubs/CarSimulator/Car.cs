@@ -69,7 +69,9 @@ namespace CarSimulator
             dme.Identifiers[0x3000] = new byte[] { 0x01, 0x20, 0x00, 0x00, 0x10, 0x04, 0x00, 0x7F };
             dme.ComputedIdentifiers[0x4807] = () => BigEndian((uint)EngineRpm, 2);
             dme.Memory.Add(new MemoryArea { Name = "RAM", Start = 0x50000000, Data = new byte[0x4000] });
-            dme.Memory.Add(new MemoryArea { Name = "CAL", Start = 0x80000000, Data = Enumerable.Repeat((byte)0xFF, 0x20000).ToArray(), IsFlash = true });
+            dme.DifVariante = "SWFL_MG1_8659731AB";
+            // Program flash: a whole map image (8 MiB, AURIX) is written from its start.
+            dme.Memory.Add(new MemoryArea { Name = "CAL", Start = 0x80000000, Data = Enumerable.Repeat((byte)0xFF, 0x800000).ToArray(), IsFlash = true });
             dme.Dtcs.Add(new Dtc { Code = 0x1F2E01, Status = 0x2F });
             dme.Dtcs.Add(new Dtc { Code = 0x120308, Status = 0x08 });
             dme.ShadowDtcs.Add(new Dtc { Code = 0x480A12, Status = 0x08 });

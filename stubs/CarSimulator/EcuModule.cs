@@ -48,6 +48,9 @@ namespace CarSimulator
         /// <summary>Dynamically defined identifiers: id → sources read in order.</summary>
         public Dictionary<ushort, List<Func<byte[]>>> DynamicIdentifiers { get; } = new Dictionary<ushort, List<Func<byte[]>>>();
 
+        /// <summary>DIF variant text of the module's software (routine 0x0205); null: the routine is refused.</summary>
+        public string DifVariante { get; set; }
+
         public byte Session { get; set; } = 0x01;
         public byte UnlockedLevel { get; set; }
         public byte[] PendingSeed { get; set; }

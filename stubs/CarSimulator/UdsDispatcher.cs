@@ -53,6 +53,7 @@ namespace CarSimulator
             Services[0x3E] = TesterPresent;
 
             Routines[0x0202] = (m, o) => new byte[] { 0x00 };                                   // check memory
+            Routines[0x0205] = (m, o) => m.DifVariante != null ? System.Text.Encoding.ASCII.GetBytes(m.DifVariante) : throw new NegativeResponse(RequestOutOfRange); // DIF variant
             Routines[0xFF00] = EraseMemory;
             Routines[0xFF01] = (m, o) => new byte[] { m.Identifiers[0xF101][1] };             // check programming dependencies
             Routines[0xF030] = (m, o) => Array.Empty<byte>();                                 // reset adaptation values

@@ -56,7 +56,8 @@ namespace DortaVan.Helpers
                 .SingleInstance();
 
             // A new view model per page; the status bar (the Android bar buttons resolve it on every
-            // click) and the pending page (a popup over it re-creates the page) keep one each. View models
+            // click), the pending page (a popup over it re-creates the page) and the flash options page
+            // (its DTC list and option item pages return to it, edits kept) keep one each. View models
             // with only private constructors are made by their own factory methods, not by the container.
             builder.RegisterAssemblyTypes(typeof(DependencyResolver).Assembly)
                 .AssignableTo<BaseViewModel>()
@@ -64,6 +65,7 @@ namespace DortaVan.Helpers
                 .AsSelf();
             builder.RegisterType<StatusBarViewModel>().AsSelf().SingleInstance();
             builder.RegisterType<PendingPageViewModel>().AsSelf().SingleInstance();
+            builder.RegisterType<ViewModels.FlashingCarOptions.FlashingCarOptionsPageViewModel>().AsSelf().SingleInstance();
 
             builder.Register(c => DependencyService.Get<ICloseAppService>()).As<ICloseAppService>();
             builder.Register(c => DependencyService.Get<IMediaService>()).As<IMediaService>();

@@ -6,8 +6,9 @@ namespace DortaVan.ViewModels
     public class CustomOptionViewModel : BaseViewModel
     {
         private bool _isChecked;
+        private bool _isVisible;
         private readonly Action<bool> onChanged;
-        public bool IsVisible { get; set; }
+        public bool IsVisible { get => _isVisible; set => SetProperty(ref _isVisible, value); }
 
         public string Option { get; }
         public string Info { get; set; }

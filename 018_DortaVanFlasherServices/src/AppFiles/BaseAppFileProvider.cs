@@ -35,11 +35,10 @@ namespace DortaVan.Flasher.Services.AppFiles {
         private string _postfix;
 
         /// <summary>
-        /// Blocks on the async lookup with .Result, so a call from a context that the awaited work
-        /// needs to resume on can deadlock.
+        /// Blocks on the async lookup, run off the caller's context (the UI thread's would deadlock).
         /// </summary>
         public bool CanRead() {
-            var descriptor = GetDescriptorAsync().Result;
+            var descriptor = Task.Run(GetDescriptorAsync).Result;
 
             if (descriptor == null)
                 return false;

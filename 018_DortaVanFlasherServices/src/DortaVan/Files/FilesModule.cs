@@ -33,8 +33,10 @@ namespace DortaVan.Files
                 .SingleInstance();
 
             builder.RegisterType<LoggerTemplateAppFileProvider>().As<IAppFileProvider>().AsSelf().SingleInstance();
-            builder.RegisterType<CustomCodeTemplateAppFileProvider>().As<IAppFileProvider>().AsSelf().SingleInstance();
-            builder.RegisterType<CustomCodeDtcTemplateAppFileProvider>().As<IAppFileProvider>().AsSelf().SingleInstance();
+            builder.RegisterType<CustomCodeTemplateAppFileProvider>().As<IAppFileProvider>()
+                .As<DortaVan.CustomCode.Configuration.Templates.Files.ITemplateFileProvider>().AsSelf().SingleInstance();
+            builder.RegisterType<CustomCodeDtcTemplateAppFileProvider>().As<IAppFileProvider>()
+                .As<DortaVan.CustomCode.Options.DTC.Configuration.Templates.Files.ITemplateFileProvider>().AsSelf().SingleInstance();
         }
     }
 }

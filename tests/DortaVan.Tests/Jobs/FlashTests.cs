@@ -1,0 +1,193 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using AndroidHost;
+using CarSimulator;
+using DortaVan.Flasher.Services.Cars;
+using DortaVan.Flasher.Services.Cars.FlashHistory;
+using DortaVan.Flasher.Services.FlashCarAllowance;
+using DortaVan.Flasher.Services.Models;
+using DortaVan.Helpers;
+using Car = CarSimulator.Car;
+using Xamarin.Essentials;
+using Xunit;
+
+namespace DortaVan.Tests.Jobs
+{
+    /// <summary>J12–J14: redeem a bought stage, flash a stage with options, stock / backup / custom map (car stand-in on loopback).</summary>
+    [Collection("App")]
+    public class FlashTests : IDisposable
+    {
+        private readonly AppSession _app = new AppSession();
+        private readonly SimulatorHost _car = new SimulatorHost(Car.Create("single")).Start(0, 0);
+        public void Dispose()
+        {
+            _app.Dispose();
+            _car.Dispose();
+        }
+
+        private HostScreen Screen => _app.Screen;
+
+        private void Tap(string text)
+        {
+            Screen.Render();
+            var n = Screen.Find(text);
+            Assert.True(n > 0, $"'{text}' not on screen:\n{Screen.Render()}");
+            Screen.Tap(n);
+        }
+
+        private void WaitFor(string text, int seconds = 20) =>
+            Assert.True(Screen.WaitFor(s => s.Contains(text), TimeSpan.FromSeconds(seconds)), Screen.Render());
+
+        /// <summary>Waits for the page, answering the given notices with OK on the way.</summary>
+        private void Through(string page, params string[] notices)
+        {
+            Assert.True(Screen.WaitFor(s =>
+            {
+                var notice = Array.Find(notices, n => s.Contains("[dialog]  " + n));
+                if (notice != null)
+                    Screen.Answer("OK");
+                return s.StartsWith("== " + page) && !s.Contains("[dialog]");
+            }, TimeSpan.FromSeconds(30)), Screen.Render());
+        }
+
+        /// <summary>Signs in, connects the simulated car, fetches its info (maps, app files) and opens the flash hub.</summary>
+        private void OpenFlashHub()
+        {
+            _app.Enet = $"127.0.0.1:{_car.TcpPort}:{_car.UdpPort}";
+            Android.App.Application.DataDirectory = _app.Data;
+            Preferences.Set("dev_mode", true);
+            _app.Start();
+            Assert.True(_app.Shows("LoginPage"), Screen.Render());
+            _app.SignIn();
+            Assert.True(_app.Shows("CableNotConnectedPage"), Screen.Render());
+            Tap("button: Connect");
+            WaitFor("[dialog]  Missing engine code", 30);
+            Screen.Answer("OK");
+            Assert.True(_app.Shows("MyCarPage"), Screen.Render());
+            Tap("button: Check support");
+            WaitFor("[dialog] Check support supported");
+            Screen.Answer("OK");
+            Tap("button: Flash");
+            Through("FlashCarStepsManagerPage", "Custom code update available");
+        }
+
+        private void OpenProduct(string name)
+        {
+            Screen.Render();
+            var item = Screen.Find("item: " + name);
+            Screen.Tap(Screen.Elements.Select((text, i) => (text, i)).First(e => e.i >= item && e.text.StartsWith("button:")).i + 1);
+            Through("BuyFlashStagePage");
+        }
+
+        private void Redeem(string name)
+        {
+            OpenProduct(name);
+            Tap("button: Redeem");
+            WaitFor("[dialog]  Confirmation");
+            Screen.Answer("OK");
+            WaitFor("[dialog]  Completed", 30);
+            Screen.Answer("OK");
+            Through("FlashCarStepsManagerPage");
+        }
+
+        /// <summary>Confirms the warnings and waits for the flash's result page; back to the car page, then the hub again.</summary>
+        private void StartFlashing()
+        {
+            Through("FlashingCarWarningInfoPage");
+            Tap("button: Start");
+            Assert.True(Screen.WaitFor(s => s.StartsWith("== ProcessCompletedPage") || s.Contains("[dialog]"), TimeSpan.FromSeconds(60)), Screen.Render());
+            Assert.Contains("label: Success", Screen.Render());
+            Tap("button: Process completed back");
+            Through("MyCarPage", "Custom code update available");
+            Tap("button: Flash");
+            Through("FlashCarStepsManagerPage", "Custom code update available");
+        }
+
+        private byte[] Flash => _car.Car[Car.DmeMaster].Memory.Single(a => a.IsFlash).Data;
+
+        [Fact]
+        public async Task J12_redeem_is_refused_without_a_purchase_and_locks_a_bought_stage_to_the_car()
+        {
+            _app.Register();
+            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.stage1.001", "Stage 1");
+            OpenFlashHub();
+
+            OpenProduct("Stage 2");
+            Tap("button: Redeem");
+            WaitFor("[dialog]  Message buy stage buy flasher license first");
+            Screen.Answer("OK");
+            Tap("bar: ic_back");
+            Through("FlashCarStepsManagerPage");
+            Redeem("Stage 1");
+
+            var car = await DependencyResolver.Resolve<IDCANService>().GetConnectedCar();
+            var items = await DependencyResolver.Resolve<IFlashCarAllowanceService>().GetFlashAllowanceItems(car);
+            Assert.Equal((true, false), (items.Single(i => i.Stage == StageType.Stage1).IsBought, items.Single(i => i.Stage == StageType.Stage2).IsBought));
+            Assert.Equal("license.stage1.001", Assert.Single(_app.Server.State.Locks(car.Fingerprint)).ProductId);
+        }
+
+        [Fact]
+        public async Task J13_stage_1_with_a_user_dtc_removed_is_written_to_the_car_and_kept_in_the_history()
+        {
+            _app.Register();
+            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.stage1.001", "Stage 1");
+            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
+            OpenFlashHub();
+            Redeem("Flasher");
+            Redeem("Stage 1");
+            Tap("button: Install");
+            StartFlashing();
+
+            OpenProduct("Stage 1");
+            Tap("button: Flash");
+            Through("StageVersionsPage", "Custom code update available");
+            Tap("radio: ( )");
+            Tap("button: Available stage version");
+            Through("FlashingCarOptionsPage");
+            Screen.Tap(Screen.Find("label: Remove user DTC codes") - 1);
+            Tap("button: …");
+            Through("UserDtcRemovalListPage");
+            Screen.Tap(Screen.Find("label: 0x00120308 Catalyst efficiency") + 1);
+            Tap("button: Submit");
+            WaitFor("[dialog]  Remove these DTCs: 0x00120308?");
+            Screen.Answer("1");
+            Through("FlashingCarOptionsPage");
+            Tap("button: Custom options flash");
+            StartFlashing();
+
+            // Stage 1's changeset over the stock map, the user's DTC (and the general one) removed, the checksum corrected.
+            var stock = _app.Server.State.Catalogue.Read("S58_stock.bin");
+            Assert.Equal(Enumerable.Range(0xA0, 16).Select(b => (byte)b), Flash.Skip(0x100000).Take(16));
+            Assert.Equal(new byte[] { 0, 0 }, Flash.Skip(0x200000).Take(2));
+            Assert.Equal(stock.Skip(0x100010).Take(0x1000), Flash.Skip(0x100010).Take(0x1000));
+            var car = await DependencyResolver.Resolve<IDCANService>().GetConnectedCar();
+            var item = (await DependencyResolver.Resolve<IFlashHistoryService>().GetFlashHistory(car.Fingerprint)).Single(i => i.StageType == StageType.Stage1);
+            Assert.Equal((true, 31), (item.Success, item.ChangesetId));
+            Assert.Contains("0x00120308", item.CustomOptions);
+        }
+
+        [Fact]
+        public void J14_stock_flash_keeping_the_ecu_unlocked_writes_the_stock_map()
+        {
+            _app.Register();
+            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
+            OpenFlashHub();
+            Redeem("Flasher");
+            Tap("button: Install");
+            StartFlashing();
+            Array.Fill(Flash, (byte)0xFF);
+
+            OpenProduct("Stock");
+            Tap("button: Flash");
+            WaitFor("[dialog] Stock flash select software");
+            Screen.Answer("Stock flash keep unlocked ECU option");
+            WaitFor("[dialog]  SelectedStock flash do not lock ECU");
+            Screen.Answer("OK");
+            StartFlashing();
+
+            var stock = _app.Server.State.Catalogue.Read("S58_stock.bin");
+            Assert.Equal(stock.Take(stock.Length - 4), Flash.Take(stock.Length - 4));
+        }
+    }
+}
