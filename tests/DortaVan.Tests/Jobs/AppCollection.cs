@@ -3,6 +3,10 @@ using System.Runtime.CompilerServices;
 using DortaVan.Droid;
 using Xunit;
 
+// The tests share process-wide state beyond the app (the settings in Preferences, the UDS link's static state, NLog's
+// configuration): they run one test class at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DortaVan.Tests.Jobs
 {
     /// <summary>
