@@ -70,6 +70,7 @@ namespace CarSimulator
             dme.ComputedIdentifiers[0x4807] = () => BigEndian((uint)EngineRpm, 2);
             dme.Memory.Add(new MemoryArea { Name = "RAM", Start = 0x50000000, Data = new byte[0x4000] });
             dme.Memory.Add(new MemoryArea { Name = "CAL", Start = 0x80000000, Data = Enumerable.Repeat((byte)0xFF, 0x20000).ToArray(), IsFlash = true });
+            dme.DifVariants[0x08] = "#8652731AB#";
             dme.Dtcs.Add(new Dtc { Code = 0x1F2E01, Status = 0x2F });
             dme.Dtcs.Add(new Dtc { Code = 0x120308, Status = 0x08 });
             dme.ShadowDtcs.Add(new Dtc { Code = 0x480A12, Status = 0x08 });

@@ -45,6 +45,8 @@ namespace CarSimulator
         public List<(ushort Routine, byte[] Options)> RoutineLog { get; } = new List<(ushort, byte[])>();
         /// <summary>Input/output controls that have been taken over: id → control state.</summary>
         public Dictionary<ushort, byte[]> IoControls { get; } = new Dictionary<ushort, byte[]>();
+        /// <summary>DIF variant text of a software unit by its process class (08 SWFL, 0D SWFK): A2L name, custom code "CCvX.Y_".</summary>
+        public Dictionary<byte, string> DifVariants { get; } = new Dictionary<byte, string>();
         /// <summary>Dynamically defined identifiers: id → sources read in order.</summary>
         public Dictionary<ushort, List<Func<byte[]>>> DynamicIdentifiers { get; } = new Dictionary<ushort, List<Func<byte[]>>>();
 

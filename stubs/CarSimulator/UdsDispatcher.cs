@@ -57,6 +57,8 @@ namespace CarSimulator
             Routines[0xFF01] = (m, o) => new byte[] { m.Identifiers[0xF101][1] };             // check programming dependencies
             Routines[0xF030] = (m, o) => Array.Empty<byte>();                                 // reset adaptation values
             Routines[0xF031] = (m, o) => Array.Empty<byte>();                                 // adaptation readiness
+            Routines[0x0205] = (m, o) => o.Length > 0 && m.DifVariants.TryGetValue(o[0], out var text)   // DIF variant of a SWE
+                ? System.Text.Encoding.ASCII.GetBytes(text) : throw new NegativeResponse(RequestOutOfRange);
             Routines[0x1001] = IgnitionPower;
             Routines[0x0F0B] = (m, o) => Actuator(m, 0x0F0B, o);                               // wastegate
             Routines[0x0F0C] = (m, o) => Actuator(m, 0x0F0C, o);                               // exhaust flap

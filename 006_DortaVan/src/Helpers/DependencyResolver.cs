@@ -64,6 +64,11 @@ namespace DortaVan.Helpers
                 .AsSelf();
             builder.RegisterType<StatusBarViewModel>().AsSelf().SingleInstance();
             builder.RegisterType<PendingPageViewModel>().AsSelf().SingleInstance();
+            // Closing a result popup re-creates the page beneath it (NavigationService.ClosePopupAsync): these keep their state.
+            builder.RegisterTypes(typeof(DiagnosticsPageViewModel), typeof(ReadDtcPageViewModel), typeof(ResetAdaptationPageViewModel),
+                typeof(CustomCodeFeatureDiagnosticsPageViewModel), typeof(AntilagDiagnosticsPageViewModel), typeof(BurbleDiagnosticsPageViewModel),
+                typeof(EthanolOverrideDiagnosticsPageViewModel), typeof(ExhaustFlapDiagnosticsPageViewModel), typeof(MaxCoolinDiagnosticsPageViewModel),
+                typeof(SwitchableMapDiagnosticsPageViewModel), typeof(ValetModeDiagnosticsPageViewModel)).AsSelf().SingleInstance();
 
             builder.Register(c => DependencyService.Get<ICloseAppService>()).As<ICloseAppService>();
             builder.Register(c => DependencyService.Get<IMediaService>()).As<IMediaService>();

@@ -32,7 +32,8 @@ namespace DortaVan.Flasher.Services.AppFiles {
                     continue;
                 }
                 var provider = _providers.FirstOrDefault(p => p.AppFileType == type);
-                if (provider == null || provider.CanRead() && stored.Any(d => d.Type == FileType.APP_FILE && d.Id == appFile.Id && d.Md5 == appFile.Md5))
+                // CanRead blocks on the cache; off the calling (main) thread, whose context the cache resumes on.
+                if (provider == null || await Task.Run(provider.CanRead) && stored.Any(d => d.Type == FileType.APP_FILE && d.Id == appFile.Id && d.Md5 == appFile.Md5))
                     continue;
                 var (descriptor, data) = await _fileDownloader.Download(BaseAppFileProvider.FakeFingeprint, appFile.Id, FileType.APP_FILE);
                 if (descriptor == null) {
