@@ -45,11 +45,11 @@ namespace CarSimulator
         public List<(ushort Routine, byte[] Options)> RoutineLog { get; } = new List<(ushort, byte[])>();
         /// <summary>Input/output controls that have been taken over: id → control state.</summary>
         public Dictionary<ushort, byte[]> IoControls { get; } = new Dictionary<ushort, byte[]>();
+        /// <summary>DIF variant text of a software unit by its process class (08 SWFL, 0D SWFK): A2L name, custom code "CCvX.Y_".</summary>
+        public Dictionary<byte, string> DifVariants { get; } = new Dictionary<byte, string>();
         /// <summary>Dynamically defined identifiers: id → sources read in order.</summary>
         public Dictionary<ushort, List<Func<byte[]>>> DynamicIdentifiers { get; } = new Dictionary<ushort, List<Func<byte[]>>>();
 
-        /// <summary>DIF variant text of the module's software (routine 0x0205); null: the routine is refused.</summary>
-        public string DifVariante { get; set; }
 
         public byte Session { get; set; } = 0x01;
         public byte UnlockedLevel { get; set; }

@@ -53,11 +53,12 @@ namespace CarSimulator
             Services[0x3E] = TesterPresent;
 
             Routines[0x0202] = (m, o) => new byte[] { 0x00 };                                   // check memory
-            Routines[0x0205] = (m, o) => m.DifVariante != null ? System.Text.Encoding.ASCII.GetBytes(m.DifVariante) : throw new NegativeResponse(RequestOutOfRange); // DIF variant
             Routines[0xFF00] = EraseMemory;
             Routines[0xFF01] = (m, o) => new byte[] { m.Identifiers[0xF101][1] };             // check programming dependencies
             Routines[0xF030] = (m, o) => Array.Empty<byte>();                                 // reset adaptation values
             Routines[0xF031] = (m, o) => Array.Empty<byte>();                                 // adaptation readiness
+            Routines[0x0205] = (m, o) => o.Length > 0 && m.DifVariants.TryGetValue(o[0], out var text)   // DIF variant of a SWE
+                ? System.Text.Encoding.ASCII.GetBytes(text) : throw new NegativeResponse(RequestOutOfRange);
             Routines[0x1001] = IgnitionPower;
             Routines[0x0F0B] = (m, o) => Actuator(m, 0x0F0B, o);                               // wastegate
             Routines[0x0F0C] = (m, o) => Actuator(m, 0x0F0C, o);                               // exhaust flap
