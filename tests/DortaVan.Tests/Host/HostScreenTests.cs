@@ -15,6 +15,7 @@ namespace DortaVan.Tests.Host
             protected override void OnCreate(Bundle savedInstanceState)
             {
                 base.OnCreate(savedInstanceState);
+                ToolbarResource = 0; // this page has no Android bar (an app sets its own)
                 Forms.Init(this, savedInstanceState);
                 var result = new Label { Text = "Who are you?" };
                 var name = new Entry { Placeholder = "Name" };

@@ -57,7 +57,8 @@ namespace DortaVan.Tests.Services.Logger
                 Layout = "${message}",
                 LineEnding = LineEndingMode.LF,
             };
-            config.AddRule(NLog.LogLevel.Info, NLog.LogLevel.Fatal, target, "Logger", true);
+            // First, so it wins over an app's own "Logger" rule left by a test that started the app.
+            config.LoggingRules.Insert(0, new LoggingRule("Logger", NLog.LogLevel.Info, NLog.LogLevel.Fatal, target) { Final = true });
             LogManager.Configuration = config;
         }
 
