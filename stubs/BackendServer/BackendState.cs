@@ -60,7 +60,7 @@ namespace BackendServer
                     CustomMaps = entry?.CustomMaps ?? new(),
                     CustomCodes = entry?.CustomCodes ?? new(),
                     Messages = entry?.Messages ?? new(),
-                    EngineCode = request.EngineCode,
+                    EngineCode = entry?.EngineCode ?? request.EngineCode,
                     CarName = request.CarName,
                     CarPictureMd5 = Md5(car.Picture),
                     EcuInfoMaster = EcuInfo(request.EcuInfoMaster),
@@ -80,7 +80,8 @@ namespace BackendServer
         }
 
         /// <summary>
-        /// Car files come encrypted with the car's VIN, app files plain; md5 is that of the plain file.
+        /// Car files come encrypted with the car's VIN, app files with the key the app reads them with; md5 is
+        /// that of the plain file.
         /// </summary>
         public MapDownloadResponse Download(string kind, string fingerprint, int id)
         {
@@ -93,12 +94,11 @@ namespace BackendServer
             var filename = (car != null || kind == "appfiles" ? Catalogue.FindFile(Entry(car), kind, id) : null)
                            ?? throw new ReplyException(404, "NotFound", $"No {kind} file {id} for this car");
             var data = Catalogue.Read(filename);
-            var encrypted = kind != "appfiles";
             return new MapDownloadResponse
             {
                 MapId = id,
-                Data = encrypted ? Catalogue.Encrypt(data, car.Info.Vin) : data,
-                IsEncrypted = encrypted,
+                Data = Catalogue.Encrypt(data, kind == "appfiles" ? Catalogue.AppFilesKey : car.Info.Vin),
+                IsEncrypted = true,
                 Md5 = Md5(data),
                 Filename = filename,
                 ResponseCreatedAtUtc = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
@@ -270,7 +270,7 @@ namespace BackendServer
         }
 
         private CatalogueEntry Entry(CarRecord car) =>
-            car?.Info == null ? null : Catalogue.Find(car.Info.EngineCode, car.Info.EcuInfoMaster?.A2Lstring);
+            car?.Info == null ? null : Catalogue.Find(car.Info.EngineCode, car.Info.EcuInfoMaster?.A2Lstring, car.Info.EcuInfoMaster?.SweList);
 
         private static EcuInfoResponse EcuInfo(EcuInfoDto ecu) => ecu == null ? null : new EcuInfoResponse
         {

@@ -31,6 +31,8 @@ namespace BackendServer
         // (SHA-1, this salt, 10000 iterations): the form 018's AesEncryptor(256, 10000, salt) reads.
         public static readonly byte[] Salt = new byte[10];
         public const int Iterations = 10000;
+        /// <summary>App files are encrypted with this fixed key (018 BaseAppFileProvider.FakeFingeprint).</summary>
+        public const string AppFilesKey = "34592895145DIOP3AD69A830TYHJUWEQ";
 
         private readonly string _filesFolder;
 
@@ -62,11 +64,19 @@ namespace BackendServer
             return catalogue;
         }
 
-        public CatalogueEntry Find(string engineCode, string a2l)
+        /// <summary>
+        /// The car's entry by its engine code or, as a car read first has none, by the SWFL ids of its master
+        /// DME's software list (SWFL-id-version) against the stock map's; an entry with an A2L needs that A2L.
+        /// </summary>
+        public CatalogueEntry Find(string engineCode, string a2l, List<string> sweList = null)
         {
-            return Cars.FirstOrDefault(c => string.Equals(c.EngineCode, engineCode, StringComparison.OrdinalIgnoreCase)
+            var swfl = sweList?.Where(x => x.StartsWith("SWFL-", StringComparison.OrdinalIgnoreCase)).Select(x => HexId(x.Split('-')[1])).ToList();
+            return Cars.FirstOrDefault(c => (string.Equals(c.EngineCode, engineCode, StringComparison.OrdinalIgnoreCase)
+                                             || swfl?.Contains(HexId(c.StockMap?.Swfl?.Id)) == true)
                                             && (c.A2l == null || c.A2l == a2l));
         }
+
+        private static uint? HexId(string id) => uint.TryParse(id, System.Globalization.NumberStyles.HexNumber, null, out var value) ? value : null;
 
         /// <summary>
         /// File name of a download kind's id (the route's segment: maps, custom, changesets, changesetpatches,

@@ -11,7 +11,8 @@ namespace Syncfusion.ListView.XForms
     {
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(object), typeof(SfListView),
             propertyChanged: (b, o, n) => ((SfListView)b).OnItemsSourceChanged(o as IEnumerable, n as IEnumerable));
-        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(SfListView));
+        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(SfListView),
+            propertyChanged: (b, o, n) => ((SfListView)b)._list.ItemTemplate = AsCells(n as DataTemplate));
         public static readonly BindableProperty ItemSizeProperty = BindableProperty.Create(nameof(ItemSize), typeof(double), typeof(SfListView), 40d,
             propertyChanged: (b, o, n) => ((SfListView)b)._list.RowHeight = (int)System.Math.Round((double)n));
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(SfListView), defaultBindingMode: BindingMode.TwoWay);
@@ -21,7 +22,6 @@ namespace Syncfusion.ListView.XForms
 
         public SfListView()
         {
-            _list.SetBinding(Xamarin.Forms.ListView.ItemTemplateProperty, new Binding(nameof(ItemTemplate), source: this));
             _list.SetBinding(Xamarin.Forms.ListView.SelectedItemProperty, new Binding(nameof(SelectedItem), BindingMode.TwoWay, source: this));
             Content = _list;
         }
@@ -67,6 +67,10 @@ namespace Syncfusion.ListView.XForms
 
         /// <summary>Null until items are bound.</summary>
         public SfDataSource DataSource { get; private set; }
+
+        /// <summary>An item template may give a view (a cell of its own here): the Xamarin.Forms list takes cells.</summary>
+        private static DataTemplate AsCells(DataTemplate template) => template == null || template is DataTemplateSelector ? template
+            : new DataTemplate(() => template.CreateContent() is var content && content is View view ? new ViewCell { View = view } : content);
 
         /// <summary>Shows the items again, through the current filter.</summary>
         public void RefreshView() => _list.ItemsSource = DataSource?.DisplayItems;

@@ -35,11 +35,11 @@ namespace DortaVan.Flasher.Services.AppFiles {
         private string _postfix;
 
         /// <summary>
-        /// Blocks on the async lookup with .Result, so a call from a context that the awaited work
-        /// needs to resume on can deadlock.
+        /// Blocks on the async lookup, run off the caller's context (the UI thread calls this and
+        /// the lookup resumes on the context it starts on).
         /// </summary>
         public bool CanRead() {
-            var descriptor = GetDescriptorAsync().Result;
+            var descriptor = Task.Run(GetDescriptorAsync).Result;
 
             if (descriptor == null)
                 return false;

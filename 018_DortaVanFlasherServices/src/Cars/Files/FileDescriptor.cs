@@ -57,7 +57,8 @@ namespace DortaVan.Flasher.Services.Cars.Files
                 Md5 = map.Md5,
                 EncryptedFileMd5 = map.Data?.ComputeMd5Hex(),
                 IsChangeset = map.IsChangeset,
-                DecryptionKey = map.IsEncrypted ? storage.GetCarDecryptionKey(fingerprint, map.MapId) : null,
+                // App files are decrypted with their providers' fixed key, car files with the car's.
+                DecryptionKey = map.IsEncrypted && fileType != FileType.APP_FILE ? storage.GetCarDecryptionKey(fingerprint, map.MapId) : null,
             };
         }
     }
