@@ -31,6 +31,8 @@ namespace BackendServer
         // (SHA-1, this salt, 10000 iterations): the form 018's AesEncryptor(256, 10000, salt) reads.
         public static readonly byte[] Salt = new byte[10];
         public const int Iterations = 10000;
+        /// <summary>App files are encrypted with this fixed key (018 BaseAppFileProvider.FakeFingeprint).</summary>
+        public const string AppFilesKey = "34592895145DIOP3AD69A830TYHJUWEQ";
 
         private readonly string _filesFolder;
 
