@@ -1,11 +1,18 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Text;
 using AndroidHost;
 using BackendServer;
+using SimulatorHost = CarSimulator.SimulatorHost;
+using DortaVan.Bootstrap;
 using DortaVan.Droid;
 using DortaVan.Flasher.Client.Shop.Contract;
+using DortaVan.Helpers;
 using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
 
 namespace DortaVan.Tests.Jobs
 {
@@ -28,14 +35,50 @@ namespace DortaVan.Tests.Jobs
 
         public HostScreen Screen { get; private set; }
 
-        /// <summary>Starts the app, its settings pointed at the backend stand-in and the car at <see cref="Enet"/>.</summary>
+        private readonly ConcurrentQueue<object> _startupCloses = new ConcurrentQueue<object>();
+
+        public AppSession() => MessagingCenter.Subscribe<object>(this, MessagingCenterIdentifiers.PendingPageCloseNavigation, sender =>
+        {
+            if (sender is ApplicationBootstrapService)
+                _startupCloses.Enqueue(sender);
+        });
+
+        /// <summary>
+        /// Starts the app, its settings pointed at the backend stand-in and the car at <see cref="Enet"/>. The start-up work
+        /// (booting, then initialization) closes its pending page twice when done; a close that comes late closes any
+        /// pending page shown then (a connect's): this waits for both, as a user does.
+        /// </summary>
         public HostScreen Start()
         {
+            _startupCloses.Clear();
             Android.App.Application.DataDirectory = Data;
             foreach (var (option, key) in Program.Settings)
                 Preferences.Set(key, option == "--enet" ? Enet : Server.Url);
-            return Screen = AndroidRuntime.Start(Data, () => new DortaVanApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer),
+            Screen = AndroidRuntime.Start(Data, () => new DortaVanApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer),
                 () => new MainActivity());
+            // An earlier run's late close may come too: the run started here sends both of its own.
+            Assert.True(Screen.WaitFor(_ => _startupCloses.GroupBy(x => x).Any(g => g.Count() == 2), TimeSpan.FromSeconds(30)), Screen.Render());
+            return Screen;
+        }
+
+        /// <summary>
+        /// Signs in with dev mode on and the ENET address at the car stand-in, connects the car and waits for its page
+        /// (a first connect warns that the engine code is not known yet).
+        /// </summary>
+        public void Connect(SimulatorHost car)
+        {
+            Enet = $"127.0.0.1:{car.TcpPort}:{car.UdpPort}";
+            Android.App.Application.DataDirectory = Data;
+            Preferences.Set("dev_mode", true);
+            Start();
+            Assert.True(Shows("LoginPage"), Screen.Render());
+            SignIn();
+            Assert.True(Shows("CableNotConnectedPage"), Screen.Render());
+            Screen.Render();
+            Screen.Tap(Screen.Find("button: Connect"));
+            Assert.True(Screen.WaitFor(s => s.Contains("[dialog]  Missing engine code"), TimeSpan.FromSeconds(30)), Screen.Render());
+            Screen.Answer("OK");
+            Assert.True(Shows("MyCarPage"), Screen.Render());
         }
 
         /// <summary>Waits for the page; the review prompt the app shows at random is answered "later".</summary>
@@ -63,6 +106,7 @@ namespace DortaVan.Tests.Jobs
 
         public void Dispose()
         {
+            MessagingCenter.Unsubscribe<object>(this, MessagingCenterIdentifiers.PendingPageCloseNavigation);
             Server.Dispose();
             Environment.SetEnvironmentVariable("TMPDIR", _tempFolder);
             try

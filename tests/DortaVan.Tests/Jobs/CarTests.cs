@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -14,10 +13,8 @@ using DortaVan.Flasher.Services.AppFiles;
 using DortaVan.Flasher.Services.Cars;
 using DortaVan.Flasher.Services.Cars.Files;
 using DortaVan.Flasher.Services.Cars.FlashHistory;
-using DortaVan.Bootstrap;
 using DortaVan.Helpers;
 using Xamarin.Essentials;
-using Xamarin.Forms;
 using Xunit;
 
 namespace DortaVan.Tests.Jobs
@@ -29,21 +26,8 @@ namespace DortaVan.Tests.Jobs
         private const string Vin = "WBS8M9C59J5K12345";
         private readonly AppSession _app = new AppSession();
         private SimulatorHost _car;
-        private readonly ConcurrentQueue<object> _startupCloses = new ConcurrentQueue<object>();
-
-        /// <summary>
-        /// The start-up work (booting, then initialization) closes its pending page twice when done; a close that comes
-        /// late closes any pending page shown then (a connect's): taps wait for both, as a user's do.
-        /// </summary>
-        public CarTests() => MessagingCenter.Subscribe<object>(this, MessagingCenterIdentifiers.PendingPageCloseNavigation, sender =>
-        {
-            if (sender is ApplicationBootstrapService)
-                _startupCloses.Enqueue(sender);
-        });
-
         public void Dispose()
         {
-            MessagingCenter.Unsubscribe<object>(this, MessagingCenterIdentifiers.PendingPageCloseNavigation);
             _app.Dispose();
             _car?.Dispose();
         }
@@ -57,7 +41,7 @@ namespace DortaVan.Tests.Jobs
             _app.Register();
             Android.App.Application.DataDirectory = _app.Data;
             Preferences.Set("dev_mode", true);
-            var screen = Start();
+            var screen = _app.Start();
             Assert.True(_app.Shows("LoginPage"), screen.Render());
             _app.SignIn();
             Assert.True(_app.Shows("CableNotConnectedPage"), screen.Render());
@@ -67,19 +51,16 @@ namespace DortaVan.Tests.Jobs
             return screen;
         }
 
-        private HostScreen Start()
-        {
-            _startupCloses.Clear();
-            var screen = _app.Start();
-            // An earlier run's late close may come too: the run started here sends both of its own.
-            Assert.True(screen.WaitFor(_ => _startupCloses.GroupBy(x => x).Any(g => g.Count() == 2), TimeSpan.FromSeconds(30)), screen.Render());
-            return screen;
-        }
-
         /// <summary>Connects the simulated car; a first connect warns that the engine code is not known yet.</summary>
         private HostScreen Connect(bool deadBackend = false)
         {
             _car = new SimulatorHost(Car.Create("single")).Start(0, 0);
+            if (!deadBackend)
+            {
+                _app.Register();
+                _app.Connect(_car);
+                return Screen;
+            }
             var screen = StartAndConnect(_car.TcpPort, _car.UdpPort, deadBackend);
             Assert.True(screen.WaitFor(s => s.Contains("[dialog]  Missing engine code"), TimeSpan.FromSeconds(30)), screen.Render());
             screen.Answer("OK");
@@ -150,7 +131,7 @@ namespace DortaVan.Tests.Jobs
             Assert.Contains("label: " + Vin, screen.Render());
             CheckSupportAndReopen();
 
-            screen = Start();
+            screen = _app.Start();
             Assert.True(_app.Shows("CableNotConnectedPage"), screen.Render());
             Tap("button: Connect");
 

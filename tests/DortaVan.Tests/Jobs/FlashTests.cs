@@ -54,17 +54,7 @@ namespace DortaVan.Tests.Jobs
         /// <summary>Signs in, connects the simulated car, fetches its info (maps, app files) and opens the flash hub.</summary>
         private void OpenFlashHub()
         {
-            _app.Enet = $"127.0.0.1:{_car.TcpPort}:{_car.UdpPort}";
-            Android.App.Application.DataDirectory = _app.Data;
-            Preferences.Set("dev_mode", true);
-            _app.Start();
-            Assert.True(_app.Shows("LoginPage"), Screen.Render());
-            _app.SignIn();
-            Assert.True(_app.Shows("CableNotConnectedPage"), Screen.Render());
-            Tap("button: Connect");
-            WaitFor("[dialog]  Missing engine code", 30);
-            Screen.Answer("OK");
-            Assert.True(_app.Shows("MyCarPage"), Screen.Render());
+            _app.Connect(_car);
             Tap("button: Check support");
             WaitFor("[dialog] Check support supported");
             Screen.Answer("OK");
