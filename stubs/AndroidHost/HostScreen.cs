@@ -227,6 +227,12 @@ namespace AndroidHost
                 });
                 depth++;
             }
+            else if (view?.Effects.Count > 0 && Xamarin.Forms.Platform.Android.Platform.GetRenderer(view) is IVisualElementRenderer touched)
+            {
+                // A view with effects only (such as a touch effect) takes the touch on its platform view.
+                Number(items, text, depth, "touch", FirstText(element), () => Touch(touched.View));
+                depth++;
+            }
             switch (element)
             {
                 case Label label:
@@ -265,6 +271,10 @@ namespace AndroidHost
                 case Picker picker:
                     Number(items, text, depth, "picker", $"{picker.Title}: {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "")} of {string.Join(", ", picker.Items)}",
                         type: t => picker.SelectedIndex = int.TryParse(t, out var i) ? i - 1 : picker.Items.IndexOf(t));
+                    return;
+                case Slider slider:
+                    Number(items, text, depth, "slider", $"{slider.Value} of {slider.Minimum}..{slider.Maximum}",
+                        type: t => ((IElementController)slider).SetValueFromRenderer(Slider.ValueProperty, double.Parse(t, System.Globalization.CultureInfo.InvariantCulture)));
                     return;
                 case Image image:
                     Number(items, text, depth, "image", Source(image.Source));

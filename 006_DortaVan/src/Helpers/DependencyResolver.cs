@@ -56,8 +56,9 @@ namespace DortaVan.Helpers
                 .SingleInstance();
 
             // A new view model per page; the status bar (the Android bar buttons resolve it on every
-            // click), the pending page (a popup over it re-creates the page) and the flash options page
-            // (its DTC list and option item pages return to it, edits kept) keep one each. View models
+            // click), the pending page (a popup over it re-creates the page), the flash options page
+            // (its DTC list and option item pages return to it, edits kept) and the logger page with its gauges,
+            // alerts and display pages (the same, for the logger's sub-pages) keep one each. View models
             // with only private constructors are made by their own factory methods, not by the container.
             builder.RegisterAssemblyTypes(typeof(DependencyResolver).Assembly)
                 .AssignableTo<BaseViewModel>()
@@ -71,6 +72,10 @@ namespace DortaVan.Helpers
                 typeof(CustomCodeFeatureDiagnosticsPageViewModel), typeof(AntilagDiagnosticsPageViewModel), typeof(BurbleDiagnosticsPageViewModel),
                 typeof(EthanolOverrideDiagnosticsPageViewModel), typeof(ExhaustFlapDiagnosticsPageViewModel), typeof(MaxCoolinDiagnosticsPageViewModel),
                 typeof(SwitchableMapDiagnosticsPageViewModel), typeof(ValetModeDiagnosticsPageViewModel)).AsSelf().SingleInstance();
+            builder.RegisterType<ViewModels.Logger.LoggerPageViewModel>().AsSelf().SingleInstance();
+            builder.RegisterType<ViewModels.Logger.LoggerGaugesDashboardViewModel>().AsSelf().SingleInstance();
+            builder.RegisterType<ViewModels.Logger.LoggerAlertsPageViewModel>().AsSelf().SingleInstance();
+            builder.RegisterType<ViewModels.Logger.LoggerDisplayPageViewModel>().AsSelf().SingleInstance();
 
             builder.Register(c => DependencyService.Get<ICloseAppService>()).As<ICloseAppService>();
             builder.Register(c => DependencyService.Get<IMediaService>()).As<IMediaService>();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DortaVan.Ecu.Logger.Configuration.Templates.Files;
 using DortaVan.Flasher.Client.Backend.Client.Contract;
 using DortaVan.Flasher.Services.Cars;
 using DortaVan.Flasher.Services.Cars.Files;
@@ -10,18 +11,21 @@ using NLog;
 namespace DortaVan.Flasher.Services.AppFiles {
     /// <summary>
     /// Downloads the app files the backend lists (by AppFileType name) that are missing or changed
-    /// and hands each to its provider.
+    /// and hands each to its provider; a new logger template is read again at once (where the logger is registered).
     /// </summary>
     public class AppFilesUpdater : IAppFilesUpdater {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         private readonly IEnumerable<IAppFileProvider> _providers;
         private readonly IFileDescriptorRepository _repository;
         private readonly IFileDownloader _fileDownloader;
+        private readonly IEnumerable<ITemplateFileRepository> _loggerTemplates;
 
-        public AppFilesUpdater(IEnumerable<IAppFileProvider> providers, IFileDescriptorRepository repository, IFileDownloader fileDownloader) {
+        public AppFilesUpdater(IEnumerable<IAppFileProvider> providers, IFileDescriptorRepository repository, IFileDownloader fileDownloader,
+            IEnumerable<ITemplateFileRepository> loggerTemplates) {
             _providers = providers;
             _repository = repository;
             _fileDownloader = fileDownloader;
+            _loggerTemplates = loggerTemplates;
         }
 
         public async Task UpdateAsync(List<AppFileDto> appFiles) {
@@ -40,6 +44,9 @@ namespace DortaVan.Flasher.Services.AppFiles {
                     continue;
                 }
                 await provider.StoreAsync(descriptor, data);
+                if (type == AppFileType.LoggerParamsDefinitions)
+                    foreach (var templates in _loggerTemplates)
+                        await templates.InitializeAsync();
             }
         }
     }

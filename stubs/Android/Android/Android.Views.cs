@@ -18,13 +18,22 @@ namespace Android.Views
 
     public class MotionEvent : Java.Lang.Object
     {
-        private MotionEvent(MotionEventActions action) => Action = action;
+        private readonly float _x, _y;
+
+        private MotionEvent(MotionEventActions action, float x, float y) => (Action, _x, _y) = (action, x, y);
 
         public MotionEventActions Action { get; }
 
         public MotionEventActions ActionMasked => Action;
 
-        public static MotionEvent Obtain(MotionEventActions action) => new MotionEvent(action);
+        public static MotionEvent Obtain(MotionEventActions action, float x = 0, float y = 0) => new MotionEvent(action, x, y);
+
+        public float GetX() => _x;
+
+        public float GetY() => _y;
+
+        /// <summary>An event here has one pointer, the first finger (id 0).</summary>
+        public int GetPointerId(int pointerIndex) => pointerIndex;
     }
 
     [Flags]

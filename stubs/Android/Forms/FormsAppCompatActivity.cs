@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Forms.Platform.Android's FormsAppCompatActivity: loads the Forms application into the activity,
 // inflates the toolbar layout, shows the current page through its renderer, keeps the open page dialogs, and passes
-// the activity's lifecycle to the application.
+// the activity's lifecycle to the application; the root page is laid out to the screen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -174,6 +174,8 @@ namespace Xamarin.Forms.Platform.Android
             var page = _application.MainPage;
             var modal = page?.Navigation.ModalStack.LastOrDefault();
             page = modal ?? page;
+            // As the platform does, the root page fills the screen (so views get their sizes).
+            page?.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
             while (page != null)
             {
                 Watch(page);

@@ -9,6 +9,8 @@ using SimulatorHost = CarSimulator.SimulatorHost;
 using DortaVan.Bootstrap;
 using DortaVan.Droid;
 using DortaVan.Flasher.Client.Shop.Contract;
+using DortaVan.Flasher.Services.CarLogger;
+using DortaVan.Flasher.Services.Cars.Connectivity;
 using DortaVan.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -50,6 +52,7 @@ namespace DortaVan.Tests.Jobs
         /// </summary>
         public HostScreen Start()
         {
+            StopApp();
             _startupCloses.Clear();
             Android.App.Application.DataDirectory = Data;
             foreach (var (option, key) in Program.Settings)
@@ -104,8 +107,21 @@ namespace DortaVan.Tests.Jobs
             Screen.Tap(Screen.Find("button: Login"));
         }
 
+        /// <summary>
+        /// Ends the background work of the app last started (on a phone the process ends with the app): its car
+        /// connectivity checks and a running logger, which would otherwise reach for the car of a later start.
+        /// </summary>
+        private void StopApp()
+        {
+            if (Screen == null)
+                return;
+            (DependencyResolver.Resolve<ICarConnectivityStatusChecker>() as IDisposable)?.Dispose();
+            DependencyResolver.Resolve<ILoggerService>().StopAsync().Wait(TimeSpan.FromSeconds(5));
+        }
+
         public void Dispose()
         {
+            StopApp();
             MessagingCenter.Unsubscribe<object>(this, MessagingCenterIdentifiers.PendingPageCloseNavigation);
             Server.Dispose();
             Environment.SetEnvironmentVariable("TMPDIR", _tempFolder);

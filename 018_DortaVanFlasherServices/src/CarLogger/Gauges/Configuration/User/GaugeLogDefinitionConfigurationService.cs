@@ -330,8 +330,8 @@ namespace DortaVan.Flasher.Services.CarLogger.Gauges.Configuration.User
 
             var key = GetKey(moduleId, definitionCode);
 
-            // With no stored record, the gauge is circular with no shape. Visibility falls to the
-            // record's default value, not to the display template.
+            // With no stored record, the gauge is circular with no shape, visible as the display
+            // template says (as in GetAllAsync).
             var currentConfig = await _repository.GetAsync(car.VIN, key) ??
                                 new GaugeLogDefinitionConfigurationRecord
                                 {
@@ -339,6 +339,7 @@ namespace DortaVan.Flasher.Services.CarLogger.Gauges.Configuration.User
                                     DefinitionCode = definitionCode,
                                     Shape = null,
                                     PresentationType = GaugePresentationType.Circular,
+                                    Visible = definition?.DisplayRecord?.InitiallyVisible ?? false,
                                 };
 
             return FromRecord(currentConfig, definition);
