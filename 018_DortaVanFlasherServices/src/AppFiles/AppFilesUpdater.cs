@@ -11,7 +11,7 @@ using NLog;
 namespace DortaVan.Flasher.Services.AppFiles {
     /// <summary>
     /// Downloads the app files the backend lists (by AppFileType name) that are missing or changed
-    /// and hands each to its provider; a new logger template is read again at once.
+    /// and hands each to its provider; a new logger template is read again at once (where the logger is registered).
     /// </summary>
     public class AppFilesUpdater : IAppFilesUpdater {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
