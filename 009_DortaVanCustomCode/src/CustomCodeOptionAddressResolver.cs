@@ -78,8 +78,9 @@ namespace DortaVan.CustomCode
             }
 
             // Version.Parse throws on input that is not a dotted number, so a malformed requested
-            // version fails the whole lookup.
-            var requestedCcVersion = Version.Parse(SkipV(ccVersion));
+            // version fails the whole lookup; a flash without custom code (no version) takes only
+            // the locators without a version.
+            var requestedCcVersion = ccVersion == null ? null : Version.Parse(SkipV(ccVersion));
 
             foreach (var option in characteristicItems)
             {

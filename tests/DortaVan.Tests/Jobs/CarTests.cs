@@ -247,7 +247,7 @@ namespace DortaVan.Tests.Jobs
             var catalogue = _app.Server.State.Catalogue;
             Assert.Equal("S58", car.EngineCode);
             Assert.Equal(catalogue.Read("S58_stock.bin"), await files.GetData(car.Fingerprint, car.StockMap));
-            Assert.Equal(catalogue.Read("S58_stage1.bin"), await files.GetData(car.Fingerprint, car.Changesets.Single()));
+            Assert.Equal(catalogue.Read("S58_stage1.bin"), await files.GetData(car.Fingerprint, car.Changesets.GetChangeset(31)));
             Assert.Equal(catalogue.Read("S58_customcode.bin"), await files.GetData(car.VIN, car.Fingerprint, car.CustomCodeChangesets.Single()));
             var dtcList = await DependencyResolver.Resolve<IEnumerable<IAppFileProvider>>()
                 .Single(x => x.AppFileType == AppFileType.DtcLocators).GetAsync();

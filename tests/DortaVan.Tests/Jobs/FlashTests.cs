@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using AndroidHost;
@@ -87,7 +88,7 @@ namespace DortaVan.Tests.Jobs
             Through("FlashingCarWarningInfoPage");
             Tap("button: Start");
             Assert.True(Screen.WaitFor(s => s.StartsWith("== ProcessCompletedPage") || s.Contains("[dialog]"), TimeSpan.FromSeconds(60)), Screen.Render());
-            Assert.Contains("label: Success", Screen.Render());
+            Assert.True(Screen.Render().Contains("label: Success"), Screen.Render());
             Tap("button: Process completed back");
             Through("MyCarPage", "Custom code update available");
             Tap("button: Flash");
@@ -118,7 +119,7 @@ namespace DortaVan.Tests.Jobs
         }
 
         [Fact]
-        public async Task J13_stage_1_with_a_user_dtc_removed_is_written_to_the_car_and_kept_in_the_history()
+        public async Task J13_stage_1_with_a_user_dtc_removed_and_torque_by_gear_set_on_its_own_page_is_written_to_the_car_and_kept_in_the_history()
         {
             _app.Register();
             _app.Server.Shop.AddOrderItem(AppSession.Email, "license.stage1.001", "Stage 1");
@@ -143,6 +144,13 @@ namespace DortaVan.Tests.Jobs
             WaitFor("[dialog]  Remove these DTCs: 0x00120308?");
             Screen.Answer("1");
             Through("FlashingCarOptionsPage");
+            Screen.Tap(Screen.Find("label: Torque by gear") - 1);
+            Screen.Render();
+            Screen.Tap(Screen.Find("label: Torque by gear") + 1);
+            Through("FlashingCarOptionsItemPage");
+            Screen.Type(Screen.Elements.Select((text, i) => (text, i)).Where(e => e.text.StartsWith("entry:")).ElementAt(1).i + 1, "450"); // gears 0-9 in order
+            Tap("bar: ic_back");
+            Through("FlashingCarOptionsPage");
             Tap("button: Custom options flash");
             StartFlashing();
 
@@ -150,11 +158,42 @@ namespace DortaVan.Tests.Jobs
             var stock = _app.Server.State.Catalogue.Read("S58_stock.bin");
             Assert.Equal(Enumerable.Range(0xA0, 16).Select(b => (byte)b), Flash.Skip(0x100000).Take(16));
             Assert.Equal(new byte[] { 0, 0 }, Flash.Skip(0x200000).Take(2));
+            // Torque by gear set on the option's own page: gear 1 at 450 Nm, the others at their default (clamped to 3000 Nm), 0.1 Nm little-endian.
+            Assert.Equal(new byte[] { 0x30, 0x75, 0x94, 0x11 }, Flash.Skip(0x300000).Take(4));
             Assert.Equal(stock.Skip(0x100010).Take(0x1000), Flash.Skip(0x100010).Take(0x1000));
             var car = await DependencyResolver.Resolve<IDCANService>().GetConnectedCar();
             var item = (await DependencyResolver.Resolve<IFlashHistoryService>().GetFlashHistory(car.Fingerprint)).Single(i => i.StageType == StageType.Stage1);
             Assert.Equal((true, 31), (item.Success, item.ChangesetId));
             Assert.Contains("0x00120308", item.CustomOptions);
+        }
+
+        [Fact]
+        public async Task J13_stages_2_and_2_5_take_the_stage_2_licence_and_write_their_own_changesets()
+        {
+            _app.Register();
+            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.stage2.001", "Stage 2");
+            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
+            OpenFlashHub();
+            Redeem("Flasher");
+            Redeem("Stage 2");
+            Tap("button: Install");
+            StartFlashing();
+
+            foreach (var (stage, value) in new[] { ("Stage 2.5", 0xC0), ("Stage 2", 0xB0) })
+            {
+                OpenProduct(stage);
+                Tap("button: Flash");
+                Through("StageVersionsPage", "Custom code update available");
+                Tap("radio: ( )");
+                Tap("button: Available stage version");
+                Through("FlashingCarOptionsPage");
+                Tap("button: Custom options flash");
+                StartFlashing();
+                Assert.Equal(value, Flash[0x100000]);
+            }
+            var car = await DependencyResolver.Resolve<IDCANService>().GetConnectedCar();
+            var history = await DependencyResolver.Resolve<IFlashHistoryService>().GetFlashHistory(car.Fingerprint);
+            Assert.Equal(new int?[] { 32, 33 }, history.Where(i => i.Success && i.ChangesetId != null).Select(i => i.ChangesetId).OrderBy(i => i));
         }
 
         [Fact]
@@ -178,6 +217,51 @@ namespace DortaVan.Tests.Jobs
 
             var stock = _app.Server.State.Catalogue.Read("S58_stock.bin");
             Assert.Equal(stock.Take(stock.Length - 4), Flash.Take(stock.Length - 4));
+        }
+
+        [Fact]
+        public async Task J14_custom_map_picked_from_a_file_is_written_and_restore_backup_brings_back_the_stock_map_and_coding()
+        {
+            var stock = _app.Server.State.Catalogue.Read("S58_stock.bin");
+            var map = stock.ToArray();
+            map[0x100000] = 0x42;
+            var path = Path.Combine(_app.Data, "my-map.bin");
+            Directory.CreateDirectory(_app.Data);
+            File.WriteAllBytes(path, map);
+            _app.Register();
+            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
+            OpenFlashHub();
+            Redeem("Flasher");
+            Tap("button: Install");
+            StartFlashing();
+
+            OpenProduct("Custom map");
+            Tap("button: Flash");
+            Through("CustomMapFilesPage");
+            Tap("button: Upload");
+            WaitFor("[file picker]");
+            Screen.Answer(path);
+            WaitFor("label: my-map.bin");
+            Screen.Tap(Screen.Find("label: my-map.bin") - 1);
+            Tap("button: Custom options flash");
+            Through("FlashingCarOptionsPage");
+            Tap("button: Custom options flash");
+            StartFlashing();
+
+            Assert.Equal(map.Skip(0x100000).Take(0x1000), Flash.Skip(0x100000).Take(0x1000));
+            var car = await DependencyResolver.Resolve<IDCANService>().GetConnectedCar();
+            var item = (await DependencyResolver.Resolve<IFlashHistoryService>().GetFlashHistory(car.Fingerprint)).Single(i => i.StageType == StageType.Custom);
+            Assert.Equal((true, "my-map.bin"), (item.Success, item.VersionName));
+
+            // The coding read before the first flash is written back with the stock map.
+            var coding = _car.Car[Car.DmeMaster].Identifiers[0x3000].ToArray();
+            _car.Car[Car.DmeMaster].Identifiers[0x3000] = new byte[coding.Length];
+            Tap("button: Diagnostics");
+            Through("DiagnosticsPage");
+            Tap("button: Restore backup");
+            StartFlashing();
+            Assert.Equal(stock.Take(stock.Length - 4), Flash.Take(stock.Length - 4));
+            Assert.Equal(coding, _car.Car[Car.DmeMaster].Identifiers[0x3000]);
         }
     }
 }

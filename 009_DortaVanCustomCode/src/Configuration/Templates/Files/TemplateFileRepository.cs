@@ -141,7 +141,7 @@ namespace DortaVan.CustomCode.Configuration.Templates.Files
 
             if (type == typeof(bool))
             {
-                return text.Length != 0 && (text == "1" || bool.Parse(text));
+                return text.Length != 0 && text != "0" && (text == "1" || bool.Parse(text));
             }
 
             return text.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries)
