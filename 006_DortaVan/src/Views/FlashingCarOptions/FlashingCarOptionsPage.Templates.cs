@@ -33,7 +33,7 @@ namespace DortaVan.Views.FlashingCarOptions
         private static DataTemplate CreateBurbleTemplate() => new DataTemplate(() =>
         {
             var layout = new StackLayout();
-            var style = new Picker { Title = Translate("CO_BurbleAggressionStyle") };
+            var style = new Picker { Title = Translate("FlashingCarOptionsPage_BurbleStyle") };
             style.SetBinding(Picker.ItemsSourceProperty, "BurbleStyleList");
             style.SetBinding(Picker.SelectedItemProperty, "BurbleAggressionStyle");
             layout.Children.Add(style);
@@ -104,13 +104,13 @@ namespace DortaVan.Views.FlashingCarOptions
             return row;
         }
 
-        /// <summary>A label ("CO_" + property) and a number entry per property, shown while visibleWhen is true.</summary>
+        /// <summary>A label ("FlashingCarOptionsPage_" + property, the page's texts) and a number entry per property, shown while visibleWhen is true.</summary>
         private static void AddNumbers(StackLayout layout, string visibleWhen, params string[] properties)
         {
             foreach (var property in properties)
             {
                 var row = new StackLayout { Orientation = StackOrientation.Horizontal };
-                row.Children.Add(new Label { Text = Translate("CO_" + property), HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.Center });
+                row.Children.Add(new Label { Text = Translate("FlashingCarOptionsPage_" + property), HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.Center });
                 var entry = new Entry { Keyboard = Keyboard.Numeric, WidthRequest = 100d, HorizontalTextAlignment = TextAlignment.End };
                 entry.SetBinding(Entry.TextProperty, property);
                 row.Children.Add(entry);
