@@ -77,9 +77,8 @@ namespace DortaVan.Tests.Jobs
             Assert.True(Shows("LoginPage"), Screen.Render());
             SignIn();
             Assert.True(Shows("CableNotConnectedPage"), Screen.Render());
-            Screen.Render();
-            Screen.Tap(Screen.Find("button: Connect"));
-            Assert.True(Screen.WaitFor(s => s.Contains("[dialog]  Missing engine code"), TimeSpan.FromSeconds(30)), Screen.Render());
+            Tap("button: Connect");
+            WaitFor("[dialog]  Missing engine code", 30);
             Screen.Answer("OK");
             Assert.True(Shows("MyCarPage"), Screen.Render());
         }
@@ -91,6 +90,29 @@ namespace DortaVan.Tests.Jobs
                 Screen.Answer("Remind me later");
             return s.StartsWith("== " + page) && !s.Contains("[dialog]");
         }, TimeSpan.FromSeconds(seconds));
+
+        /// <summary>The number of the element whose text starts so (the screen rendered first); the test fails without one.</summary>
+        public int Find(string text)
+        {
+            Screen.Render();
+            var n = Screen.Find(text);
+            Assert.True(n > 0, $"'{text}' not on screen:\n{Screen.Render()}");
+            return n;
+        }
+
+        public void Tap(string text) => Screen.Tap(Find(text));
+
+        public void WaitFor(string text, int seconds = 20) =>
+            Assert.True(Screen.WaitFor(s => s.Contains(text), TimeSpan.FromSeconds(seconds)), Screen.Render());
+
+        /// <summary>Waits for the page, answering the given notices with OK on the way.</summary>
+        public void Through(string page, params string[] notices) =>
+            Assert.True(Screen.WaitFor(s =>
+            {
+                if (Array.Exists(notices, n => s.Contains("[dialog]  " + n)))
+                    Screen.Answer("OK");
+                return s.StartsWith("== " + page) && !s.Contains("[dialog]");
+            }, TimeSpan.FromSeconds(30)), Screen.Render());
 
         /// <summary>Registers the test's customer on the shop stand-in.</summary>
         public void Register() => Server.Shop.Register(new RegisterCustomerRequest

@@ -76,43 +76,30 @@ namespace DortaVan.Tests.Jobs
             return ((IPEndPoint)socket.LocalEndPoint).Port;
         }
 
-        private void Tap(string text) => Screen.Tap(Find(text));
-
-        private int Find(string text)
-        {
-            Screen.Render();
-            var n = Screen.Find(text);
-            Assert.True(n > 0, $"'{text}' not on screen:\n{Screen.Render()}");
-            return n;
-        }
-
-        private void WaitFor(string text, int seconds = 20) =>
-            Assert.True(Screen.WaitFor(s => s.Contains(text), TimeSpan.FromSeconds(seconds)), Screen.Render());
-
         /// <summary>Fetches the car's info from the backend (Check support), then opens it again from My cars.</summary>
         private void CheckSupportAndReopen()
         {
-            Tap("button: Check support");
-            WaitFor("[dialog] Check support supported");
+            _app.Tap("button: Check support");
+            _app.WaitFor("[dialog] Check support supported");
             Screen.Answer("OK");
             OpenFromMyCars();
         }
 
         private void OpenFromMyCars()
         {
-            Tap("bar: ic_menu");
-            Tap("item: My cars");
+            _app.Tap("bar: ic_menu");
+            _app.Tap("item: My cars");
             Assert.True(_app.Shows("MyCarsPage"), Screen.Render());
-            Tap("item: " + Vin);
-            WaitFor("[dialog] Choose car action");
+            _app.Tap("item: " + Vin);
+            _app.WaitFor("[dialog] Choose car action");
             Screen.Answer("View car");
             Assert.True(_app.Shows("MyCarPage"), Screen.Render());
         }
 
         private void ContextOption(string option)
         {
-            Tap("bar: ic_three_stripes");
-            WaitFor(option);
+            _app.Tap("bar: ic_three_stripes");
+            _app.WaitFor(option);
             Screen.Answer(option);
         }
 
@@ -120,7 +107,7 @@ namespace DortaVan.Tests.Jobs
         {
             ContextOption("Go to sync page");
             Assert.True(_app.Shows("SyncPage"), Screen.Render());
-            Tap("button: Submit");
+            _app.Tap("button: Submit");
         }
 
         /// <summary>After a restart the stored car connects again with what the backend told of it (the page offers Flash).</summary>
@@ -133,10 +120,10 @@ namespace DortaVan.Tests.Jobs
 
             screen = _app.Start();
             Assert.True(_app.Shows("CableNotConnectedPage"), screen.Render());
-            Tap("button: Connect");
+            _app.Tap("button: Connect");
 
             Assert.True(_app.Shows("MyCarPage"), screen.Render());
-            WaitFor("button: Flash");
+            _app.WaitFor("button: Flash");
             var car = await DependencyResolver.Resolve<ICarsService>().GetLastConnectedCar();
             Assert.Equal((Vin, "8471012563", _car.TcpPort, true), (car.VIN, car.EcuMaster.SerialNo, car.ConnectionPort, car.Supported));
         }
@@ -153,8 +140,8 @@ namespace DortaVan.Tests.Jobs
             _car.Dispatcher.Routines[0x0205] = (m, options) => Encoding.ASCII.GetBytes(options[0] == 0x0D ? "SWFK_G30-CHN" : "CCv7.1_8652731AB");
             StartAndConnect(_car.TcpPort, _car.UdpPort);
 
-            WaitFor("label: Car region unsupported", 30);
-            Tap("button: OK");
+            _app.WaitFor("label: Car region unsupported", 30);
+            _app.Tap("button: OK");
             Assert.True(_app.Shows("CableNotConnectedPage"), Screen.Render());
             Assert.Empty(await DependencyResolver.Resolve<ICarsService>().GetAll());
         }
@@ -164,8 +151,8 @@ namespace DortaVan.Tests.Jobs
         {
             StartAndConnect(FreePort(), FreePort());
 
-            WaitFor("== UserMessagePopup", 60);
-            Tap("button: OK");
+            _app.WaitFor("== UserMessagePopup", 60);
+            _app.Tap("button: OK");
             Assert.True(_app.Shows("CableNotConnectedPage"), Screen.Render());
         }
 
@@ -175,18 +162,18 @@ namespace DortaVan.Tests.Jobs
             Connect();
 
             OpenFromMyCars();
-            Tap("bar: ic_menu");
-            Tap("item: My cars");
-            Tap("item: " + Vin);
-            WaitFor("[dialog] Choose car action");
+            _app.Tap("bar: ic_menu");
+            _app.Tap("item: My cars");
+            _app.Tap("item: " + Vin);
+            _app.WaitFor("[dialog] Choose car action");
             Screen.Answer("Rename car");
-            WaitFor("(answer with text)");
+            _app.WaitFor("(answer with text)");
             Screen.Answer("OK", "Daily");
-            WaitFor("item: Daily");
-            Tap("item: Daily");
-            WaitFor("[dialog] Choose car action");
+            _app.WaitFor("item: Daily");
+            _app.Tap("item: Daily");
+            _app.WaitFor("[dialog] Choose car action");
             Screen.Answer("Delete car");
-            WaitFor("[dialog]  Confirm delete");
+            _app.WaitFor("[dialog]  Confirm delete");
             Screen.Answer("OK");
 
             Assert.True(Screen.WaitFor(s => !s.Contains("item: ") && !s.Contains("[dialog]")), Screen.Render());
@@ -210,13 +197,13 @@ namespace DortaVan.Tests.Jobs
             Assert.Contains("label: S58", details);
             Assert.Contains("label: 127.0.0.1", details);
             Assert.Contains("label: " + _car.TcpPort, details);
-            Tap("bar: ic_back");
+            _app.Tap("bar: ic_back");
             Assert.True(_app.Shows("MyCarPage"), Screen.Render());
 
-            Screen.Tap(Find("image: mycar_1artwork.png") - 1); // the tappable around the picture
-            WaitFor("[file picker]");
+            Screen.Tap(_app.Find("image: mycar_1artwork.png") - 1); // the tappable around the picture
+            _app.WaitFor("[file picker]");
             Screen.Answer(picture);
-            WaitFor("image: Xamarin.Forms.StreamImageSource");
+            _app.WaitFor("image: Xamarin.Forms.StreamImageSource");
             OpenFromMyCars();
             Assert.Contains("image: Xamarin.Forms.StreamImageSource", Screen.Render());
         }
@@ -240,7 +227,7 @@ namespace DortaVan.Tests.Jobs
 
             Sync();
 
-            WaitFor("[dialog]  Car sync success", 30);
+            _app.WaitFor("[dialog]  Car sync success", 30);
             var car = await DependencyResolver.Resolve<IDCANService>().GetConnectedCar();
             Assert.Equal("flash-1", Assert.Single(await DependencyResolver.Resolve<IFlashHistoryService>().GetFlashHistory(car.Fingerprint)).Id);
             var files = DependencyResolver.Resolve<IFilesService>();
@@ -259,9 +246,9 @@ namespace DortaVan.Tests.Jobs
         {
             Connect(deadBackend: true);
 
-            Tap("button: Check support");
+            _app.Tap("button: Check support");
 
-            WaitFor("[dialog]  Check support unable");
+            _app.WaitFor("[dialog]  Check support unable");
         }
 
         [Fact]
@@ -273,8 +260,8 @@ namespace DortaVan.Tests.Jobs
 
             ContextOption("Go to flash history page");
             Assert.True(_app.Shows("FlashingHistoryPage"), Screen.Render());
-            WaitFor("Sport v1.0");
-            Screen.Tap(Find("image: iconexit.png") - 1);
+            _app.WaitFor("Sport v1.0");
+            Screen.Tap(_app.Find("image: iconexit.png") - 1);
 
             Assert.True(_app.Shows("FlashingHistoryDetailPage"), Screen.Render());
             Assert.Contains("label: flash-1", Screen.Render());

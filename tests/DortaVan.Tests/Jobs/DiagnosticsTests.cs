@@ -24,14 +24,6 @@ namespace DortaVan.Tests.Jobs
         private HostScreen Screen => _app.Screen;
         private EcuModule Dme => _car.Car[Car.DmeMaster];
 
-        private void Tap(string text)
-        {
-            Screen.Render();
-            var n = Screen.Find(text);
-            Assert.True(n > 0, $"'{text}' not on screen:\n{Screen.Render()}");
-            Screen.Tap(n);
-        }
-
         /// <summary>Taps the button of the list item labelled so.</summary>
         private void TapItem(string label)
         {
@@ -40,18 +32,6 @@ namespace DortaVan.Tests.Jobs
             Screen.Tap(Screen.Elements.Select((text, i) => (text, i)).First(e => e.i >= n && e.text.StartsWith("button:")).i + 1);
         }
 
-        private void WaitFor(string text, int seconds = 20) =>
-            Assert.True(Screen.WaitFor(s => s.Contains(text), TimeSpan.FromSeconds(seconds)), Screen.Render());
-
-        /// <summary>Waits for the page, answering the given notices with OK on the way.</summary>
-        private void Through(string page, params string[] notices) =>
-            Assert.True(Screen.WaitFor(s =>
-            {
-                if (Array.Exists(notices, n => s.Contains("[dialog]  " + n)))
-                    Screen.Answer("OK");
-                return s.StartsWith("== " + page) && !s.Contains("[dialog]");
-            }, TimeSpan.FromSeconds(30)), Screen.Render());
-
         /// <summary>Connects the car and opens Diagnostics from the flash hub; licensed: the user's flasher licence redeemed there first.</summary>
         private void OpenDiagnostics(bool licensed = false)
         {
@@ -59,60 +39,60 @@ namespace DortaVan.Tests.Jobs
             if (licensed)
                 _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
             _app.Connect(_car);
-            Tap("button: Check support");
-            WaitFor("[dialog] Check support supported");
+            _app.Tap("button: Check support");
+            _app.WaitFor("[dialog] Check support supported");
             Screen.Answer("OK");
             OpenFromCarPage(licensed);
         }
 
         private void OpenFromCarPage(bool licensed)
         {
-            Tap("button: Flash");
-            Through("FlashCarStepsManagerPage", "Custom code update available");
+            _app.Tap("button: Flash");
+            _app.Through("FlashCarStepsManagerPage", "Custom code update available");
             if (licensed)
             {
                 TapItem("Flasher");
-                Through("BuyFlashStagePage");
-                Tap("button: Redeem");
-                WaitFor("[dialog]  Confirmation");
+                _app.Through("BuyFlashStagePage");
+                _app.Tap("button: Redeem");
+                _app.WaitFor("[dialog]  Confirmation");
                 Screen.Answer("OK");
-                WaitFor("[dialog]  Completed", 30);
+                _app.WaitFor("[dialog]  Completed", 30);
                 Screen.Answer("OK");
-                Through("FlashCarStepsManagerPage");
+                _app.Through("FlashCarStepsManagerPage");
             }
-            Tap("button: Diagnostics");
-            Through("DiagnosticsPage");
+            _app.Tap("button: Diagnostics");
+            _app.Through("DiagnosticsPage");
         }
 
         /// <summary>Taps a button and returns the result popup's message; the popup is closed.</summary>
         private string Run(Action tap, string page = "DiagnosticsPage")
         {
-            Through(page);
+            _app.Through(page);
             tap();
             Assert.True(_app.Shows("UserMessagePopup", 30), Screen.Render());
             var message = Screen.Elements[4];
-            Tap("button: OK");
-            Through(page);
+            _app.Tap("button: OK");
+            _app.Through(page);
             return message;
         }
 
-        private string Run(string button) => Run(() => Tap("button: " + button));
+        private string Run(string button) => Run(() => _app.Tap("button: " + button));
 
         [Fact]
         public void J15_J16_fault_codes_are_listed_and_cleared_and_the_module_read()
         {
             OpenDiagnostics();
-            Tap("button: Read DTC");
-            WaitFor("label: 120308");
+            _app.Tap("button: Read DTC");
+            _app.WaitFor("label: 120308");
             Assert.Contains("label: 1F2E01", Screen.Render());
 
-            Assert.Equal("label: All DTCs cleared", Run(() => Tap("button: Clear"), "ReadDtcPage"));
+            Assert.Equal("label: All DTCs cleared", Run(() => _app.Tap("button: Clear"), "ReadDtcPage"));
             Assert.Empty(Dme.Dtcs);
             Assert.True(Screen.WaitFor(s => !s.Contains("1F2E01")), Screen.Render());
 
-            Tap("bar: ic_back");
-            Through("DiagnosticsPage");
-            Tap("button: Read module");
+            _app.Tap("bar: ic_back");
+            _app.Through("DiagnosticsPage");
+            _app.Tap("button: Read module");
             Assert.True(Screen.WaitFor(s => s.StartsWith("== ReadModulePage") && s.Contains("CALID: 9WBS8652"), TimeSpan.FromSeconds(30)), Screen.Render());
             Assert.Contains("item: SWFL-00005C64-012.004.002", Screen.Render());
         }
@@ -123,10 +103,10 @@ namespace DortaVan.Tests.Jobs
             OpenDiagnostics(licensed: true);
             // The first licensed run keeps a backup of the coding; the car's coding is then lost and restored.
             var coding = Dme.Identifiers[0x3000].ToArray();
-            Tap("button: Restore coding");
-            Through("ProcessCompletedPage");
-            Tap("button: Process completed back");
-            Through("MyCarPage", "Custom code update available");
+            _app.Tap("button: Restore coding");
+            _app.Through("ProcessCompletedPage");
+            _app.Tap("button: Process completed back");
+            _app.Through("MyCarPage", "Custom code update available");
             OpenFromCarPage(licensed: false);
             Array.Clear(Dme.Identifiers[0x3000]);
 
@@ -153,17 +133,17 @@ namespace DortaVan.Tests.Jobs
                 Assert.True(done(), button);
             }
 
-            Tap("button: Reset adaption");
-            Through("ResetAdaptationPage");
-            Tap("checkbox");
-            Assert.Equal("label: Adaptions reset success", Run(() => Tap("button: Reset adaption reset"), "ResetAdaptationPage"));
+            _app.Tap("button: Reset adaption");
+            _app.Through("ResetAdaptationPage");
+            _app.Tap("checkbox");
+            Assert.Equal("label: Adaptions reset success", Run(() => _app.Tap("button: Reset adaption reset"), "ResetAdaptationPage"));
             Assert.Equal(new[] { "2E-84-00", "01-48-00" }, Dme.RoutineLog.Where(r => r.Routine is 0xF030 or 0xF031)
                 .Select(r => BitConverter.ToString(r.Options)).ToArray());
 
-            Tap("bar: ic_back");
-            Through("DiagnosticsPage");
-            Tap("button: Restore coding");
-            Through("ProcessCompletedPage");
+            _app.Tap("bar: ic_back");
+            _app.Through("DiagnosticsPage");
+            _app.Tap("button: Restore coding");
+            _app.Through("ProcessCompletedPage");
             Assert.Contains("label: Success", Screen.Render());
             Assert.Equal(coding, Dme.Identifiers[0x3000]);
         }
@@ -183,8 +163,8 @@ namespace DortaVan.Tests.Jobs
         {
             Dme.DifVariants[0x08] += "CCv7.1_";
             OpenDiagnostics(licensed: true);
-            Tap("button: Custom code feature diagnostics");
-            Through("CustomCodeFeatureDiagnosticsPage");
+            _app.Tap("button: Custom code feature diagnostics");
+            _app.Through("CustomCodeFeatureDiagnosticsPage");
             var ram = Dme.Memory.Single(a => a.Name == "RAM").Data;
 
             // Page, set item (and the value picked), the value's name in the results, its address in the
@@ -202,7 +182,7 @@ namespace DortaVan.Tests.Jobs
             foreach (var (page, set, pick, name, offset, value) in features)
             {
                 ram[offset] = 5;
-                Through("CustomCodeFeatureDiagnosticsPage");
+                _app.Through("CustomCodeFeatureDiagnosticsPage");
                 TapItem(page);
                 Assert.True(Screen.WaitFor(s => s.Contains("label: Custom code read active")), Screen.Render());
                 var view = Screen.Render().Split('\n')[0][3..].Trim();
@@ -212,12 +192,12 @@ namespace DortaVan.Tests.Jobs
                     TapItem(set);
                     if (pick != null)
                     {
-                        WaitFor("[dialog]");
+                        _app.WaitFor("[dialog]");
                         Screen.Answer(pick);
                     }
                 }, view));
                 Assert.Equal(value, ram[offset]);
-                Tap("bar: ic_back");
+                _app.Tap("bar: ic_back");
             }
             // Each write is confirmed and made the active configuration (the template's two flags).
             Assert.Equal(new byte[] { 1, 1 }, ram[0x1000..0x1002]);

@@ -29,38 +29,15 @@ namespace DortaVan.Tests.Jobs
 
         private HostScreen Screen => _app.Screen;
 
-        private void Tap(string text)
-        {
-            Screen.Render();
-            var n = Screen.Find(text);
-            Assert.True(n > 0, $"'{text}' not on screen:\n{Screen.Render()}");
-            Screen.Tap(n);
-        }
-
-        private void WaitFor(string text, int seconds = 20) =>
-            Assert.True(Screen.WaitFor(s => s.Contains(text), TimeSpan.FromSeconds(seconds)), Screen.Render());
-
-        /// <summary>Waits for the page, answering the given notices with OK on the way.</summary>
-        private void Through(string page, params string[] notices)
-        {
-            Assert.True(Screen.WaitFor(s =>
-            {
-                var notice = Array.Find(notices, n => s.Contains("[dialog]  " + n));
-                if (notice != null)
-                    Screen.Answer("OK");
-                return s.StartsWith("== " + page) && !s.Contains("[dialog]");
-            }, TimeSpan.FromSeconds(30)), Screen.Render());
-        }
-
         /// <summary>Signs in, connects the simulated car, fetches its info (maps, app files) and opens the flash hub.</summary>
         private void OpenFlashHub()
         {
             _app.Connect(_car);
-            Tap("button: Check support");
-            WaitFor("[dialog] Check support supported");
+            _app.Tap("button: Check support");
+            _app.WaitFor("[dialog] Check support supported");
             Screen.Answer("OK");
-            Tap("button: Flash");
-            Through("FlashCarStepsManagerPage", "Custom code update available");
+            _app.Tap("button: Flash");
+            _app.Through("FlashCarStepsManagerPage", "Custom code update available");
         }
 
         private void OpenProduct(string name)
@@ -68,31 +45,31 @@ namespace DortaVan.Tests.Jobs
             Screen.Render();
             var item = Screen.Find("item: " + name);
             Screen.Tap(Screen.Elements.Select((text, i) => (text, i)).First(e => e.i >= item && e.text.StartsWith("button:")).i + 1);
-            Through("BuyFlashStagePage");
+            _app.Through("BuyFlashStagePage");
         }
 
         private void Redeem(string name)
         {
             OpenProduct(name);
-            Tap("button: Redeem");
-            WaitFor("[dialog]  Confirmation");
+            _app.Tap("button: Redeem");
+            _app.WaitFor("[dialog]  Confirmation");
             Screen.Answer("OK");
-            WaitFor("[dialog]  Completed", 30);
+            _app.WaitFor("[dialog]  Completed", 30);
             Screen.Answer("OK");
-            Through("FlashCarStepsManagerPage");
+            _app.Through("FlashCarStepsManagerPage");
         }
 
         /// <summary>Confirms the warnings and waits for the flash's result page; back to the car page, then the hub again.</summary>
         private void StartFlashing()
         {
-            Through("FlashingCarWarningInfoPage");
-            Tap("button: Start");
+            _app.Through("FlashingCarWarningInfoPage");
+            _app.Tap("button: Start");
             Assert.True(Screen.WaitFor(s => s.StartsWith("== ProcessCompletedPage") || s.Contains("[dialog]"), TimeSpan.FromSeconds(60)), Screen.Render());
             Assert.True(Screen.Render().Contains("label: Success"), Screen.Render());
-            Tap("button: Process completed back");
-            Through("MyCarPage", "Custom code update available");
-            Tap("button: Flash");
-            Through("FlashCarStepsManagerPage", "Custom code update available");
+            _app.Tap("button: Process completed back");
+            _app.Through("MyCarPage", "Custom code update available");
+            _app.Tap("button: Flash");
+            _app.Through("FlashCarStepsManagerPage", "Custom code update available");
         }
 
         private byte[] Flash => _car.Car[Car.DmeMaster].Memory.Single(a => a.IsFlash).Data;
@@ -105,11 +82,11 @@ namespace DortaVan.Tests.Jobs
             OpenFlashHub();
 
             OpenProduct("Stage 2");
-            Tap("button: Redeem");
-            WaitFor("[dialog]  Message buy stage buy flasher license first");
+            _app.Tap("button: Redeem");
+            _app.WaitFor("[dialog]  Message buy stage buy flasher license first");
             Screen.Answer("OK");
-            Tap("bar: ic_back");
-            Through("FlashCarStepsManagerPage");
+            _app.Tap("bar: ic_back");
+            _app.Through("FlashCarStepsManagerPage");
             Redeem("Stage 1");
 
             var car = await DependencyResolver.Resolve<IDCANService>().GetConnectedCar();
@@ -127,31 +104,31 @@ namespace DortaVan.Tests.Jobs
             OpenFlashHub();
             Redeem("Flasher");
             Redeem("Stage 1");
-            Tap("button: Install");
+            _app.Tap("button: Install");
             StartFlashing();
 
             OpenProduct("Stage 1");
-            Tap("button: Flash");
-            Through("StageVersionsPage", "Custom code update available");
-            Tap("radio: ( )");
-            Tap("button: Available stage version");
-            Through("FlashingCarOptionsPage");
+            _app.Tap("button: Flash");
+            _app.Through("StageVersionsPage", "Custom code update available");
+            _app.Tap("radio: ( )");
+            _app.Tap("button: Available stage version");
+            _app.Through("FlashingCarOptionsPage");
             Screen.Tap(Screen.Find("label: Remove user DTC codes") - 1);
-            Tap("button: …");
-            Through("UserDtcRemovalListPage");
+            _app.Tap("button: …");
+            _app.Through("UserDtcRemovalListPage");
             Screen.Tap(Screen.Find("label: 0x00120308 Catalyst efficiency") + 1);
-            Tap("button: Submit");
-            WaitFor("[dialog]  Remove these DTCs: 0x00120308?");
+            _app.Tap("button: Submit");
+            _app.WaitFor("[dialog]  Remove these DTCs: 0x00120308?");
             Screen.Answer("1");
-            Through("FlashingCarOptionsPage");
+            _app.Through("FlashingCarOptionsPage");
             Screen.Tap(Screen.Find("label: Torque by gear") - 1);
             Screen.Render();
             Screen.Tap(Screen.Find("label: Torque by gear") + 1);
-            Through("FlashingCarOptionsItemPage");
+            _app.Through("FlashingCarOptionsItemPage");
             Screen.Type(Screen.Elements.Select((text, i) => (text, i)).Where(e => e.text.StartsWith("entry:")).ElementAt(1).i + 1, "450"); // gears 0-9 in order
-            Tap("bar: ic_back");
-            Through("FlashingCarOptionsPage");
-            Tap("button: Custom options flash");
+            _app.Tap("bar: ic_back");
+            _app.Through("FlashingCarOptionsPage");
+            _app.Tap("button: Custom options flash");
             StartFlashing();
 
             // Stage 1's changeset over the stock map, the user's DTC (and the general one) removed, the checksum corrected.
@@ -176,18 +153,18 @@ namespace DortaVan.Tests.Jobs
             OpenFlashHub();
             Redeem("Flasher");
             Redeem("Stage 2");
-            Tap("button: Install");
+            _app.Tap("button: Install");
             StartFlashing();
 
             foreach (var (stage, value) in new[] { ("Stage 2.5", 0xC0), ("Stage 2", 0xB0) })
             {
                 OpenProduct(stage);
-                Tap("button: Flash");
-                Through("StageVersionsPage", "Custom code update available");
-                Tap("radio: ( )");
-                Tap("button: Available stage version");
-                Through("FlashingCarOptionsPage");
-                Tap("button: Custom options flash");
+                _app.Tap("button: Flash");
+                _app.Through("StageVersionsPage", "Custom code update available");
+                _app.Tap("radio: ( )");
+                _app.Tap("button: Available stage version");
+                _app.Through("FlashingCarOptionsPage");
+                _app.Tap("button: Custom options flash");
                 StartFlashing();
                 Assert.Equal(value, Flash[0x100000]);
             }
@@ -203,15 +180,15 @@ namespace DortaVan.Tests.Jobs
             _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
             OpenFlashHub();
             Redeem("Flasher");
-            Tap("button: Install");
+            _app.Tap("button: Install");
             StartFlashing();
             Array.Fill(Flash, (byte)0xFF);
 
             OpenProduct("Stock");
-            Tap("button: Flash");
-            WaitFor("[dialog] Stock flash select software");
+            _app.Tap("button: Flash");
+            _app.WaitFor("[dialog] Stock flash select software");
             Screen.Answer("Stock flash keep unlocked ECU option");
-            WaitFor("[dialog]  SelectedStock flash do not lock ECU");
+            _app.WaitFor("[dialog]  SelectedStock flash do not lock ECU");
             Screen.Answer("OK");
             StartFlashing();
 
@@ -232,20 +209,20 @@ namespace DortaVan.Tests.Jobs
             _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
             OpenFlashHub();
             Redeem("Flasher");
-            Tap("button: Install");
+            _app.Tap("button: Install");
             StartFlashing();
 
             OpenProduct("Custom map");
-            Tap("button: Flash");
-            Through("CustomMapFilesPage");
-            Tap("button: Upload");
-            WaitFor("[file picker]");
+            _app.Tap("button: Flash");
+            _app.Through("CustomMapFilesPage");
+            _app.Tap("button: Upload");
+            _app.WaitFor("[file picker]");
             Screen.Answer(path);
-            WaitFor("label: my-map.bin");
+            _app.WaitFor("label: my-map.bin");
             Screen.Tap(Screen.Find("label: my-map.bin") - 1);
-            Tap("button: Custom options flash");
-            Through("FlashingCarOptionsPage");
-            Tap("button: Custom options flash");
+            _app.Tap("button: Custom options flash");
+            _app.Through("FlashingCarOptionsPage");
+            _app.Tap("button: Custom options flash");
             StartFlashing();
 
             Assert.Equal(map.Skip(0x100000).Take(0x1000), Flash.Skip(0x100000).Take(0x1000));
@@ -256,9 +233,9 @@ namespace DortaVan.Tests.Jobs
             // The coding read before the first flash is written back with the stock map.
             var coding = _car.Car[Car.DmeMaster].Identifiers[0x3000].ToArray();
             _car.Car[Car.DmeMaster].Identifiers[0x3000] = new byte[coding.Length];
-            Tap("button: Diagnostics");
-            Through("DiagnosticsPage");
-            Tap("button: Restore backup");
+            _app.Tap("button: Diagnostics");
+            _app.Through("DiagnosticsPage");
+            _app.Tap("button: Restore backup");
             StartFlashing();
             Assert.Equal(stock.Take(stock.Length - 4), Flash.Take(stock.Length - 4));
             Assert.Equal(coding, _car.Car[Car.DmeMaster].Identifiers[0x3000]);
