@@ -72,6 +72,35 @@ namespace DortaVan.Tests.Jobs
             _app.Through("FlashCarStepsManagerPage", "Custom code update available");
         }
 
+        /// <summary>
+        /// With the flasher licence and the given stage purchases bought on the shop: opens the hub, redeems them (the
+        /// licence first) and activates the car.
+        /// </summary>
+        private void OpenActivatedHub(params (string productId, string name)[] stages)
+        {
+            _app.Register();
+            foreach (var (productId, name) in stages)
+                _app.Server.Shop.AddOrderItem(AppSession.Email, productId, name);
+            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
+            OpenFlashHub();
+            Redeem("Flasher");
+            foreach (var (_, name) in stages)
+                Redeem(name);
+            _app.Tap("button: Install");
+            StartFlashing();
+        }
+
+        /// <summary>From the hub: the stage's versions, the version ticked, on to its options page.</summary>
+        private void OpenStageOptions(string stage)
+        {
+            OpenProduct(stage);
+            _app.Tap("button: Flash");
+            _app.Through("StageVersionsPage", "Custom code update available");
+            _app.Tap("radio: ( )");
+            _app.Tap("button: Available stage version");
+            _app.Through("FlashingCarOptionsPage");
+        }
+
         private byte[] Flash => _car.Car[Car.DmeMaster].Memory.Single(a => a.IsFlash).Data;
 
         [Fact]
@@ -98,21 +127,9 @@ namespace DortaVan.Tests.Jobs
         [Fact]
         public async Task J13_stage_1_with_a_user_dtc_removed_and_torque_by_gear_set_on_its_own_page_is_written_to_the_car_and_kept_in_the_history()
         {
-            _app.Register();
-            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.stage1.001", "Stage 1");
-            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
-            OpenFlashHub();
-            Redeem("Flasher");
-            Redeem("Stage 1");
-            _app.Tap("button: Install");
-            StartFlashing();
+            OpenActivatedHub(("license.stage1.001", "Stage 1"));
 
-            OpenProduct("Stage 1");
-            _app.Tap("button: Flash");
-            _app.Through("StageVersionsPage", "Custom code update available");
-            _app.Tap("radio: ( )");
-            _app.Tap("button: Available stage version");
-            _app.Through("FlashingCarOptionsPage");
+            OpenStageOptions("Stage 1");
             Screen.Tap(Screen.Find("label: Remove user DTC codes") - 1);
             _app.Tap("button: …");
             _app.Through("UserDtcRemovalListPage");
@@ -147,23 +164,11 @@ namespace DortaVan.Tests.Jobs
         [Fact]
         public async Task J13_stages_2_and_2_5_take_the_stage_2_licence_and_write_their_own_changesets()
         {
-            _app.Register();
-            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.stage2.001", "Stage 2");
-            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
-            OpenFlashHub();
-            Redeem("Flasher");
-            Redeem("Stage 2");
-            _app.Tap("button: Install");
-            StartFlashing();
+            OpenActivatedHub(("license.stage2.001", "Stage 2"));
 
             foreach (var (stage, value) in new[] { ("Stage 2.5", 0xC0), ("Stage 2", 0xB0) })
             {
-                OpenProduct(stage);
-                _app.Tap("button: Flash");
-                _app.Through("StageVersionsPage", "Custom code update available");
-                _app.Tap("radio: ( )");
-                _app.Tap("button: Available stage version");
-                _app.Through("FlashingCarOptionsPage");
+                OpenStageOptions(stage);
                 _app.Tap("button: Custom options flash");
                 StartFlashing();
                 Assert.Equal(value, Flash[0x100000]);
@@ -176,12 +181,7 @@ namespace DortaVan.Tests.Jobs
         [Fact]
         public void J14_stock_flash_keeping_the_ecu_unlocked_writes_the_stock_map()
         {
-            _app.Register();
-            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
-            OpenFlashHub();
-            Redeem("Flasher");
-            _app.Tap("button: Install");
-            StartFlashing();
+            OpenActivatedHub();
             Array.Fill(Flash, (byte)0xFF);
 
             OpenProduct("Stock");
@@ -205,12 +205,7 @@ namespace DortaVan.Tests.Jobs
             var path = Path.Combine(_app.Data, "my-map.bin");
             Directory.CreateDirectory(_app.Data);
             File.WriteAllBytes(path, map);
-            _app.Register();
-            _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
-            OpenFlashHub();
-            Redeem("Flasher");
-            _app.Tap("button: Install");
-            StartFlashing();
+            OpenActivatedHub();
 
             OpenProduct("Custom map");
             _app.Tap("button: Flash");
