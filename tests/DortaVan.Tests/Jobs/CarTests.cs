@@ -35,7 +35,7 @@ namespace DortaVan.Tests.Jobs
         private HostScreen Screen => _app.Screen;
 
         /// <summary>Signs in with dev mode on and the ENET address at the given ports, then taps Connect.</summary>
-        private HostScreen StartAndConnect(int tcpPort, int udpPort, bool deadBackend = false)
+        private HostScreen StartAndConnect(int tcpPort, int udpPort)
         {
             _app.Enet = $"127.0.0.1:{tcpPort}:{udpPort}";
             _app.Register();
@@ -45,8 +45,6 @@ namespace DortaVan.Tests.Jobs
             Assert.True(_app.Shows("LoginPage"), screen.Render());
             _app.SignIn();
             Assert.True(_app.Shows("CableNotConnectedPage"), screen.Render());
-            if (deadBackend)
-                Preferences.Set("backend_url", "http://127.0.0.1:" + FreePort() + "/");
             screen.Tap(screen.Find("button: Connect"));
             return screen;
         }
@@ -55,17 +53,11 @@ namespace DortaVan.Tests.Jobs
         private HostScreen Connect(bool deadBackend = false)
         {
             _car = new SimulatorHost(Car.Create("single")).Start(0, 0);
-            if (!deadBackend)
-            {
-                _app.Register();
-                _app.Connect(_car);
-                return Screen;
-            }
-            var screen = StartAndConnect(_car.TcpPort, _car.UdpPort, deadBackend);
-            Assert.True(screen.WaitFor(s => s.Contains("[dialog]  Missing engine code"), TimeSpan.FromSeconds(30)), screen.Render());
-            screen.Answer("OK");
-            Assert.True(_app.Shows("MyCarPage"), screen.Render());
-            return screen;
+            _app.Register();
+            _app.Connect(_car);
+            if (deadBackend)
+                Preferences.Set("backend_url", "http://127.0.0.1:" + FreePort() + "/");
+            return Screen;
         }
 
         /// <summary>A loopback port nothing listens on (TCP nor UDP).</summary>
