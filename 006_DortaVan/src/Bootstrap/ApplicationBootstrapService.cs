@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using DortaVan.ViewModels;
 using DortaVan.Views;
@@ -25,13 +26,14 @@ using ICustomOptionsTemplateFileRepository = DortaVan.CustomCode.Configuration.T
 namespace DortaVan.Bootstrap
 {
     /// <summary>
-    /// Shows a pending page at startup and runs two startup jobs in the background. Each job closes
-    /// the pending page when it ends, so the page can receive PendingPageCloseNavigation twice.
+    /// Shows a pending page at startup and runs two startup jobs in the background. The job that ends
+    /// last closes the pending page, so the next page finds the user that booting loads.
     /// </summary>
     public class ApplicationBootstrapService : IApplicationBootstrapService
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         private readonly BootstrapPendingPageViewModel _viewModel;
+        private int _runningJobs;
         private readonly IUserService _userService;
         private readonly ICarsService _carsService;
         private readonly IFilesService _filesService;
@@ -77,6 +79,7 @@ namespace DortaVan.Bootstrap
             finally
             {
                 // Fire and forget...
+                _runningJobs = 2;
                 Task.Run(async () => await Initialize());
                 Task.Run(async () => await Bootup());
             }
@@ -122,7 +125,7 @@ namespace DortaVan.Bootstrap
             {
                 Logger.Info("App initialization finished and it took [{InitializationTime}ms]", stopwatch.ElapsedMilliseconds);
                 // This is sent from finally so the pending page is released even after a crash.
-                SendMessage(MessagingCenterIdentifiers.PendingPageCloseNavigation);
+                CloseWhenLast();
             }
         }
 
@@ -158,8 +161,14 @@ namespace DortaVan.Bootstrap
             finally
             {
                 Logger.Info("App booting finished and it took [{InitializationTime}ms]", stopwatch.ElapsedMilliseconds);
-                SendMessage(MessagingCenterIdentifiers.PendingPageCloseNavigation);
+                CloseWhenLast();
             }
+        }
+
+        private void CloseWhenLast()
+        {
+            if (Interlocked.Decrement(ref _runningJobs) == 0)
+                SendMessage(MessagingCenterIdentifiers.PendingPageCloseNavigation);
         }
 
         /// <summary>

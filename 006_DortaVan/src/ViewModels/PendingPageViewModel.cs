@@ -10,8 +10,7 @@ namespace DortaVan.ViewModels
 {
     /// <summary>
     /// Shows a text while work runs elsewhere; the worker's messages move on to NextPage (close) or
-    /// BackPage (back), or change the text. Only the first close or back after the arguments acts,
-    /// so a second close (the bootstrap sends two) finds nothing pending.
+    /// BackPage (back), or change the text. Only the first close or back after the arguments acts.
     /// </summary>
     public class PendingPageViewModel : PageViewModel
     {

@@ -47,8 +47,7 @@ namespace DortaVan.Tests.Jobs
 
         /// <summary>
         /// Starts the app, its settings pointed at the backend stand-in and the car at <see cref="Enet"/>. The start-up work
-        /// (booting, then initialization) closes its pending page twice when done; a close that comes late closes any
-        /// pending page shown then (a connect's): this waits for both, as a user does.
+        /// (booting and initialization) closes its pending page when both are done: this waits for it, as a user does.
         /// </summary>
         public HostScreen Start()
         {
@@ -59,8 +58,7 @@ namespace DortaVan.Tests.Jobs
                 Preferences.Set(key, option == "--enet" ? Enet : Server.Url);
             Screen = AndroidRuntime.Start(Data, () => new DortaVanApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer),
                 () => new MainActivity());
-            // An earlier run's late close may come too: the run started here sends both of its own.
-            Assert.True(Screen.WaitFor(_ => _startupCloses.GroupBy(x => x).Any(g => g.Count() == 2), TimeSpan.FromSeconds(30)), Screen.Render());
+            Assert.True(Screen.WaitFor(_ => !_startupCloses.IsEmpty, TimeSpan.FromSeconds(30)), Screen.Render());
             return Screen;
         }
 
