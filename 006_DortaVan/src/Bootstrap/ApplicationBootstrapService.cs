@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using DortaVan.ViewModels;
 using DortaVan.Views;
@@ -26,14 +25,13 @@ using ICustomOptionsTemplateFileRepository = DortaVan.CustomCode.Configuration.T
 namespace DortaVan.Bootstrap
 {
     /// <summary>
-    /// Shows a pending page at startup and runs two startup jobs in the background. The job that ends
-    /// last closes the pending page, so the next page finds the user that booting loads.
+    /// Shows a pending page at startup and runs two startup jobs in the background. The pending page
+    /// closes once both have ended, so the next page finds the user that booting loads.
     /// </summary>
     public class ApplicationBootstrapService : IApplicationBootstrapService
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         private readonly BootstrapPendingPageViewModel _viewModel;
-        private int _runningJobs;
         private readonly IUserService _userService;
         private readonly ICarsService _carsService;
         private readonly IFilesService _filesService;
@@ -78,10 +76,9 @@ namespace DortaVan.Bootstrap
             }
             finally
             {
-                // Fire and forget...
-                _runningJobs = 2;
-                Task.Run(async () => await Initialize());
-                Task.Run(async () => await Bootup());
+                // Fire and forget... Each job catches its own crash, so the close comes once both have ended.
+                Task.WhenAll(Task.Run(async () => await Initialize()), Task.Run(async () => await Bootup()))
+                    .ContinueWith(_ => SendMessage(MessagingCenterIdentifiers.PendingPageCloseNavigation));
             }
         }
 
@@ -94,8 +91,8 @@ namespace DortaVan.Bootstrap
                 UniFlashHelper.Init();
 
                 // The three template repositories and the fault-code preload run at the same time.
-                // If any of them throws, the exception is logged as fatal here, and the finally
-                // block still sends the close message.
+                // If any of them throws, the exception is logged as fatal here, and the pending
+                // page still closes.
                 await Task.WhenAll(
                     _loggerTemplateFileRepository.InitializeAsync(),
                     _customOptionsTemplateFileRepository.InitializeAsync(),
@@ -124,8 +121,6 @@ namespace DortaVan.Bootstrap
             finally
             {
                 Logger.Info("App initialization finished and it took [{InitializationTime}ms]", stopwatch.ElapsedMilliseconds);
-                // This is sent from finally so the pending page is released even after a crash.
-                CloseWhenLast();
             }
         }
 
@@ -161,14 +156,7 @@ namespace DortaVan.Bootstrap
             finally
             {
                 Logger.Info("App booting finished and it took [{InitializationTime}ms]", stopwatch.ElapsedMilliseconds);
-                CloseWhenLast();
             }
-        }
-
-        private void CloseWhenLast()
-        {
-            if (Interlocked.Decrement(ref _runningJobs) == 0)
-                SendMessage(MessagingCenterIdentifiers.PendingPageCloseNavigation);
         }
 
         /// <summary>
