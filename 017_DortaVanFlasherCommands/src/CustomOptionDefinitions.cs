@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BrameVex.DiagProtocolInterface;
-using static BrameVex.DiagProtocolUtils.Extensions;
+using DortaVan.Flasher.Services.Models;
 
 namespace DortaVan.Flasher.Commands
 {
