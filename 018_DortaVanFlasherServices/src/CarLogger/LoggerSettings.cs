@@ -256,7 +256,7 @@ namespace DortaVan.Flasher.Services.CarLogger
 						try
 						{
 							SaveToFile(filename, newLoggerSettings);
-							FileUtils.Delete(filenameBackupOption);
+							File.Delete(filenameBackupOption);
 						}
 						catch (Exception e)
 						{

@@ -106,13 +106,13 @@ namespace DortaVan.Flasher.Services.Gauges
             string carLoggerFilePath = Path.Combine(_directoryPathFactory.GetCarLoggerPath(vin), "logger.json");
             string carLoggerDefaultFilePath = Path.Combine(_directoryPathFactory.GetPublicStoragePath(), "logger.json");
 
-            var loggerSettings = LoggerSettings.LoadFromFile(filePath: carLoggerFilePath, defaultFilePath: carLoggerDefaultFilePath, dualEcus: dualEcus, renewSettings: false);
+            var loggerSettings = LoggerSettings.LoadFromFile(filename: carLoggerFilePath, filenameBackupOption: carLoggerDefaultFilePath, dualEcus: dualEcus, forceLoadDefaults: false);
 
             // If the saved settings hold no parameters or no gauges for the current modules, they
             // are loaded again with renewSettings set.
             if (loggerSettings.EcuLogParameters.Where(val => _moduleIds.Contains(val.ModuleId)).Count() < 1 || loggerSettings.EcuGauges.Where(val => _moduleIds.Contains(val.ModuleId)).Count() < 1)
             {
-                loggerSettings = LoggerSettings.LoadFromFile(filePath: carLoggerFilePath, defaultFilePath: carLoggerDefaultFilePath, dualEcus: dualEcus, renewSettings: true);
+                loggerSettings = LoggerSettings.LoadFromFile(filename: carLoggerFilePath, filenameBackupOption: carLoggerDefaultFilePath, dualEcus: dualEcus, forceLoadDefaults: true);
             }
 
             var gauges = new List<GaugeDefinition>();
