@@ -26,6 +26,7 @@ namespace BackendServer
 
         private readonly object _sync = new();
         private readonly Dictionary<string, CarRecord> _cars = new();
+        private readonly HashSet<(string Token, string ProductId)> _purchases = new();
         private int _nextId = 1;
 
         public BackendState(Catalogue catalogue, ShopState shop)
@@ -189,12 +190,29 @@ namespace BackendServer
         }
 
         /// <summary>
-        /// A lock made elsewhere than by redeem; refId names the car's fingerprint.
+        /// A purchase made elsewhere than in the shop (its token and product), which one lock may then take.
+        /// </summary>
+        public void AddPurchase(string purchaseToken, string productId)
+        {
+            lock (_sync)
+            {
+                _purchases.Add((purchaseToken, productId));
+            }
+        }
+
+        /// <summary>
+        /// A lock made elsewhere than by redeem; refId names the car's fingerprint. Only a purchase added
+        /// before (AddPurchase) is locked, once.
         /// </summary>
         public CarPurchaseLockDto SaveLock(CreatePurchaseLockDto request)
         {
             lock (_sync)
             {
+                if (!_purchases.Remove((request.PurchaseToken, request.ProductId)))
+                {
+                    throw new ReplyException(400, "PurchaseNotFound", "No such purchase");
+                }
+
                 return AddLock(Car(request.RefId), request.ProductId, request.PurchaseOrigin, request.PurchaseToken, request.RefId);
             }
         }
@@ -208,7 +226,7 @@ namespace BackendServer
         }
 
         /// <summary>
-        /// Redeems a shop order item for the car; the same order item sent again gives its lock back.
+        /// Redeems a shop order item for the car; the same order item sent again by its owner gives its lock back.
         /// </summary>
         public CarPurchaseLockDto Redeem(RedeemPurchaseDto request)
         {
@@ -221,7 +239,7 @@ namespace BackendServer
                     ExternalAuthId = request.Context?.Credentials?.ExternalAuthId, ExternalAuthType = request.Context?.Credentials?.ExternalAuthType
                 };
                 var existing = car.Locks.FirstOrDefault(l => l.PurchaseToken == request.OrderItemId && l.PurchaseOrigin == PurchaseOrigin.Shop);
-                if (existing != null && Shop.Check(credentials).Valid)
+                if (existing != null && Shop.OwnsOrderItem(credentials, request.OrderItemId))
                 {
                     return existing;
                 }

@@ -230,6 +230,17 @@ namespace BackendServer
         }
 
         /// <summary>
+        /// Whether the signed-in customer bought the order item.
+        /// </summary>
+        public bool OwnsOrderItem(UserCredentials credentials, string orderItemId)
+        {
+            lock (_sync)
+            {
+                return Authenticate(credentials, out _)?.OrderItems.Any(i => i.Id == orderItemId) == true;
+            }
+        }
+
+        /// <summary>
         /// Redeems one unit of the customer's order item; returns the refusal text, or null when redeemed.
         /// </summary>
         public string RedeemOrderItem(UserCredentials credentials, string orderItemId, string productId, string vin)

@@ -9,7 +9,9 @@ using DortaVan.Flasher.Commands;
 using DortaVan.Flasher.Commands.Models;
 using DortaVan.Flasher.Services;
 using DortaVan.Flasher.Services.AppContext;
+using DortaVan.Flasher.Services.Cars;
 using DortaVan.Flasher.Services.DevMode;
+using DortaVan.Flasher.Services.Purchases;
 using DortaVan.Localization;
 using DortaVan.Localization.Resources;
 using DortaVan.Models;
@@ -34,10 +36,13 @@ namespace DortaVan.ViewModels
         private readonly IShareService _shareService;
         private readonly IReadPartialEcuCommand _readPartialEcuCommand;
         private readonly INavigationService _navigationService;
+        private readonly IDCANService _dCANService;
+        private readonly IPurchaseService _purchaseService;
 
         public AboutViewModel(IDevModeService devModeService, IAppContext appContext, IUserDialogs userDialogs,
             IDirectoryPathFactory directoryPathFactory, IFilesZipper filesZipper, IShareService shareService,
-            IReadPartialEcuCommand readPartialEcuCommand, INavigationService navigationService)
+            IReadPartialEcuCommand readPartialEcuCommand, INavigationService navigationService,
+            IDCANService dCANService, IPurchaseService purchaseService)
         {
             _devModeService = devModeService;
             _appContext = appContext;
@@ -47,6 +52,8 @@ namespace DortaVan.ViewModels
             _shareService = shareService;
             _readPartialEcuCommand = readPartialEcuCommand;
             _navigationService = navigationService;
+            _dCANService = dCANService;
+            _purchaseService = purchaseService;
 
             OpenWebsiteCommand = new LinkCommand("https://dortavan.com");
             OpenFacebookCommand = new LinkCommand("https://www.facebook.com/dortavan");
@@ -142,8 +149,28 @@ namespace DortaVan.ViewModels
             await _userDialogs.AlertAsync(AppResources.About_OverrideEnetIp_Ok, null, AppResources.Ok);
         }
 
+        /// <summary>
+        /// The checks of the Diagnostics page's partial read: that page offers the read only with the flasher
+        /// licence among the connected car's purchases (none without a car), and refuses an activated ECU.
+        /// </summary>
         private async void ReadPartialEcu()
         {
+            var connectedCar = await _dCANService.GetConnectedCar();
+            var purchases = !string.IsNullOrEmpty(connectedCar?.Fingerprint)
+                ? await _purchaseService.GetPurchases(connectedCar.Fingerprint)
+                : Enumerable.Empty<InAppPurchase>();
+            if (!purchases.HasFlasherLicense())
+            {
+                await _userDialogs.AlertAsync(AppResources.Message_Activate_BuyLicenseFirst, null, AppResources.Ok);
+                return;
+            }
+
+            if (connectedCar.AnyEcuActivated)
+            {
+                await _userDialogs.AlertAsync(AppResources.ReadEcu_Error_Activated, null, AppResources.Ok);
+                return;
+            }
+
             if (!await _userDialogs.ConfirmAsync(AppResources.ReadEcu_Warning, null, AppResources.Ok, AppResources.Cancel))
                 return;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using DortaVan.Flasher.Client.Shop.Contract;
+using DortaVan.Localization.Resources;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -96,6 +97,8 @@ namespace DortaVan.Tests.Jobs
                 screen.Answer("OK");
             }
             Assert.Equal(("127.0.0.1:7801:7811", true), (Preferences.Get("dev_mode_enet_ip", null), Preferences.Get("dev_mode", false)));
+            screen.Tap(screen.Find("button: Read partial ECU"));
+            Assert.True(screen.WaitFor(s => s.Contains("[dialog]  " + AppResources.Message_Activate_BuyLicenseFirst)), screen.Render());
         }
 
         [Fact]
