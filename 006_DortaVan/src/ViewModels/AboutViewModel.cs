@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
@@ -132,7 +133,9 @@ namespace DortaVan.ViewModels
             {
                 address = null;
             }
-            if (address == null)
+            // The prompt takes an IP address, not a host name; each port is a TCP/UDP port.
+            if (address == null || !IPAddress.TryParse(address.Host, out _)
+                || address.TcpPort is < 1 or > IPEndPoint.MaxPort || address.UdpPort is < 1 or > IPEndPoint.MaxPort)
             {
                 await _userDialogs.AlertAsync(AppResources.About_OverrideEnetIp_InvalidIp, null, AppResources.Ok);
                 return;

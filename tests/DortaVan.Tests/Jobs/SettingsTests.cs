@@ -87,7 +87,12 @@ namespace DortaVan.Tests.Jobs
 
             screen.Tap(screen.Find("tappable: "));
             Assert.True(screen.WaitFor(s => s.Contains("button: Override ENET IP")), screen.Render());
-            foreach (var (address, answer) in new[] { ("127.0.0.1:x", "invalid IP"), ("127.0.0.1:7801:7811", "ok") })
+            // A refusal (host not an IP address, a port outside 1-65535) leaves the address stored before it.
+            foreach (var (address, answer) in new[]
+                     {
+                         ("127.0.0.1:7801:7811", "ok"), ("127.0.0.1:x", "invalid IP"), ("not-an-ip", "invalid IP"),
+                         ("127.0.0.1:99999:7011", "invalid IP"), ("127.0.0.1:7801:0", "invalid IP"),
+                     })
             {
                 screen.Tap(screen.Find("button: Override ENET IP"));
                 Assert.True(screen.WaitFor(s => s.Contains("(answer with text)")), screen.Render());
