@@ -76,7 +76,7 @@ namespace DortaVan.Tests.Jobs
             SignIn();
             Assert.True(Shows("CableNotConnectedPage"), Screen.Render());
             Tap("button: Connect");
-            WaitFor("[dialog]  Missing engine code", 30);
+            WaitFor("[dialog]  This car's engine code is not known yet", 30);
             Screen.Answer("OK");
             Assert.True(Shows("MyCarPage"), Screen.Render());
         }
@@ -84,7 +84,7 @@ namespace DortaVan.Tests.Jobs
         /// <summary>Waits for the page; the review prompt the app shows at random is answered "later".</summary>
         public bool Shows(string page, int seconds = 20) => Screen.WaitFor(s =>
         {
-            if (s.Contains("[dialog] App review"))
+            if (s.Contains("[dialog] Review the app"))
                 Screen.Answer("Remind me later");
             return s.StartsWith("== " + page) && !s.Contains("[dialog]");
         }, TimeSpan.FromSeconds(seconds));

@@ -72,7 +72,7 @@ namespace DortaVan.Tests.Jobs
         private void CheckSupportAndReopen()
         {
             _app.Tap("button: Check support");
-            _app.WaitFor("[dialog] Check support supported");
+            _app.WaitFor("[dialog] Supported This car is supported.");
             Screen.Answer("OK");
             OpenFromMyCars();
         }
@@ -83,7 +83,7 @@ namespace DortaVan.Tests.Jobs
             _app.Tap("item: My cars");
             Assert.True(_app.Shows("MyCarsPage"), Screen.Render());
             _app.Tap("item: " + Vin);
-            _app.WaitFor("[dialog] Choose car action");
+            _app.WaitFor("[dialog] Choose an action");
             Screen.Answer("View car");
             Assert.True(_app.Shows("MyCarPage"), Screen.Render());
         }
@@ -132,7 +132,7 @@ namespace DortaVan.Tests.Jobs
             _car.Dispatcher.Routines[0x0205] = (m, options) => Encoding.ASCII.GetBytes(options[0] == 0x0D ? "SWFK_G30-CHN" : "CCv7.1_8652731AB");
             StartAndConnect(_car.TcpPort, _car.UdpPort);
 
-            _app.WaitFor("label: Car region unsupported", 30);
+            _app.WaitFor("label: This car's region is not supported.", 30);
             _app.Tap("button: OK");
             Assert.True(_app.Shows("CableNotConnectedPage"), Screen.Render());
             Assert.Empty(await DependencyResolver.Resolve<ICarsService>().GetAll());
@@ -157,15 +157,15 @@ namespace DortaVan.Tests.Jobs
             _app.Tap("bar: ic_menu");
             _app.Tap("item: My cars");
             _app.Tap("item: " + Vin);
-            _app.WaitFor("[dialog] Choose car action");
+            _app.WaitFor("[dialog] Choose an action");
             Screen.Answer("Rename car");
             _app.WaitFor("(answer with text)");
             Screen.Answer("OK", "Daily");
             _app.WaitFor("item: Daily");
             _app.Tap("item: Daily");
-            _app.WaitFor("[dialog] Choose car action");
+            _app.WaitFor("[dialog] Choose an action");
             Screen.Answer("Delete car");
-            _app.WaitFor("[dialog]  Confirm delete");
+            _app.WaitFor("[dialog]  Delete this car?");
             Screen.Answer("OK");
 
             Assert.True(Screen.WaitFor(s => !s.Contains("item: ") && !s.Contains("[dialog]")), Screen.Render());
@@ -240,7 +240,7 @@ namespace DortaVan.Tests.Jobs
 
             _app.Tap("button: Check support");
 
-            _app.WaitFor("[dialog]  Check support unable");
+            _app.WaitFor("[dialog]  Could not check whether this car is supported.");
         }
 
         [Fact]

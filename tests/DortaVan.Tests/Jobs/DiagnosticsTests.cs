@@ -40,7 +40,7 @@ namespace DortaVan.Tests.Jobs
                 _app.Server.Shop.AddOrderItem(AppSession.Email, "license.flash.001", "Flasher");
             _app.Connect(_car);
             _app.Tap("button: Check support");
-            _app.WaitFor("[dialog] Check support supported");
+            _app.WaitFor("[dialog] Supported This car is supported.");
             Screen.Answer("OK");
             OpenFromCarPage(licensed);
         }
@@ -105,7 +105,7 @@ namespace DortaVan.Tests.Jobs
             var coding = Dme.Identifiers[0x3000].ToArray();
             _app.Tap("button: Restore coding");
             _app.Through("ProcessCompletedPage");
-            _app.Tap("button: Process completed back");
+            _app.Tap("button: Back to my car");
             _app.Through("MyCarPage", "Custom code update available");
             OpenFromCarPage(licensed: false);
             Array.Clear(Dme.Identifiers[0x3000]);
@@ -136,7 +136,7 @@ namespace DortaVan.Tests.Jobs
             _app.Tap("button: Reset adaption");
             _app.Through("ResetAdaptationPage");
             _app.Tap("checkbox");
-            Assert.Equal("label: Adaptions reset success", Run(() => _app.Tap("button: Reset adaption reset"), "ResetAdaptationPage"));
+            Assert.Equal("label: Adaptions reset success", Run(() => _app.Tap("button: Reset"), "ResetAdaptationPage"));
             Assert.Equal(new[] { "2E-84-00", "01-48-00" }, Dme.RoutineLog.Where(r => r.Routine is 0xF030 or 0xF031)
                 .Select(r => BitConverter.ToString(r.Options)).ToArray());
 

@@ -34,7 +34,7 @@ namespace DortaVan.Tests.Jobs
         {
             _app.Connect(_car);
             _app.Tap("button: Check support");
-            _app.WaitFor("[dialog] Check support supported");
+            _app.WaitFor("[dialog] Supported This car is supported.");
             Screen.Answer("OK");
             _app.Tap("button: Flash");
             _app.Through("FlashCarStepsManagerPage", "Custom code update available");
@@ -66,7 +66,7 @@ namespace DortaVan.Tests.Jobs
             _app.Tap("button: Start");
             Assert.True(Screen.WaitFor(s => s.StartsWith("== ProcessCompletedPage") || s.Contains("[dialog]"), TimeSpan.FromSeconds(60)), Screen.Render());
             Assert.True(Screen.Render().Contains("label: Success"), Screen.Render());
-            _app.Tap("button: Process completed back");
+            _app.Tap("button: Back to my car");
             _app.Through("MyCarPage", "Custom code update available");
             _app.Tap("button: Flash");
             _app.Through("FlashCarStepsManagerPage", "Custom code update available");
@@ -112,7 +112,7 @@ namespace DortaVan.Tests.Jobs
 
             OpenProduct("Stage 2");
             _app.Tap("button: Redeem");
-            _app.WaitFor("[dialog]  Message buy stage buy flasher license first");
+            _app.WaitFor("[dialog]  Get the flasher licence for this car first.");
             Screen.Answer("OK");
             _app.Tap("bar: ic_back");
             _app.Through("FlashCarStepsManagerPage");
@@ -186,9 +186,9 @@ namespace DortaVan.Tests.Jobs
 
             OpenProduct("Stock");
             _app.Tap("button: Flash");
-            _app.WaitFor("[dialog] Stock flash select software");
-            Screen.Answer("Stock flash keep unlocked ECU option");
-            _app.WaitFor("[dialog]  SelectedStock flash do not lock ECU");
+            _app.WaitFor("[dialog] Choose the stock software");
+            Screen.Answer("Keep the ECU unlocked");
+            _app.WaitFor("[dialog]  Selected: Keep the ECU unlocked");
             Screen.Answer("OK");
             StartFlashing();
 

@@ -143,7 +143,7 @@ namespace DortaVan.Tests.Jobs
             Tap("button: Connect");
             Assert.True(Screen.WaitFor(s =>
             {
-                if (s.Contains("[dialog]  Missing engine code"))
+                if (s.Contains("[dialog]  This car's engine code is not known yet"))
                     Screen.Answer("OK");
                 return s.StartsWith("== MyCarPage") && !s.Contains("[dialog]");
             }, TimeSpan.FromSeconds(30)), Screen.Render());
@@ -161,7 +161,7 @@ namespace DortaVan.Tests.Jobs
             Assert.True(_app.Shows("LoggerAlertsPage"), Screen.Render());
             Option("Logger alert item");
             Type("slider:", "80");
-            Type("entry: Alert name", "Hot");
+            Type("entry: Name of the alert", "Hot");
             Tap("button: Submit");
             WaitFor("item: Hot");
             WaitFor("button: Above");

@@ -37,7 +37,7 @@ namespace DortaVan.Tests.Jobs
             screen.Render();
             // A user-authenticated exporter without a key (the logs cloud allows no other) refuses the whole submit.
             screen.Tap(screen.Find("button: Submit"));
-            Assert.True(screen.WaitFor(s => s.Contains("External services api key must be filled")), screen.Render());
+            Assert.True(screen.WaitFor(s => s.Contains("Please enter the API key.")), screen.Render());
             screen.Answer("OK");
             screen.Type(screen.Find("entry: xyz"), "CLOUD-KEY");
             screen.Render();
@@ -87,12 +87,12 @@ namespace DortaVan.Tests.Jobs
 
             screen.Tap(screen.Find("tappable: "));
             Assert.True(screen.WaitFor(s => s.Contains("button: Override ENET IP")), screen.Render());
-            foreach (var (address, answer) in new[] { ("127.0.0.1:x", "invalid IP"), ("127.0.0.1:7801:7811", "ok") })
+            foreach (var (address, answer) in new[] { ("127.0.0.1:x", "This is not a valid address"), ("127.0.0.1:7801:7811", "The ENET IP address is saved") })
             {
                 screen.Tap(screen.Find("button: Override ENET IP"));
                 Assert.True(screen.WaitFor(s => s.Contains("(answer with text)")), screen.Render());
                 screen.Answer("OK", address);
-                Assert.True(screen.WaitFor(s => s.Contains("[dialog]  Override ENET IP " + answer)), screen.Render());
+                Assert.True(screen.WaitFor(s => s.Contains("[dialog]  " + answer)), screen.Render());
                 screen.Answer("OK");
             }
             Assert.Equal(("127.0.0.1:7801:7811", true), (Preferences.Get("dev_mode_enet_ip", null), Preferences.Get("dev_mode", false)));

@@ -67,7 +67,7 @@ namespace DortaVan.Views.FlashingCarOptions
             return layout;
         });
 
-        /// <summary>The Max-Cooling settings (they stood in FlashingPage.xaml).</summary>
+        /// <summary>The Max-Cooling settings (the layout of FlashingPage.xaml, which is left out of the build).</summary>
         private DataTemplate CreateCoolingTemplate() => new DataTemplate(() =>
         {
             var layout = new StackLayout();
