@@ -38,7 +38,7 @@ namespace DortaVan.Tests.Jobs
             screen.Render();
             // A user-authenticated exporter without a key (the logs cloud allows no other) refuses the whole submit.
             screen.Tap(screen.Find("button: Submit"));
-            Assert.True(screen.WaitFor(s => s.Contains("External services api key must be filled")), screen.Render());
+            Assert.True(screen.WaitFor(s => s.Contains("Please enter the API key.")), screen.Render());
             screen.Answer("OK");
             screen.Type(screen.Find("entry: xyz"), "CLOUD-KEY");
             screen.Render();
@@ -89,16 +89,17 @@ namespace DortaVan.Tests.Jobs
             screen.Tap(screen.Find("tappable: "));
             Assert.True(screen.WaitFor(s => s.Contains("button: Override ENET IP")), screen.Render());
             // A refusal (host not an IP address, a port outside 1-65535) leaves the address stored before it.
+            var (ok, invalid) = (AppResources.About_OverrideEnetIp_Ok, AppResources.About_OverrideEnetIp_InvalidIp);
             foreach (var (address, answer) in new[]
                      {
-                         ("127.0.0.1:7801:7811", "ok"), ("127.0.0.1:x", "invalid IP"), ("not-an-ip", "invalid IP"),
-                         ("127.0.0.1:99999:7011", "invalid IP"), ("127.0.0.1:7801:0", "invalid IP"),
+                         ("127.0.0.1:7801:7811", ok), ("127.0.0.1:x", invalid), ("not-an-ip", invalid), ("127.0.0.1:99999:7011", invalid),
+                         ("127.0.0.1:7801:0", invalid),
                      })
             {
                 screen.Tap(screen.Find("button: Override ENET IP"));
                 Assert.True(screen.WaitFor(s => s.Contains("(answer with text)")), screen.Render());
                 screen.Answer("OK", address);
-                Assert.True(screen.WaitFor(s => s.Contains("[dialog]  Override ENET IP " + answer)), screen.Render());
+                Assert.True(screen.WaitFor(s => s.Contains("[dialog]  " + answer)), screen.Render());
                 screen.Answer("OK");
             }
             Assert.Equal(("127.0.0.1:7801:7811", true), (Preferences.Get("dev_mode_enet_ip", null), Preferences.Get("dev_mode", false)));
