@@ -210,7 +210,7 @@ namespace DortaVan.Tests.Jobs
 
             Tap("button: Delete");
             Answer("Yes");
-            WaitFor("Deletion file completed");
+            WaitFor("The file is deleted.");
             Screen.Answer("OK");
             Assert.True(Screen.WaitFor(s => !s.Contains("track.csv")), Screen.Render());
             Assert.Empty(Directory.GetFiles(Path.GetDirectoryName(csv)));
