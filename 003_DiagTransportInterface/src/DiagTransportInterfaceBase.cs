@@ -108,7 +108,7 @@ namespace DiagTransportInterface
         case TransportErrorCodes.TRANSPORT_ERR_RSP_CHKS: return "invalid checksum on data received from interface";
       }
 
-      return $"unknown Error Code 0x{errorCode:X04}";
+      return $"unknown Error Code 0x{(uint)errorCode:X04}";
     }
 
 
