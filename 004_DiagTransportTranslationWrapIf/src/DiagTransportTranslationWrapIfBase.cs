@@ -127,7 +127,7 @@ namespace DiagTransportTranslationWrapIf
                 case TransportWrapperErrorCodes.TRANSPORT_ERR_RSP_CHKS: return "invalid checksum on data received from interface";
                 // Formatting an enum with X prints the hex of its underlying value. A cast value
                 // of 8 gives "unknown Error Code 0x00000008".
-                default: return string.Format("unknown Error Code 0x{0:X04}", errorCode);
+                default: return string.Format("unknown Error Code 0x{0:X}", errorCode);
             }
         }
 
@@ -158,6 +158,8 @@ namespace DiagTransportTranslationWrapIf
                 case "CANRAW":
                     this._DiagTransportInterface = new DiagTransportInterface.TransportCanRaw("NONE");
                     break;
+                default:
+                    return false;
             }
             return true;
         }
