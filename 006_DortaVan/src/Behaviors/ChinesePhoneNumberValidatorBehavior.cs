@@ -42,7 +42,7 @@ namespace DortaVan.Behaviors
         {
             // A match that runs longer than 250 ms throws RegexMatchTimeoutException instead of
             // returning false.
-            IsValid = Regex.IsMatch(e.NewTextValue, PhoneNumberRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
+            IsValid = Regex.IsMatch(e.NewTextValue ?? string.Empty, PhoneNumberRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
             // Both colour keys must exist in the application resources, or the lookup throws.
             AssociatedObject.TextColor =
                 IsValid ? (Color)Application.Current.Resources["PrimaryTextColor"] :
