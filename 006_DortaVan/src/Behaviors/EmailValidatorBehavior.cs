@@ -45,7 +45,7 @@ namespace DortaVan.Behaviors
         {
             // IgnoreCase lets upper-case letters pass the [a-z] classes. The 250 ms timeout throws
             // rather than failing the match.
-            IsValid = Regex.IsMatch(e.NewTextValue, EmailRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
+            IsValid = Regex.IsMatch(e.NewTextValue ?? string.Empty, EmailRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
             AssociatedObject.TextColor =
                 IsValid ? (Color)Application.Current.Resources["PrimaryTextColor"] :
                 (Color)Application.Current.Resources["PrimaryImportantTextColor"];
