@@ -104,14 +104,14 @@ namespace DortaVan.Bootstrap
                             // an error.
                             var carsResult = x.Result;
                             if (carsResult == null)
-                                return null;
+                                return Task.CompletedTask;
 
                             // Fault codes are resolved only for cars whose EcuMaster has a
                             // non-empty A2L string, and that string is what the resolver receives.
                             return carsResult
                                     .Where(e => !string.IsNullOrEmpty(e.EcuMaster?.A2Lstring))
                                     .ForEachAsync(c => _dtcCodesResolver.GetAllDtcCodesAsync(c.EcuMaster.A2Lstring));
-                        })
+                        }).Unwrap()
                 );
             }
             catch (Exception exception)
