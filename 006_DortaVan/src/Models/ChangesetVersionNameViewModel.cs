@@ -62,8 +62,7 @@ namespace DortaVan.Models
         }
 
         /// <summary>
-        /// This also looks at children in the visible collection only. A collapsed group reports
-        /// false for its children.
+        /// This also looks at every child in _data, whether or not the group is expanded.
         /// </summary>
         public bool AnyChecked
         {
@@ -73,7 +72,7 @@ namespace DortaVan.Models
                 {
                     return true;
                 }
-                return this.Any(x => x.IsChecked);
+                return _data.Any(x => x.IsChecked);
             }
         }
 
@@ -92,7 +91,7 @@ namespace DortaVan.Models
         }
 
         /// <summary>
-        /// This assumes this item or a visible child is checked. Otherwise FirstOrDefault returns
+        /// This assumes this item or a child in _data is checked. Otherwise FirstOrDefault returns
         /// null and reading ChangesetId throws.
         /// </summary>
         public int GetCheckedChangesetId()
@@ -102,7 +101,7 @@ namespace DortaVan.Models
                 return ChangesetId;
             }
 
-            return this
+            return _data
                 .FirstOrDefault(x => x.IsChecked)
                 .ChangesetId;
         }
