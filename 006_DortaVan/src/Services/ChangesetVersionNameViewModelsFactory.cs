@@ -118,9 +118,9 @@ namespace DortaVan.Services
             foreach (var otsPatch in otsPatches ?? Enumerable.Empty<ChangesetPatch>())
             {
                 var releaseDate = ParseDate(otsPatch.ReleasedAtUtc);
-                // The format here is year-hour-minute, so a patch released 2021-03-05 14:07 local
-                // shows as "2021-14-07".
-                otsNotesBuilder.AppendLine($"{AppResources.AvailableStageVersion_OtsPatch}" + $" - {releaseDate:yyyy-HH-mm}");
+                // The format here is year-month-day, so a patch released 2021-03-05 14:07 local
+                // shows as "2021-03-05".
+                otsNotesBuilder.AppendLine($"{AppResources.AvailableStageVersion_OtsPatch}" + $" - {releaseDate:yyyy-MM-dd}");
                 // Swaps in a placeholder text so a patch with no notes still gets a line under its
                 // header.
                 otsNotesBuilder.AppendLine(!string.IsNullOrEmpty(otsPatch.ReleaseNotes) ? otsPatch.ReleaseNotes : AppResources.AvailableStageVersion_EmptyReleaseNotes);
