@@ -57,6 +57,11 @@ namespace DortaVan.ViewModels
             // The back button is shown only for a connected car that has a fingerprint and is
             // marked as supported. A null car yields false here instead of throwing.
             HasBarBackButton = !string.IsNullOrEmpty(connectedCar?.Fingerprint) && connectedCar.Supported == true;
+            if (connectedCar == null)
+            {
+                DiagnosticCommands = new ObservableCollection<DiagnosticCommandItemModel>();
+                return;
+            }
             // The locators are loaded before the command list is built, so the read and set
             // commands are never offered before their lookup has finished.
             await _customCodeDiagnosticServices.GetAllLocatorsAsync(connectedCar);
