@@ -57,6 +57,11 @@ namespace DortaVan.ViewModels
             // The back button appears only when a supported car with a fingerprint is connected. A
             // null car gives false here.
             HasBarBackButton = !string.IsNullOrEmpty(connectedCar?.Fingerprint) && connectedCar.Supported == true;
+            if (connectedCar == null)
+            {
+                DiagnosticCommands = new ObservableCollection<DiagnosticCommandItemModel>();
+                return;
+            }
             // Locators must be loaded before the read and set commands can reach the controller
             // values.
             await _customCodeDiagnosticServices.GetAllLocatorsAsync(connectedCar);
