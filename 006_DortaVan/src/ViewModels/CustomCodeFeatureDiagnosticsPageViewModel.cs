@@ -66,10 +66,16 @@ namespace DortaVan.ViewModels
 
         public override async Task OnNavigatedToAsync(PageType previousPage, object arg)
         {
-            // The car may be null here, and the back bar button is then hidden, but
-            // InitCommandItems dereferences it without a null check.
+            // The car may be null here; the back bar button is then hidden and the list left
+            // empty.
             var c = await _dCANService.GetConnectedCar();
             HasBarBackButton = !string.IsNullOrEmpty(c?.Fingerprint) && c.Supported == true;
+            if (c == null)
+            {
+                DiagnosticCommands = new ObservableCollection<DiagnosticCommandItemModel>();
+                HasOptionAvailable = false;
+                return;
+            }
             InitCommandItems(c);
             // Runs after InitCommandItems because it is passed HasOptionAvailable, which that
             // method computes; swapping the two lines would pass the previous visit's value.
