@@ -292,7 +292,19 @@ public class CustomMapFilesPageViewModel : BaseOptionsPageViewModel
         Dictionary<string, Action> options = new Dictionary<string, Action>
         {
             { AppResources.Misc_Delete, Delete },
-            { AppResources.Misc_DownloadStockAndCustomMaps, async () => await DownloadStockAndCustomMaps() },
+            {
+                AppResources.Misc_DownloadStockAndCustomMaps, async () =>
+                {
+                    try
+                    {
+                        await DownloadStockAndCustomMaps();
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Error(ex, "Unexpected error on map download");
+                    }
+                }
+            },
             { AppResources.Misc_MarkAll, MarkAll },
             { AppResources.Misc_Share, Share }
         };
