@@ -538,6 +538,12 @@ namespace DortaVan.ViewModels
         private async void RestoreBackup()
         {
             var connectedCar = await _dCANService.GetConnectedCar();
+            if (connectedCar == null)
+            {
+                await _userDialogs.AlertAsync(AppResources.Flash_SelectCar, null, AppResources.Ok);
+                return;
+            }
+
             // The restore goes ahead only when stock files for this VIN, fingerprint and stock map
             // exist on the device; otherwise the user is told and sent to the feedback page with a
             // prefilled request.
