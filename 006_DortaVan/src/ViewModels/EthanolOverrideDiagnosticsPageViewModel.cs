@@ -56,11 +56,14 @@ namespace DortaVan.ViewModels
         {
             var c = await _dCANService.GetConnectedCar();
             HasBarBackButton = !string.IsNullOrEmpty(c?.Fingerprint) && c.Supported == true;
+            if (c == null)
+            {
+                DiagnosticCommands = new ObservableCollection<DiagnosticCommandItemModel>();
+                return;
+            }
             // Called with true and before InitCommandItems, so the locators are requested before
             // any command can be tapped, unlike the parent page which passes its computed flag.
             await _customCodeDiagnosticServices.GetAllLocatorsAsync(c, true);
-            // A null car from GetConnectedCar would throw here, since connectedCar is dereferenced
-            // without a check.
             InitCommandItems(c);
         }
 
