@@ -56,10 +56,14 @@ namespace DortaVan.ViewModels
         {
             var c = await _dCANService.GetConnectedCar();
             HasBarBackButton = !string.IsNullOrEmpty(c?.Fingerprint) && c.Supported == true;
+            if (c == null)
+            {
+                DiagnosticCommands = new ObservableCollection<DiagnosticCommandItemModel>();
+                return;
+            }
             // Locators are loaded with true before the command list is built, matching the ethanol
             // override page.
             await _customCodeDiagnosticServices.GetAllLocatorsAsync(c, true);
-            // A null car would throw here, since connectedCar is dereferenced without a check.
             InitCommandItems(c);
         }
 
