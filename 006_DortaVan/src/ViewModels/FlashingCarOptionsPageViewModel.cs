@@ -1250,7 +1250,7 @@ namespace DortaVan.ViewModels
             // The stock limit is recalculated from the engine family on every load, so a saved
             // stock value is always replaced. B4X gives 440, B58 550, S58 650, S63 800, and any
             // other family 950 Nm.
-            _customOptions.TcuLimiterTorqueStock = _car.IsB4X() ? 440 : (_car.IsB58() ? 550 : (_car.IsS58() ? 650 : (_car.IsS63() ? 800 : 950)));
+            _customOptions.TcuLimiterTorqueStock = _car?.IsB4X() == true ? 440 : (_car?.IsB58() == true ? 550 : (_car?.IsS58() == true ? 650 : (_car?.IsS63() == true ? 800 : 950)));
             // The label shows the stock figure inline. For a B58 it ends with "(550 Nm OEM)" on a
             // new line.
             TcuLimiterTorque_Name = AppResources.FlashingCarOptionsPage_TcuLimiterTorque + "\n (" + _customOptions.TcuLimiterTorqueStock.ToString() + " Nm OEM)";
@@ -1306,10 +1306,10 @@ namespace DortaVan.ViewModels
             {
                 // disable for selected CW configurations
                 IsVisible = (_appContext.IsDeveloper() || _appContext.IsTroubleshooter() || _appContext.IsTuner())
-                       && (_car.GetPstIdFromStockFile() != "3076" // CW
-                       || _car.GetPstMajorFromStockFile() != "050"
-                       || _car.GetPstMinorFromStockFile() != "006"
-                       || _car.GetPstPatchFromStockFile() != "002")
+                       && (_car?.GetPstIdFromStockFile() != "3076" // CW
+                       || _car?.GetPstMajorFromStockFile() != "050"
+                       || _car?.GetPstMinorFromStockFile() != "006"
+                       || _car?.GetPstPatchFromStockFile() != "002")
             };
 
             BurbleEnableEcoDrivingMode = new CustomOptionViewModel(AppResources.CO_BurbleEnableEcoDrivingMode,
