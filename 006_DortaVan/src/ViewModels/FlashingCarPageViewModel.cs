@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using DortaVan.Flasher.Commands;
+using DortaVan.Flasher.Commands.Models;
 using DortaVan.Models;
 using DortaVan.Models.NavigationArgs;
 using DortaVan.Services;
@@ -16,6 +17,7 @@ namespace DortaVan.ViewModels
         private ObservableCollection<EventMessageModel> _messages;
         private FlashingCarPageNavigationArgs _flashingCarPageArguments;
         private IContinousFlasherCommand _continousReportCommand;
+        private bool _completed;
 
         public FlashingCarPageViewModel(INavigationService navigationService)
         {
@@ -39,6 +41,7 @@ namespace DortaVan.ViewModels
             _flashingCarPageArguments = (FlashingCarPageNavigationArgs) arg;
             _continousReportCommand = _flashingCarPageArguments.ContinousCommand;
             Progress = 0;
+            _completed = false;
             // A new collection on each arrival keeps messages from an earlier run off the screen.
             Messages = new ObservableCollection<EventMessageModel>();
             InitCommand();
@@ -70,6 +73,13 @@ namespace DortaVan.ViewModels
             catch (Exception ex)
             {
                 Logger.Error(ex, "Flashing execution failed");
+                // A command that fails before raising Completed leaves no result, so the error is
+                // shown here; after Completed the result page is already on its way.
+                if (!_completed)
+                {
+                    var result = new CommandResult(ex.Message, CommandResultType.Error);
+                    Device.BeginInvokeOnMainThread(async () => await _navigationService.NavigateAsync(PageType.ProcessCompleted, result));
+                }
             }
             finally
             {
@@ -93,6 +103,7 @@ namespace DortaVan.ViewModels
 
         private void OnCompleted(object sender, bool success)
         {
+            _completed = true;
             // Command events may come from the background task. UI state and navigation must run
             // on the main thread.
             Device.BeginInvokeOnMainThread(async () =>
