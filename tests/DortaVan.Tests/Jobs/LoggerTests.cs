@@ -154,6 +154,17 @@ namespace DortaVan.Tests.Jobs
         }
 
         [Fact]
+        public void Parameters_unchecked_after_defaults_leave_nothing_to_remove()
+        {
+            StartLogger();
+            Option("Logger parameters");
+            Tap("button: Defaults");
+            Tap("item: Coolant Temperature", 2);
+            Tap("item: Engine Speed", 2);
+            WaitFor("button: Remove all (disabled)");
+        }
+
+        [Fact]
         public void An_alert_sounds_when_its_value_crosses_the_bound()
         {
             StartLogger();

@@ -51,8 +51,8 @@ namespace DortaVan.ViewModels.Logger
             IsModuleEnabled = isModuleEnabled;
             ModuleId = moduleId;
 
-            // Only items passed here get the dependency handler; items created later by Defaults
-            // are not subscribed by this constructor.
+            // Items passed here get the dependency handler; items created later by Defaults are
+            // subscribed there.
             Items.ForEach(x => x.PropertyChanged += OnLoggerDefinitionUserConfigurationPropertyChanged);
         }
 
@@ -86,9 +86,11 @@ namespace DortaVan.ViewModels.Logger
             var moduleId = ModuleId == ModuleId.MotorolaSecurity ? (loggerPreferenceConfiguration.ShouldLogMasterModule() ? ModuleId.MotorolaSecurity : ModuleId.StartupCode) : ModuleId;
             var configs = await _userConfig.GetDefaultAsync(moduleId, ModuleId, car.EngineCode, car.EcuArchitecture);
             var vms = configs.Select(x => new LoggerDefinitionUserConfigurationViewModel(x, loggerPreferenceConfiguration.PresentA2lMeasurementName, loggerPreferenceConfiguration.DualEcusAvailable));
+            Items.ForEach(x => x.PropertyChanged -= OnLoggerDefinitionUserConfigurationPropertyChanged);
             // Replacing the collection raises a property change for Items, so bound lists rebuild
             // instead of updating in place.
             Items = new ObservableCollection<LoggerDefinitionUserConfigurationViewModel>(vms);
+            Items.ForEach(x => x.PropertyChanged += OnLoggerDefinitionUserConfigurationPropertyChanged);
             CheckedChanged?.Invoke(this, EventArgs.Empty);
         }
 
