@@ -176,22 +176,20 @@ namespace DortaVan.ViewModels
 
             var localSettingsPath = Path.Combine(_directoryPathFactory.GetCarLoggerPath(ConnectedCar.VIN), "logger.json");
             var publicSettingsPath = Path.Combine(_directoryPathFactory.GetPublicStoragePath(), "logger.json");
-            // This first load runs after the value definition files are deleted but before the
-            // settings files are deleted, so it reads the current settings.
-            var loggerDefaultSettings = LoggerSettings.LoadFromFile(localSettingsPath, publicSettingsPath, HasDualEcus);
-
-            List<EcuDependentGauge> tempLogParam = loggerDefaultSettings.EcuLogParameters.Where(val => _valueDefinitionRepository.GetValueDefinitions(ConnectedCar.VIN).Select(x => x.Type == val.GaugeType) != null).ToList();
-            loggerDefaultSettings.EcuLogParameters = tempLogParam;
-            List<EcuDependentGauge> tempGaugePar = loggerDefaultSettings.EcuGauges.Where(val => _valueDefinitionRepository.GetValueDefinitions(ConnectedCar.VIN).Select(x => x.Type == val.GaugeType) != null).ToList();
-            loggerDefaultSettings.EcuGauges = tempGaugePar;
-
-            // Both settings files are deleted before the second load, so the checkmarks below come
-            // from whatever LoadFromFile returns when neither file exists.
+            // Both settings files are deleted before either load, so the saved settings and the
+            // checkmarks below both come from whatever LoadFromFile returns when neither file exists.
             FileUtils.Delete(localSettingsPath);
             FileUtils.Delete(publicSettingsPath);
 
+            var loggerDefaultSettings = LoggerSettings.LoadFromFile(localSettingsPath, publicSettingsPath, HasDualEcus);
+
+            List<EcuDependentGauge> tempLogParam = loggerDefaultSettings.EcuLogParameters.Where(val => _valueDefinitionRepository.GetValueDefinitions(ConnectedCar.VIN).Any(x => x.Type == val.GaugeType)).ToList();
+            loggerDefaultSettings.EcuLogParameters = tempLogParam;
+            List<EcuDependentGauge> tempGaugePar = loggerDefaultSettings.EcuGauges.Where(val => _valueDefinitionRepository.GetValueDefinitions(ConnectedCar.VIN).Any(x => x.Type == val.GaugeType)).ToList();
+            loggerDefaultSettings.EcuGauges = tempGaugePar;
+
             var optDefaultLog = LoggerSettings.LoadFromFile(localSettingsPath, publicSettingsPath, HasDualEcus)
-                     .EcuLogParameters.Select
+                     .EcuLogParameters.Where(val => _valueDefinitionRepository.GetValueDefinitions(ConnectedCar.VIN).Any(x => x.Type == val.GaugeType)).Select
                 (val => _gaugesService.GetGaugeModuleName(
                     _valueDefinitionRepository.GetValueDefinitions(ConnectedCar.VIN).FirstOrDefault(x => x.Type == val.GaugeType).Label, val.ModuleId, HasDualEcus)).Where(val => val != null).ToList();
 
