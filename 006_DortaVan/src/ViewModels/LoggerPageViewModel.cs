@@ -278,11 +278,12 @@ namespace DortaVan.ViewModels
         {
             var currentCustomOptions = new List<string>();
             var firstRun = false;
-            // Loops until at least one module reports a current option. The first pass asks with
-            // firstRun false; if every module returns nothing, the next pass asks again with
-            // firstRun true. If the options stay empty, this loop never ends and the page never
-            // navigates.
-            while (currentCustomOptions.Count() < 1)
+            var passes = 0;
+            // Loops until at least one module reports a current option, for at most two passes.
+            // The first pass asks with firstRun false; if every module returns nothing, the next
+            // pass asks again with firstRun true. If the options stay empty, the page opens with
+            // nothing checked.
+            while (currentCustomOptions.Count() < 1 && passes++ < 2)
             {
                 currentCustomOptions = new List<string>();
                 foreach (ModuleIds moduleId in ModuleIds)
