@@ -71,7 +71,7 @@ namespace DortaVan.ViewModels
         {
             // Replacing the car raises no change events, because every property reads through this
             // field; the refresh below is what updates the screen.
-            _connectedCar = await _dCANService.GetConnectedCar();
+            _connectedCar = await _dCANService.GetConnectedCar() ?? new Car();
 
             OnPropertyChanged(null); // Refresh all bidings for this ViewModel
         }
