@@ -157,7 +157,7 @@ namespace DortaVan.ViewModels
         }
 
         /// <summary>
-        /// On Success two navigations happen: first to the page the arguments name, then to login.
+        /// On Success it navigates to the page the arguments name; the other results navigate to login.
         /// Unknown values throw, which the caller's general handler turns into a generic alert.
         /// </summary>
         private async Task HandleRegistrationSuccess(UserRegistrationType userRegistrationType)
@@ -166,6 +166,7 @@ namespace DortaVan.ViewModels
             {
                 await _userDialogs.AlertAsync(AppResources.Register_Succesful, okText: AppResources.Ok);
                 await _navigationService.NavigateAsync(_args.NextPage, _args.NextPageArguments);
+                return;
             }
             else if (userRegistrationType == UserRegistrationType.AdminApprovalRequired)
             {

@@ -33,9 +33,7 @@ namespace DortaVan.Tests.Jobs
 
             Assert.True(screen.WaitFor(s => s.Contains("[dialog]") && s.Contains(message), TimeSpan.FromSeconds(20)), screen.Render());
             screen.Answer("OK");
-            Assert.True(_app.Shows(mailTaken ? "RegisterPage" : "LoginPage"), screen.Render());
-            if (!mailTaken)
-                Assert.Contains("entry: Please enter email: " + AppSession.Email, screen.Render());
+            Assert.True(_app.Shows(mailTaken ? "RegisterPage" : "CableNotConnectedPage"), screen.Render());
             Assert.True(_app.Server.Shop.Check(new UserCredentials { Email = AppSession.Email, Password = "c2VjcmV0" }).Valid);
         }
 
