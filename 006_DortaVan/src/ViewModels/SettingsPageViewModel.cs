@@ -178,6 +178,7 @@ namespace DortaVan.ViewModels
             SelectedEnetPreference = EnetPreferenceTypes.FirstOrDefault(x => (EnetConnectionPreferenceType)x.PreferenceType == configuration.EnetPreference);
             SelectedInternetPreference = InternetPreferenceTypes.FirstOrDefault(x => (InternetConnectionPreferenceType)x.PreferenceType == configuration.InternetPreference);
             EnetInternetPreferenceEnabled = configuration.Enabled;
+            _preferenceConfigurationModified = false;
 
             OnPropertyChanged(nameof(CanSubmit));
         }
@@ -250,10 +251,10 @@ namespace DortaVan.ViewModels
                 if (_preferenceConfigurationModified)
                 {
                     // The stored configuration is reloaded and only these three fields are
-                    // overwritten. Both selections must be non-null here, or the casts throw.
+                    // overwritten. A selection left empty keeps the stored value.
                     var networkConfiguration = await _networkPreferenceService.GetConfiguration();
-                    networkConfiguration.EnetPreference = (EnetConnectionPreferenceType)SelectedEnetPreference.PreferenceType;
-                    networkConfiguration.InternetPreference = (InternetConnectionPreferenceType)SelectedInternetPreference.PreferenceType;
+                    networkConfiguration.EnetPreference = (EnetConnectionPreferenceType?)SelectedEnetPreference?.PreferenceType ?? networkConfiguration.EnetPreference;
+                    networkConfiguration.InternetPreference = (InternetConnectionPreferenceType?)SelectedInternetPreference?.PreferenceType ?? networkConfiguration.InternetPreference;
                     networkConfiguration.Enabled = _enetInternetPreferenceEnabled;
                     await _networkPreferenceService.ApplyConfiguration(networkConfiguration);
                 }

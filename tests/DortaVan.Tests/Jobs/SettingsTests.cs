@@ -58,6 +58,24 @@ namespace DortaVan.Tests.Jobs
         }
 
         [Fact]
+        public void Settings_saving_only_exporter_api_keys_leaves_the_network_preference_unstored()
+        {
+            SignedIn();
+            var screen = Open("Settings", "SettingsPage");
+            screen.Type(screen.Find("entry: xyz"), "CLOUD-KEY");
+            screen.Render();
+            screen.Type(Last(screen, "entry: xyz"), "SPOOL-KEY");
+            screen.Render();
+            screen.Tap(screen.Find("button: Submit"));
+            Assert.True(_app.Shows("CableNotConnectedPage"), screen.Render());
+
+            // The user's attributes reach the shop with the next start's sync.
+            screen = _app.Start();
+            Assert.True(_app.Shows("CableNotConnectedPage"), screen.Render());
+            Assert.DoesNotContain(_app.Server.Shop.Check(Credentials).Attributes, a => a.Key == "NetworkPreferenceConfiguration");
+        }
+
+        [Fact]
         public void Feedback_reaches_the_backend_and_is_not_sent_without_a_message()
         {
             SignedIn();
