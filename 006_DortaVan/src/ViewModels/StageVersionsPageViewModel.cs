@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -122,37 +123,45 @@ namespace DortaVan.ViewModels
                 .GetChangesetsByType(_args.StageType)
                 .First(v => v.Id == selectedId);
 
-            // The stage file is looked up by VIN, fingerprint and changeset, and must already be
-            // on the device before flashing.
-            if (!await _filesService.Exists(_connectedCar.VIN, _connectedCar.Fingerprint, changeset))
+            try
             {
-                await _userDialogs.AlertAsync(AppResources.StageFile_DoesntExists, null, AppResources.Ok);
-                return;
-            }
-
-            // Only the UniFlash command carries the map id and target custom-code version, so they
-            // are set before it is passed to the next page.
-            if (_args.FlasherCommand is UniFlashStageFlashCommand uniFlashStageFlashCommand)
-            {
-                uniFlashStageFlashCommand.MapId = changeset.Id;
-                uniFlashStageFlashCommand.TargetCustomCodeVersion = _args.CustomCodeVersion;
-            }
-
-            // Commands that have custom options go to the options page first. Otherwise, the
-            // warning page for the changeset's type is shown.
-            if (_args.FlasherCommand.GetCustomOptions().Any())
-            {
-                await _navigationService.NavigateAsync(PageType.FlashingCarOptions, _args.FlasherCommand);
-            }
-            else
-            {
-                var navigationArgs = new FlashingCarPageNavigationArgs
+                // The stage file is looked up by VIN, fingerprint and changeset, and must already be
+                // on the device before flashing.
+                if (!await _filesService.Exists(_connectedCar.VIN, _connectedCar.Fingerprint, changeset))
                 {
-                    ContinousCommand = _args.FlasherCommand,
-                    WarningInfos = FlashingCarWarningInfo.GetWarningInfos(changeset.Type)
-                };
+                    await _userDialogs.AlertAsync(AppResources.StageFile_DoesntExists, null, AppResources.Ok);
+                    return;
+                }
 
-                await _navigationService.NavigateAsync(PageType.FlashingCarWarningInfo, navigationArgs);
+                // Only the UniFlash command carries the map id and target custom-code version, so they
+                // are set before it is passed to the next page.
+                if (_args.FlasherCommand is UniFlashStageFlashCommand uniFlashStageFlashCommand)
+                {
+                    uniFlashStageFlashCommand.MapId = changeset.Id;
+                    uniFlashStageFlashCommand.TargetCustomCodeVersion = _args.CustomCodeVersion;
+                }
+
+                // Commands that have custom options go to the options page first. Otherwise, the
+                // warning page for the changeset's type is shown.
+                if (_args.FlasherCommand.GetCustomOptions().Any())
+                {
+                    await _navigationService.NavigateAsync(PageType.FlashingCarOptions, _args.FlasherCommand);
+                }
+                else
+                {
+                    var navigationArgs = new FlashingCarPageNavigationArgs
+                    {
+                        ContinousCommand = _args.FlasherCommand,
+                        WarningInfos = FlashingCarWarningInfo.GetWarningInfos(changeset.Type)
+                    };
+
+                    await _navigationService.NavigateAsync(PageType.FlashingCarWarningInfo, navigationArgs);
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex, "Opening the flash of the selected version failed");
+                await _userDialogs.AlertAsync(ex.Message, AppResources.Error_Occured, AppResources.Ok);
             }
         }
     }
