@@ -61,6 +61,11 @@ namespace DortaVan.ViewModels
             // exactly true. A null car gives false here.
             HasBarBackButton = !string.IsNullOrEmpty(connectedCar?.Fingerprint) && connectedCar.Supported ==
                                true;
+            if (connectedCar == null)
+            {
+                DiagnosticCommands = new ObservableCollection<DiagnosticCommandItemModel>();
+                return;
+            }
 
 
             // Locators are loaded before the list is built, so read and set actions offered below
