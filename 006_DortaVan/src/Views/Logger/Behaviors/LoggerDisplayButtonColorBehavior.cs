@@ -30,7 +30,16 @@ namespace DortaVan.Views.Logger.Behaviors
         {
             var behavior = bindable as LoggerDisplayButtonColorBehavior;
 
-            behavior.AssociatedObject.BackgroundColor = GetColor(newValue);
+            if (behavior?.AssociatedObject != null)
+            {
+                behavior.AssociatedObject.BackgroundColor = GetColor(newValue);
+            }
+        }
+
+        protected override void OnAttachedTo(SfButton bindable)
+        {
+            base.OnAttachedTo(bindable);
+            bindable.BackgroundColor = GetColor(Value);
         }
 
         /// <summary>
