@@ -188,6 +188,11 @@ namespace DortaVan.Views.Logger.Controls
             {
                 // Only visible items get a container. Hidden ones are added later through the
                 // Visible property change.
+                e.NewItems.OfType<GaugeItemViewModel>().ForEach(s =>
+                {
+                    s.PropertyChanged -= OnGaugeItemViewModelPropertyChanged;
+                    s.PropertyChanged += OnGaugeItemViewModelPropertyChanged;
+                });
                 foreach (var item in e.NewItems.OfType<GaugeItemViewModel>().Where(x => x.Visible))
                 {
                     AddItem(item);
@@ -195,6 +200,7 @@ namespace DortaVan.Views.Logger.Controls
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)
             {
+                e.OldItems.OfType<GaugeItemViewModel>().ForEach(s => s.PropertyChanged -= OnGaugeItemViewModelPropertyChanged);
                 // Containers whose binding context is not a GaugeItemViewModel are removed along
                 // with any whose key matches a removed item.
                 foreach (var item in existing.Where(x => x.Value == null || e.OldItems.OfType<GaugeItemViewModel>().Any(o => o.ModuleId == x.Value.ModuleId && o.DefinitionCode == x.Value.DefinitionCode)).ToList())
