@@ -97,7 +97,8 @@ namespace DortaVan.Droid.Helpers
             var connectivityImageButton = new AppCompatImageButton(this.context)
             {
                 Id = ConnectivityButtonId,
-                LayoutParameters = new LinearLayout.LayoutParams(-2, -2)
+                LayoutParameters = new LinearLayout.LayoutParams(-2, -2),
+                Clickable = false
             };
             connectivityImageButton.SetScaleType(ImageView.ScaleType.FitCenter);
             connectivityImageButton.SetBackgroundResource(Resource.Drawable.ic_connectivity);
