@@ -36,8 +36,11 @@ namespace DortaVan.Droid
             var resizedBitmap = Bitmap.CreateScaledBitmap(originalImage, (int)newWidth, (int)newHeight, true);
 
             // Recycled right after scaling to free the original's native pixel memory before
-            // encoding.
-            originalImage.Recycle();
+            // encoding, unless scaling returned the original itself.
+            if (!resizedBitmap.Equals(originalImage))
+            {
+                originalImage.Recycle();
+            }
 
             using (var ms = new MemoryStream())
             {

@@ -188,8 +188,9 @@ namespace Android.Graphics
 
         public static Bitmap CreateBitmap(int width, int height) => new Bitmap(new SKBitmap(width, height));
 
+        /// <summary>As on Android, the source itself is returned when the size is unchanged.</summary>
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) =>
-            new Bitmap(src.Sk.Resize(new SKImageInfo(dstWidth, dstHeight), new SKSamplingOptions(filter ? SKFilterMode.Linear : SKFilterMode.Nearest)));
+            dstWidth == src.Width && dstHeight == src.Height ? src : new Bitmap(src.Sk.Resize(new SKImageInfo(dstWidth, dstHeight), new SKSamplingOptions(filter ? SKFilterMode.Linear : SKFilterMode.Nearest)));
 
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {

@@ -200,6 +200,18 @@ namespace DortaVan.Tests.Jobs
             Assert.Contains("image: Xamarin.Forms.StreamImageSource", Screen.Render());
         }
 
+        [Fact]
+        public void J9_a_picture_already_at_the_car_picture_size_is_stored_at_that_size()
+        {
+            var png = new MemoryStream();
+            Android.Graphics.Bitmap.CreateBitmap(512, 384).Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, png);
+            png.Position = 0;
+
+            var stored = Android.Graphics.BitmapFactory.DecodeStream(new MemoryStream(new DortaVan.Droid.MediaService().ResizeImage(png, 512, 384)));
+
+            Assert.Equal((512, 384), (stored.Width, stored.Height));
+        }
+
         private void AddBackendFlashHistory(string id)
         {
             var now = DateTime.UtcNow;
