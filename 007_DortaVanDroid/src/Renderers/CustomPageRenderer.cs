@@ -51,6 +51,7 @@ namespace DortaVan.Droid.Renderers
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            base.OnElementPropertyChanged(sender, e);
             // Each matched property refreshes only its own button group and returns, so a single
             // change never triggers more than one refresh.
             if (e.PropertyName == StringLookup.Lookup(18912))
