@@ -14,9 +14,9 @@ namespace DortaVan.Droid.Services.NetworkPreferenceService_V2
         protected readonly string[] EnetSSIDs = { Constants.EnetSsid };
         
         /// <summary>
-        /// The result is the negation of SsidContains over the adapter SSIDs.
+        /// The result is SsidContains over the adapter SSIDs.
         /// </summary>
         public bool IsConnectedToEnetWifiAdapter() =>
-            !(WifiManager?.ConnectionInfo?.SSID).SsidContains(EnetSSIDs);
+            (WifiManager?.ConnectionInfo?.SSID).SsidContains(EnetSSIDs);
     }
 }
