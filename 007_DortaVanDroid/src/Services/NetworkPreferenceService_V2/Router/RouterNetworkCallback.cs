@@ -69,9 +69,9 @@ namespace DortaVan.Droid.Services.NetworkPreferenceService_V2.Router
         {
             var wifiInfo = _wifiManager.ConnectionInfo;
             Log.Info("SSID: {0}, state: {1}", wifiInfo?.SSID, wifiInfo?.SupplicantState?.ToString());
-            // An SSID is returned only for the supplicant state NOT_CONNECTED; every other state
+            // An SSID is returned only for the supplicant state COMPLETED; every other state
             // returns null.
-            return (wifiInfo?.SupplicantState?.ToString() == "NOT_CONNECTED")
+            return (wifiInfo?.SupplicantState?.ToString() == "COMPLETED")
                 ? wifiInfo.SSID : null;
         }
 
