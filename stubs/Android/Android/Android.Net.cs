@@ -142,6 +142,14 @@ namespace Android.Net.Wifi
     public class WifiManager : Java.Lang.Object
     {
         public WifiInfo ConnectionInfo => new WifiInfo { SSID = "<unknown ssid>", SupplicantState = SupplicantState.Disconnected };
+
+        /// <summary>The access points found by the latest scan: none, as there is no radio to scan with.</summary>
+        public IList<ScanResult> ScanResults => new List<ScanResult>();
+    }
+
+    public class ScanResult : Java.Lang.Object
+    {
+        public string Ssid { get; internal set; }
     }
 
     public class WifiNetworkSpecifier : NetworkSpecifier

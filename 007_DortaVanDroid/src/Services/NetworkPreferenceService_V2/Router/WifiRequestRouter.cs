@@ -58,10 +58,12 @@ namespace DortaVan.Droid.Services.NetworkPreferenceService_V2.Router
             {
                 StopRouting();
 
-                // Patterns are joined with "|" into one prefix pattern, so a pattern containing
-                // "|" splits into separate alternatives.
-                var ssidPattern = new PatternMatcher(
-                    $@"{string.Join(@"|", ssidPatterns)}", Pattern.Prefix);
+                // Each pattern is a literal prefix; the first one that prefixes a visible network's
+                // SSID is used, otherwise the first pattern.
+                var visibleSsids = this.wifiManager.ScanResults?.Select(r => r.Ssid).ToList();
+                var chosenPattern = ssidPatterns.FirstOrDefault(p => visibleSsids?.Any(s => s != null && s.StartsWith(p, StringComparison.Ordinal)) == true)
+                    ?? ssidPatterns.FirstOrDefault() ?? string.Empty;
+                var ssidPattern = new PatternMatcher(chosenPattern, Pattern.Prefix);
                 var specifier = new WifiNetworkSpecifier.Builder()
                     .SetSsidPattern(ssidPattern)
                     .Build();
