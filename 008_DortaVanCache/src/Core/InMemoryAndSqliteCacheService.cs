@@ -43,7 +43,7 @@ namespace DortaVan.Cache.Core
 
             // A stored null or default value counts as a miss, so such entries always fall through
             // to SQLite.
-            if (objFromMemoryCache == null)
+            if (EqualityComparer<T?>.Default.Equals(objFromMemoryCache, default))
             {
                 var objFromSqliteCache = await _sqliteCache.GetObject<T?>(key);
 

@@ -88,6 +88,14 @@ namespace DortaVan.Tests.Cache
         }
 
         [Fact]
+        public async Task ValueTypeStoredOnlyInTheFileIsRead()
+        {
+            await Open().InsertObject("flag", true);
+
+            Assert.True(await Open().GetObject<bool>("flag"));
+        }
+
+        [Fact]
         public async Task RepositoryKeepsRecordsPerParentAcrossReopen()
         {
             await new AkavacheRepository<Record>(Open()).SetManyAsync("wba1", new Dictionary<string, Record> { ["a"] = new Record { Name = "a" }, ["b"] = new Record { Name = "b" } });
