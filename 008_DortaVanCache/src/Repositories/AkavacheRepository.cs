@@ -26,18 +26,34 @@ namespace DortaVan.Cache.Repositories
 
         public async Task<IEnumerable<T>> GetAllAsync(string parentId)
         {
-            var container = await GetContainerAsync(parentId);
-            // Returns the live dictionary's values, so later writes to the same container instance
-            // show through.
-            return container.Items.Values;
+            await _semaphoreSlim.WaitAsync();
+            try
+            {
+                var container = await GetContainerAsync(parentId);
+                // Returns a snapshot of the values taken under the lock, so later writes to the
+                // same container instance do not show through.
+                return container.Items.Values.ToList();
+            }
+            finally
+            {
+                _semaphoreSlim.Release();
+            }
         }
 
         public async Task<T> GetAsync(string parentId, string id)
         {
-            var container = await GetContainerAsync(parentId);
-            container.Items.TryGetValue(id, out var target);
+            await _semaphoreSlim.WaitAsync();
+            try
+            {
+                var container = await GetContainerAsync(parentId);
+                container.Items.TryGetValue(id, out var target);
 
-            return target;
+                return target;
+            }
+            finally
+            {
+                _semaphoreSlim.Release();
+            }
         }
 
         public async Task InvalidateAsync(string parentId, params string[] ids)
@@ -165,6 +181,7 @@ namespace DortaVan.Cache.Repositories
         {
             private static Dictionary<string, AkavacheUserRepositoryParentContainer> _empty =
                 new Dictionary<string, AkavacheUserRepositoryParentContainer>();
+            private static readonly object _emptyLock = new object();
             public string ParentId { get; set; }
 
             /// <summary>
@@ -175,15 +192,18 @@ namespace DortaVan.Cache.Repositories
             {
                 parentId ??= string.Empty;
 
-                if (!_empty.TryGetValue(parentId, out var container) || container.Items.Count > 0)
+                lock (_emptyLock)
                 {
-                    return _empty[parentId] = new AkavacheUserRepositoryParentContainer
+                    if (!_empty.TryGetValue(parentId, out var container) || container.Items.Count > 0)
                     {
-                        ParentId = parentId
-                    };
-                }
+                        return _empty[parentId] = new AkavacheUserRepositoryParentContainer
+                        {
+                            ParentId = parentId
+                        };
+                    }
 
-                return _empty[parentId];
+                    return _empty[parentId];
+                }
             }
 
             public Dictionary<string, T> Items { get; set; } = new Dictionary<string, T>();
