@@ -279,9 +279,9 @@ namespace DortaVan.CustomCode.Options
 
             for (int i = 0; i < KL_ASM_ST_FESxxx.Length; i++)
             {
-                // Entries with no driving-mode bit set go into the Eco list. An entry whose only
-                // driving bit is 21 (ComfortPlus) is not added to the Eco list.
-                if (drivingModes[i] == DrivingMode.Default)
+                // Entries with the Eco bit (10) or no driving-mode bit set go into the Eco list. An
+                // entry whose only driving bit is 21 (ComfortPlus) is not added to the Eco list.
+                if (drivingModes[i] == DrivingMode.Default || drivingModes[i] == DrivingMode.Eco)
                 {
                     antr_eco.Add(KL_ASM_ST_FESxxx[i]);
                 }
