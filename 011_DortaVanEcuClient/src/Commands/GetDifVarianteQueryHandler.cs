@@ -108,6 +108,7 @@ namespace DortaVan.Ecu.Client.Commands
             catch (Exception e)
             {
                 Logger.Error(e, "Exception while parsing custom code version from {difVarianteStr}", difVarianteStr);
+                ccVersion = string.Empty;
             }
             finally
             {
