@@ -84,10 +84,10 @@ namespace UNI_Flash.Utils
             {
                 throw new Exception("Could not read ECUSerialNumber from module, exiting");
             }
-            // If the high nibble bits 0x30 are set in the first byte, the serial is taken as ASCII
-            // digits; otherwise each byte is appended as hex. For example, 0x31 0x32 gives "12",
+            // If the high nibble of the first byte is 3, the serial is taken as ASCII digits;
+            // otherwise each byte is appended as hex. For example, 0x31 0x32 gives "12",
             // while 0x01 0xAB gives "1AB", because {0:X01} does not pad to two digits.
-            if ((recordData[0] & 0x30U) == 0x30U)
+            if ((recordData[0] & 0xF0U) == 0x30U)
             {
                 moduleInfo.serialNo = StringFunctions.ConvertBytesToAsciiString(recordData, 0, recordData.Length);
             }

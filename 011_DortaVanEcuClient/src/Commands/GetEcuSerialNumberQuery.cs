@@ -42,7 +42,7 @@ namespace DortaVan.Ecu.Client.Commands
 
             string serialNumber;
             // some TOOL32 versions or bootloader don't return BCD-coded ECUSerialNumber
-            if ((response.Data[0] & 0x30) == 0x30) //check for the ASCII digit bits in the first byte
+            if ((response.Data[0] & 0xF0) == 0x30) //check for the ASCII digit bits in the first byte
             {
                 serialNumber = response.Data.ConvertToAsciiString(0, response.Data.Length); //ASCII encoding
             }

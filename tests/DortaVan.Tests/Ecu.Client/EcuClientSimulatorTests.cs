@@ -95,6 +95,17 @@ namespace DortaVan.Tests.EcuClient
         }
 
         [Fact]
+        public async Task ReadsABcdSerialNumber()
+        {
+            await ConnectAsync();
+            _car.Car[Car.DmeMaster].Identifiers[0xF18C] = new byte[] { 0x71, 0x23, 0x45, 0x67, 0x89 };
+
+            var serial = await _mediator.Send(new GetEcuSerialNumberQuery(_connection));
+
+            Assert.Equal("7123456789", serial.SerialNumber);
+        }
+
+        [Fact]
         public async Task ReadsTheActiveSession()
         {
             await ConnectAsync();
