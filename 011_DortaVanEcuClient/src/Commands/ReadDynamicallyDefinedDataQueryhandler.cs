@@ -17,11 +17,6 @@ namespace DortaVan.Ecu.Client.Commands
     public class ReadDynamicallyDefinedDataQueryHandler : IRequestHandler<ReadDynamicallyDefinedDataQuery, ReadDynamicallyDefinedDataResult>
     {
         private readonly IEcuRequestBuilder _ecuRequestBuilder;
-        /// <summary>
-        /// Built from the first query's Buffers and reused afterward; later queries with different
-        /// buffers still send the cached requests.
-        /// </summary>
-        private Dictionary<UDS_RecordIdentifier, EcuRequest> _requestsCache;
         private Stopwatch _throttleTimer;
 
         public ReadDynamicallyDefinedDataQueryHandler(IEcuRequestBuilder ecuRequestBuilder)
@@ -38,7 +33,7 @@ namespace DortaVan.Ecu.Client.Commands
             var dict = new ConcurrentDictionary<UDS_RecordIdentifier, byte[]>();
 
             // Buffers containing duplicates make ToDictionary throw.
-            var requests = _requestsCache ??= request.Buffers.ToDictionary(
+            var requests = request.Buffers.ToDictionary(
                 x => x,
                 x => _ecuRequestBuilder
                     .Create(request.EcuConnection.Context)
