@@ -23,6 +23,8 @@ namespace DortaVan.Ecu.Client.Connection.Standard
                 throw new EcuConnectionException(EcuConnectionException.ErrorCodes.ConnectionLost);
             }
 
+            await connectTask;
+
             return client;
         }
     }
