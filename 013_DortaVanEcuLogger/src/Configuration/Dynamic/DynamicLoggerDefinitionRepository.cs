@@ -17,7 +17,7 @@ public class DynamicLoggerDefinitionRepository : IDynamicLoggerDefinitionReposit
     private readonly IRepository<LoggerDefinitionUserConfiguration> _loggerDefinitionUserRepository;
 
     private Dictionary<string, IEnumerable<LoggerDefinitionUserConfiguration>> _userConfigCache = new();
-    private Dictionary<(ModuleId ModuleId, object Records), IReadOnlyList<DynamicLoggerDefinitionRecord>> _cachedEnabled = new();
+    private Dictionary<(ModuleId ModuleId, string Vin, object Records), IReadOnlyList<DynamicLoggerDefinitionRecord>> _cachedEnabled = new();
 
     public DynamicLoggerDefinitionRepository(IRepository<LoggerDefinitionUserConfiguration> loggerDefinitionUserRepository)
     {
@@ -42,7 +42,7 @@ public class DynamicLoggerDefinitionRepository : IDynamicLoggerDefinitionReposit
         // cache.
         if (_userConfigCache.TryGetValue(vin, out var cached) &&
             ReferenceEquals(cached, userConfig) &&
-            _cachedEnabled.TryGetValue((moduleId, records), out var result))
+            _cachedEnabled.TryGetValue((moduleId, vin, records), out var result))
         {
             return result;
         }
@@ -56,7 +56,7 @@ public class DynamicLoggerDefinitionRepository : IDynamicLoggerDefinitionReposit
                 return IsEnabled(config);
             }).ToList();
 
-        _cachedEnabled[(moduleId, records)] = enabled;
+        _cachedEnabled[(moduleId, vin, records)] = enabled;
         _userConfigCache[vin] = userConfig;
         return enabled;
     }
