@@ -18,13 +18,13 @@ namespace DortaVan.Ecu.Logger.Configuration.Logger
         private readonly IRepository<LoggerDefinitionUserConfiguration> _loggerDefinitionUserRepository;
         private Dictionary<(string, string), IReadOnlyList<LoggerDefinitionRecord>> _cachedDefinitions;
         private Dictionary<string, IEnumerable<LoggerDefinitionUserConfiguration>> _cachedUserConfig;
-        private Dictionary<ModuleId, IReadOnlyList<LoggerDefinitionRecord>> _cachedEnabled;
+        private Dictionary<(ModuleId, string, string, string), IReadOnlyList<LoggerDefinitionRecord>> _cachedEnabled;
 
         public LoggerDefinitionsRepository(ILoggerDefinitionTemplateRepository loggerDefinitionTemplateRepository, IRepository<LoggerDefinitionUserConfiguration> loggerDefinitionUserRepository)
         {
             _cachedDefinitions = new Dictionary<(string, string), IReadOnlyList<LoggerDefinitionRecord>>();
             _cachedUserConfig = new Dictionary<string, IEnumerable<LoggerDefinitionUserConfiguration>>();
-            _cachedEnabled = new Dictionary<ModuleId, IReadOnlyList<LoggerDefinitionRecord>>();
+            _cachedEnabled = new Dictionary<(ModuleId, string, string, string), IReadOnlyList<LoggerDefinitionRecord>>();
             _loggerDefinitionTemplateRepository = loggerDefinitionTemplateRepository;
             _loggerDefinitionUserRepository = loggerDefinitionUserRepository;
             // Any change to user configuration drops all three caches, so the next call
@@ -42,11 +42,12 @@ namespace DortaVan.Ecu.Logger.Configuration.Logger
             var definitions = await _loggerDefinitionTemplateRepository.GetAsync(engine, ecuArchitecture);
             var userConfig = await _loggerDefinitionUserRepository.GetAllAsync(vin);
             var definitionsKey = (engine, ecuArchitecture);
+            var enabledKey = (moduleId, vin, engine, ecuArchitecture);
             // The cache is reused only when the template list and user configuration are the same
             // instances as last time; a new instance from either source forces recalculation.
             if (_cachedDefinitions.TryGetValue(definitionsKey, out var cachedDefinitions) && cachedDefinitions == definitions &&
                 _cachedUserConfig.TryGetValue(vin, out var cachedUserConfig) && cachedUserConfig == userConfig &&
-                _cachedEnabled.TryGetValue(moduleId, out var cachedEnabled))
+                _cachedEnabled.TryGetValue(enabledKey, out var cachedEnabled))
             {
                 return cachedEnabled;
             }
@@ -55,9 +56,9 @@ namespace DortaVan.Ecu.Logger.Configuration.Logger
             _cachedUserConfig[vin] = userConfig;
 
             var enabled = definitions.Where(x => (IsEnabled(x, moduleId, userConfig.FirstOrDefault(uc => uc.ModuleId == moduleId && x.Code == uc.DefinitionCode)))).ToList();
-            // The enabled cache is keyed only by module, while the other caches are keyed by
-            // definition key and vin.
-            definitions = _cachedEnabled[moduleId] = enabled;
+            // The enabled cache is keyed by module, vin and definition key, while the other caches
+            // are keyed by definition key and vin.
+            definitions = _cachedEnabled[enabledKey] = enabled;
             return definitions;
         }
 
