@@ -40,8 +40,9 @@ public class LoggerUnitsPageViewModel : BaseOptionsPageViewModel
 
     protected override async void Submit(IEnumerable<OptionalItemViewModel> selectedOptions, INavigationService navigationService)
     {
-        // ToDictionary throws if two items share a SourceGroup.
-        Dictionary<string, string> configs = OptionalItemViewModels.OfType<LoggerUnitUserConfigurationOptionalItemViewModel>().ToDictionary(x => x.SourceGroup, x => x.Option);
+        // ToDictionary throws if two items share a SourceGroup; an item without a group has no
+        // key to be stored under and is left out.
+        Dictionary<string, string> configs = OptionalItemViewModels.OfType<LoggerUnitUserConfigurationOptionalItemViewModel>().Where(x => x.SourceGroup != null).ToDictionary(x => x.SourceGroup, x => x.Option);
         await _loggerUnitsUserConfigurationService.SetAsync(_connectedCar.VIN, _connectedCar.EngineCode, _connectedCar.EcuArchitecture, configs);
         await navigationService.NavigateToPreviousAsync();
     }

@@ -60,6 +60,11 @@ public class LoggerUnitsUserConfigurationService(IRepository<LoggerUnitUserConfi
         // here.
         foreach (var definition in defaults)
         {
+            if (definition.SourceGroup is null)
+            {
+                continue;
+            }
+
             if (selection.ContainsKey(definition.SourceGroup))
             {
                 result[definition.SourceGroup] = new LoggerUnitUserConfiguration
