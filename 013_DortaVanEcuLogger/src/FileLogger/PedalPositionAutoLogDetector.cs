@@ -27,11 +27,16 @@ namespace DortaVan.Ecu.Logger.FileLogger
             // anything lower or a missing reading returns false.
             if (!TryGetMeasurement(measurements, out var measurement) || measurement.Value < 45)
             {
+                if (measurement.Code != null)
+                {
+                    _startLogCheckTimestamp = null;
+                }
+
                 return false;
             }
 
-            // The timer is set only on the first qualifying sample and is not cleared when the
-            // pedal drops below 45, so only Reset restarts the hold.
+            // The timer is set on the first qualifying sample and cleared when the pedal drops
+            // below 45, so the hold restarts with the next press.
             _startLogCheckTimestamp ??= _dateTimeProvider.GetUtcNow();
 
             var difference = _dateTimeProvider.GetUtcNow() - _startLogCheckTimestamp.Value;
@@ -43,6 +48,11 @@ namespace DortaVan.Ecu.Logger.FileLogger
         {
             if (!TryGetMeasurement(measurements, out var measurement) || measurement.Value > 5)
             {
+                if (measurement.Code != null)
+                {
+                    _stopLogCheckTimestamp = null;
+                }
+
                 return false;
             }
 
