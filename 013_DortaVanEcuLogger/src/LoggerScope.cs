@@ -88,15 +88,18 @@ namespace DortaVan.Ecu.Logger
         }
 
         /// <summary>
-        /// Assumes Start was called at least once, because _thread is dereferenced without a null
-        /// check. It also disposes the shared connection and the handlers, so the scope cannot be
+        /// Works whether or not Start was called; the loop thread is released only if one exists.
+        /// It also disposes the shared connection and the handlers, so the scope cannot be
         /// reused afterwards.
         /// </summary>
         public async ValueTask DisposeAsync()
         {
-            _thread.ConnectionLost -= OnConnectionLost;
-            _thread.VinMismatchDetected -= OnVinMismatchDetected;
-            _thread.Dispose();
+            if (_thread != null)
+            {
+                _thread.ConnectionLost -= OnConnectionLost;
+                _thread.VinMismatchDetected -= OnVinMismatchDetected;
+                _thread.Dispose();
+            }
 
             await _context.EcuConnection.DisposeAsync();
 
