@@ -92,6 +92,7 @@ namespace DortaVan.Flasher.Commands
 			c.EngineConfiguration = _car.EngineConfiguration;
 			c.EngineProductionYears = _car.EngineProductionYears;
 			c.EngineDisplacment = _car.EngineDisplacment;
+			c.DualEcus = _car.DualEcus;
 			// A null StockMap is not copied, so the new car keeps its own default.
 			if (_car.StockMap != null)
             {
