@@ -33,7 +33,7 @@ namespace DortaVan.Flasher.Commands
                 { Tuple.Create(0x4145534Du, 0xE, 0x1, 0x3C), unchecked((int)0x8022cd8c)},
                 { Tuple.Create(0x4145534Du, 0xB, 0x1, 0x90), unchecked((int)0x8021742c)},
                 { Tuple.Create(0x4145534Du, 0xB, 0x1, 0x8D), unchecked((int)0x80217429)},
-                { Tuple.Create(0x4145534Du, 0xB, 0x1, 0x0FB), unchecked((int)0x802174b7)},
+                { Tuple.Create(0x4145534Du, 0xB, 0x1, 0xDB), unchecked((int)0x802174b7)},
                 { Tuple.Create(0x4145534Du, 0xB, 0x1, 0xD9), unchecked((int)0x802174b5)},
             } },
             { "CardTagConfigD.B",  new Dictionary<Tuple<uint, int, int, int>, int>()
