@@ -23,12 +23,13 @@ namespace DortaVan.Flasher.Services.AppFiles {
 
             // The copy fails if a user file already exists, since File.Copy does not overwrite;
             // remove first to replace it.
+            var existedBefore = File.Exists(destinationFilePath);
             try {
                 File.Copy(filePath, destinationFilePath);
                 await _templateFileValidator.EnsureValidAsync(this);
             }
             catch (Exception) {
-                if (File.Exists(destinationFilePath)) {
+                if (!existedBefore && File.Exists(destinationFilePath)) {
                     File.Delete(destinationFilePath);
                 }
                 throw;
