@@ -45,12 +45,9 @@ namespace DortaVan.Flasher.Services.CarLogger.Exporters.Providers
             var response = await _spoolstreetClient.UploadFileAsync(_apiKey, filePath);
 
             // A reply that is unsuccessful or has no view URL is turned into an API error message.
-            if (response != null)
+            if (response == null || !response.Success || string.IsNullOrEmpty(response.Graph?.ViewUrl))
             {
-                if (!response.Success || string.IsNullOrEmpty(response.Graph?.ViewUrl))
-                {
-                    throw new DortaVanException(AppResources.SpoolStreet_ApiProblem);
-                }
+                throw new DortaVanException(AppResources.SpoolStreet_ApiProblem);
             }
 
             return response.Graph.ViewUrl;
