@@ -52,8 +52,8 @@ namespace DortaVan.Flasher.Services.CarLogger.Gauges
 			_initialMin = Min;
 			_initialMax = Max;
 			_initialUnit = Unit;
-			SessionMax = 0.0;
-			SessionMin = 0.0;
+			SessionMax = null;
+			SessionMin = null;
 			Value = 0.0;
 		}
 

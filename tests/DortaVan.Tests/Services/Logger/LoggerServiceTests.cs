@@ -32,7 +32,7 @@ namespace DortaVan.Tests.Services.Logger
             await logger.StopLoggingToFileAsync();
             await logger.StopAsync();
 
-            Assert.Equal(("_user.ENGINE", 2000d), (gauge.DefinitionCode, gauge.Value));
+            Assert.Equal(("_user.ENGINE", 2000d, 2000d, 2000d), (gauge.DefinitionCode, gauge.Value, gauge.SessionMin, gauge.SessionMax));
             Assert.False(logger.IsLoggerStarted);
             var file = Assert.Single(await container.Resolve<ILoggerFileService>().GetLogFileNamesAsync(car.VIN));
             var log = await container.Resolve<ILogFileParser>().Parse(car.VIN, file);
