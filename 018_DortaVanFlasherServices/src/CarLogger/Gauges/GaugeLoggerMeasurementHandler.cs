@@ -101,9 +101,9 @@ namespace DortaVan.Flasher.Services.CarLogger.Gauges
                 .Select(x => x.Value)
                 .ToList();
 
-            // Invoked without a null check, so a subscriber must be attached before initialization
-            // or this throws.
-            DefinitionsUpdated(this, Definitions);
+            // Invoked only when a subscriber is attached; with none, initialization still
+            // completes.
+            DefinitionsUpdated?.Invoke(this, Definitions);
         }
 
         public Task HandleAsync(ModuleId moduleId, LogMeasurements measurements)
