@@ -326,7 +326,7 @@ namespace DortaVan.Flasher.Services.CarLogger
 
             foreach (var moduleId in ModuleIds)
             {
-                gauges=gauges.Concat(_valueDefinitionRepository.GetValueDefinitions(vin)).Select(val => UpdateValueDefinitionWithModuleName(val, moduleId)).OrderBy(val => val.Label).ToList();
+                gauges=gauges.Concat(_valueDefinitionRepository.GetValueDefinitions(vin).Select(val => UpdateValueDefinitionWithModuleName(val, moduleId))).OrderBy(val => val.Label).ToList();
             }
 
             return gauges.ToList();
@@ -381,10 +381,12 @@ namespace DortaVan.Flasher.Services.CarLogger
 
                 //Wait for these guys to get initialized! THis is a bit hacky as we could not find a nice way of waiting on them?
                 int retryCounter = 0;
-                // This waits with no limit until the read loop has built the header list at least
+                // This waits while the read loop runs until it has built the header list at least
                 // once. It then waits up to 60 × 50 ms = 3 s for it to become non-empty.
                 while (this._headerOrganizationList == null)
                 {
+                    if (!_isLogLooping)
+                        return;
                     await Task.Delay(50);
                 }
                 while (_headerOrganizationList?.Count() == 0 && retryCounter++ < 60)
@@ -418,7 +420,7 @@ namespace DortaVan.Flasher.Services.CarLogger
             else if (val.MeasurementType.Equals("Fuel Pressure"))
             {
                 val.Unit = FuelPressureUnitName;
-                if (FuelPressureUnitName.Equals("hPa")) { val.Precision = 2; }
+                if (FuelPressureUnitName.Equals("MPa")) { val.Precision = 2; }
                 else if (FuelPressureUnitName.Equals("PSI")) { val.Precision = 2; }
                 else if (FuelPressureUnitName.Equals("bar")) { val.Precision = 2; }
                 else if (FuelPressureUnitName.Equals("atm")) { val.Precision = 2; }
@@ -582,10 +584,10 @@ namespace DortaVan.Flasher.Services.CarLogger
             else { a = (_massAirFlow * 0.347222); }
 
             // This scales the bhp figure into the chosen unit. For example, 280.6 becomes about
-            // 244 whp, 209 kW or 276.7 PS.
+            // 244 whp, 209 kW or 284.5 PS.
             if (PowerUnitName.Equals("whp")) { return a / 1.15; }
             if (PowerUnitName.Equals("kW")) { return a / 1.341; }
-            if (PowerUnitName.Equals("PS")) { return a / 1.014; }
+            if (PowerUnitName.Equals("PS")) { return a * 1.014; }
 
             return a;
         }
@@ -668,7 +670,7 @@ namespace DortaVan.Flasher.Services.CarLogger
                         // uses up one attempt, and StopAsync or an exception ends it at once.
                         _loggingAttemptsLeft = 3;
 
-                        while (_loggingAttemptsLeft > 0)
+                        while (_loggingAttemptsLeft > 0 && _isLogLooping)
                         {
                             await StartLogLoopInternal();
                         }
@@ -970,8 +972,7 @@ namespace DortaVan.Flasher.Services.CarLogger
 
             var autoCheckValueParameterUsesAddress = false;
             // First throws if the repository has no PEDAL_POSITION definition. Intercept may
-            // return null for it, and the code that reads autoCheckVal below relies on it being
-            // set.
+            // return null for it, and then no module is chosen for the auto-start check.
             var autoCheckVal = Intercept(_valueDefinitionRepository.GetValueDefinitions(ConnectedCar.VIN).First(x => x.Type == GaugeTypes.PEDAL_POSITION), moduleInfo);
             var autoCheckValModule = global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.None;
 
@@ -987,7 +988,7 @@ namespace DortaVan.Flasher.Services.CarLogger
 
                 // The pedal value for auto-start is read only from the first module that is
                 // actually logged.
-                if (autoCheckValModule == global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.None)
+                if (autoCheckVal != null && autoCheckValModule == global::DiagProtocolInterface.DiagProtocolBase.ModuleIds.None)
                 {
                     autoCheckValModule = moduleId;
                 }
@@ -1217,7 +1218,8 @@ namespace DortaVan.Flasher.Services.CarLogger
                                 byte[] readBytes1 = new byte[blockLen1];
                                 // The response holds the address blocks first, in group order,
                                 // each blockLen1 bytes long. byteStartIndex carries on past them
-                                // into the identifier values and then the auto-start value, so
+                                // and an address-based auto-start value into the identifier
+                                // values and then an identifier-based auto-start value, so
                                 // this read order must match the order the slot was defined in.
                                 Array.Copy(readBytes2, byteStartIndex, readBytes1, 0, blockLen1);
                                 byteStartIndex += blockLen1;
@@ -1256,6 +1258,12 @@ namespace DortaVan.Flasher.Services.CarLogger
                                     }
 
                                 }
+                            }
+
+                            UInt32 autoCheckByteStartIndex = byteStartIndex;
+                            if (moduleId == autoCheckValModule && !autoCheckValueParameterUsesAddress)
+                            {
+                                byteStartIndex += autoCheckVal.Length;
                             }
 
                             var valueDefinitionArray = _currentLogLoopVals[moduleId];
@@ -1314,10 +1322,10 @@ namespace DortaVan.Flasher.Services.CarLogger
                                 else
                                 {
                                     // When the pedal value comes by memory address, it was
-                                    // appended to the address list after the grouped blocks, yet
-                                    // its bytes are read here at the current byteStartIndex.
+                                    // appended to the address list after the grouped blocks, so
+                                    // its bytes are read from just after those blocks.
                                     byte[] array = new byte[autoCheckVal.Length];
-                                    Array.Copy(readBytes2, (int)byteStartIndex, array, 0, (int)autoCheckVal.Length);
+                                    Array.Copy(readBytes2, (int)autoCheckByteStartIndex, array, 0, (int)autoCheckVal.Length);
                                     byteStartIndex += autoCheckVal.Length;
                                     Array.Reverse(array);
                                     array = ApplyByteOrder(array);
