@@ -104,7 +104,7 @@ public class CarCompatabilityService : ICarCompatabilityService
     // B58/B48 SOP 2024+ 8AT: PST_ID: 3081, PST_Major: 080, PST_Minor: 029, PST_Patch: 004
     // B58/B48 SOP 2025+ 8AT: PST_ID: 3081, PST_Major: 090, PST_Minor: 010, PST_Patch: 002
 
-    var changesetVersionNumber = Convert.ToDouble(changeset.VersionNumber, CultureInfo.InvariantCulture);
+    var changesetVersionNumber = Convert.ToDouble(!string.IsNullOrEmpty(changeset.VersionNumber) ? changeset.VersionNumber : "99999.9", CultureInfo.InvariantCulture);
     // This always uses the 6+ cutoff, so for B5X cars the threshold is 2.16, not 2.11.
     var perferredMinSupportedVersion = GetSwtichableMapMinSupportedVersion(car, customCode6plus: true); // By default we'll use the latest custom code
 
@@ -206,7 +206,7 @@ public class CarCompatabilityService : ICarCompatabilityService
         if (availableSwitchableMaps.Count() >= 1)
         {
           // 1.0 Since Changelog may contain multiple descriptions with same Version-Map to avoid duplicates in the UI, we need to export them separately.
-          var releaseNotes = availableSwitchableMaps.OrderByDescending(c => Version.Parse(c.VersionNumber)).ThenByDescending(c => c.ReleasedAtUtc).Select(c => c.ReleaseNotes).FirstOrDefault();
+          var releaseNotes = availableSwitchableMaps.OrderByDescending(c => Version.Parse(!string.IsNullOrEmpty(c.VersionNumber) ? c.VersionNumber : "99999.9")).ThenByDescending(c => c.ReleasedAtUtc).Select(c => c.ReleaseNotes).FirstOrDefault();
           // Only lines that mention "Slot" are kept. Identical lines collapse into one through
           // GroupBy, keeping first-seen order.
           var separatedReleaseNotes = releaseNotes
@@ -560,7 +560,7 @@ public class CarCompatabilityService : ICarCompatabilityService
     {
       customCodeVersionString = customCodeVersion35;
     }
-    else if (pstId == 12417 && pstMajor == 80 && pstMinor == 29 && pstPatch == 3) // 12417 = 3081, B58 & B48 ECU 8AT 2024 SOP
+    else if (pstId == 12417 && pstMajor == 80 && pstMinor == 29 && pstPatch == 4) // 12417 = 3081, B58 & B48 ECU 8AT 2024 SOP
     {
       customCodeVersionString = customCodeVersion35;
     }

@@ -96,5 +96,22 @@ namespace DortaVan.Tests.Services.Cars
             Assert.Equal(StageType.Stage2, local[1].StageType);
             Assert.Equal("other-device", car.LastSucceddedFlashHistoryItemId);
         }
+
+        /// <summary>A B58 on the 2024 8AT stock software (PST 3081 080.029.004) and a changeset the backend sent without a version number.</summary>
+        [Fact]
+        public void CompatibilityKnowsThe2024B58SoftwareAndTakesAChangesetWithoutVersion()
+        {
+            // The custom code parts (not in these services) are not used by these two checks.
+            var compatibility = new CarCompatabilityService(_services.Resolve<IAppContext>(), _services.Resolve<IFlashHistoryService>(),
+                _services.Resolve<IFilesService>(), _services.Resolve<IFileDecryptor>(), null, null);
+            var car = new Car
+            {
+                EngineCode = "B58",
+                StockMap = new StockMap { Swfl = new DortaVan.Flasher.Services.Cars.SweVersion { Id = "3081", Major = 80, Minor = 29, Patch = 4 } }
+            };
+
+            Assert.Equal("v3.5", compatibility.GetCustomCodeForSupportedCar(car));
+            Assert.True(compatibility.IsChinaSupportedFuelVersion(car, new Changeset { Type = StageType.Stage1, VersionName = "95RON", VersionNumber = "" }));
+        }
     }
 }
