@@ -56,7 +56,7 @@ namespace DortaVan.Flasher.Services.Cars
                     Id = dto.Swfl.Id,
                     Major = (byte) dto.Swfl.Major,
                     Minor = (byte) dto.Swfl.Minor,
-                    Patch = (byte) dto.Swfl.Patch.Value,
+                    Patch = (byte) dto.Swfl.Patch.GetValueOrDefault(),
                     SweArt = SweArt.Production,
                     ProcessClass = ProcessClass.ProductionChange
                 },
