@@ -23,10 +23,11 @@ namespace DortaVan.Flasher.Services.Gauges
         private readonly IDirectoryPathFactory _directoryPathFactory;
         private readonly IDevModeAccessor _devModeAccessor;
         /// <summary>
-        /// The cache is not keyed by VIN. Once it is filled, it is returned for every vin until an
-        /// upload or delete clears it.
+        /// The cache holds the definitions of the last requested VIN. It is reloaded when another
+        /// vin is requested or an upload or delete clears it.
         /// </summary>
         private IReadOnlyList<ValueDefinition> _cachedValueDefinitions;
+        private string _cachedVin;
 
         public FileValueDefinitionRepository(IDirectoryPathFactory directoryPathFactory,
             IDevModeAccessor devModeAccessor)
@@ -39,7 +40,12 @@ namespace DortaVan.Flasher.Services.Gauges
         {
             // An empty result is cached too, so a missing file or a failed load is not retried
             // until the cache is cleared.
-            return _cachedValueDefinitions ?? (_cachedValueDefinitions = LoadFromFile(vin));
+            if (_cachedValueDefinitions == null || _cachedVin != vin)
+            {
+                _cachedValueDefinitions = LoadFromFile(vin);
+                _cachedVin = vin;
+            }
+            return _cachedValueDefinitions;
         }
 
         public void UploadFromCsv(string vin, byte[] data)
