@@ -20,8 +20,8 @@ namespace DortaVan.Flasher.Services.Gauges
         List<GaugeValue> _gaugeValues;
 
         /// <summary>
-        /// Rebuilt on every read, but the cached list is replaced only when the count changes, so
-        /// Min, Max and Value survive as long as the number of entries stays the same.
+        /// Rebuilt on every read, but the cached list is replaced only when the entries change, so
+        /// Min, Max and Value survive as long as the types and modules stay the same.
         /// </summary>
         List<GaugeValue> GaugeValues
         {
@@ -42,8 +42,8 @@ namespace DortaVan.Flasher.Services.Gauges
                     gaugeValuesTmp = gaugeValuesTmp?.Concat(gaugeValues)?.OrderBy(g => g.Id)?.ToList();
                 }
 
-                // A list with the same count but other entries still keeps the old cache.
-                if (_gaugeValues?.Count != gaugeValuesTmp?.Count)
+                // A list with the same types and modules keeps the old cache.
+                if (_gaugeValues == null || gaugeValuesTmp == null || !_gaugeValues.Select(g => new { g.Id, g.ModuleId }).SequenceEqual(gaugeValuesTmp.Select(g => new { g.Id, g.ModuleId })))
                 {
                     _gaugeValues = gaugeValuesTmp;
                 }
@@ -91,6 +91,11 @@ namespace DortaVan.Flasher.Services.Gauges
 
         public void InitializeGaugeServices(List<DiagProtocolInterface.DiagProtocolBase.ModuleIds> moduleIds, string vin)
         {
+            // Another car starts from fresh values, even when its types and modules match.
+            if (_vin != vin)
+            {
+                _gaugeValues = null;
+            }
             _moduleIds = moduleIds;
             _vin = vin;
         }
