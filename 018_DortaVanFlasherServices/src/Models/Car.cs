@@ -101,19 +101,19 @@ namespace DortaVan.Flasher.Services.Models
                 Changesets,
                 CustomMaps,
                 EcuArchitecture,
-                EcuMasterSwlList = EcuMaster.SweList,
-                EcuMasterIsActive = EcuMaster.IsActive,
-                EcuMasterHasNewBtldSecurity = EcuMaster.HasNewBtldSecurity,
-                EcuFemtoUnlock = EcuMaster.FemtoUnlock,
-                EcuThirdPartyUnlock = EcuMaster.ThirdPartyUnlock,
-                CustomCodeApplied = EcuMaster.CustomCodeApplied,
-                CustomCodeVersionInstalled = EcuMaster.CustomCodeVersionInstalled,
-                EcuArea = EcuMaster.Region,
-                EcuCALID = EcuMaster.CALID,
-                EcuCVN = EcuMaster.CVN,
-                EcuA2Lstring = EcuMaster.A2Lstring,
-                EcuILevel = EcuMaster.ILevel,
-                EcuBootctrlVErsion = EcuMaster.BootctrlVersion
+                EcuMasterSwlList = EcuMaster?.SweList,
+                EcuMasterIsActive = EcuMaster?.IsActive,
+                EcuMasterHasNewBtldSecurity = EcuMaster?.HasNewBtldSecurity,
+                EcuFemtoUnlock = EcuMaster?.FemtoUnlock,
+                EcuThirdPartyUnlock = EcuMaster?.ThirdPartyUnlock,
+                CustomCodeApplied = EcuMaster?.CustomCodeApplied,
+                CustomCodeVersionInstalled = EcuMaster?.CustomCodeVersionInstalled,
+                EcuArea = EcuMaster?.Region,
+                EcuCALID = EcuMaster?.CALID,
+                EcuCVN = EcuMaster?.CVN,
+                EcuA2Lstring = EcuMaster?.A2Lstring,
+                EcuILevel = EcuMaster?.ILevel,
+                EcuBootctrlVErsion = EcuMaster?.BootctrlVersion
             };
             // Null members are left out of the JSON rather than written as null.
             return JsonConvert.SerializeObject(s, new JsonSerializerSettings
