@@ -20,7 +20,7 @@ namespace DortaVan.Droid.Renderers
     public class ProgressRingRenderer : ViewRenderer
     {
         private ProgressRingView Element => (ProgressRingView)base.Element;
-        private Paint _paaaaaint;
+        private Paint _paint;
         private RectF _oval;
 
         public ProgressRingRenderer(Context context) : base(context)
@@ -33,8 +33,8 @@ namespace DortaVan.Droid.Renderers
 
         protected override void Dispose(bool disposing)
         {
-            _paaaaaint?.Dispose();
-            _paaaaaint = null;
+            _paint?.Dispose();
+            _paint = null;
 
             _oval?.Dispose();
             _oval = null;
@@ -45,9 +45,9 @@ namespace DortaVan.Droid.Renderers
         protected override void OnDraw(Canvas canvas)
         {
 
-            if (_paaaaaint == null)
+            if (_paint == null)
             {
-                _paaaaaint = CreateArcPaint();
+                _paint = CreateArcPaint();
             }
 
             // The border and the rings use different bounds, so each is computed before the passes
@@ -85,22 +85,22 @@ namespace DortaVan.Droid.Renderers
 
         private void DrawBorder(Canvas canvas)
         {
-            _paaaaaint.Color = Element.BorderColor.ToAndroid();
+            _paint.Color = Element.BorderColor.ToAndroid();
             // The paint is shared with the dashed progress pass, so any dash effect left from the
             // previous frame must be cleared.
-            _paaaaaint.SetPathEffect(null);
-            _paaaaaint.StrokeWidth = Element.BorderThickness.ToPixels();
+            _paint.SetPathEffect(null);
+            _paint.StrokeWidth = Element.BorderThickness.ToPixels();
 
-            canvas.DrawArc(_oval, 270, 360, false, _paaaaaint);
+            canvas.DrawArc(_oval, 270, 360, false, _paint);
         }
 
         private void DrawBackground(Canvas canvas)
         {
-            _paaaaaint.Color = Element.RingBaseColor.ToAndroid();
-            _paaaaaint.SetPathEffect(null);
-            _paaaaaint.StrokeWidth = Element.RingThickness.ToPixels();
+            _paint.Color = Element.RingBaseColor.ToAndroid();
+            _paint.SetPathEffect(null);
+            _paint.StrokeWidth = Element.RingThickness.ToPixels();
 
-            canvas.DrawArc(_oval, 270, 360, false, _paaaaaint);
+            canvas.DrawArc(_oval, 270, 360, false, _paint);
         }
 
         private void DrawProgress(Canvas canvas)
@@ -109,13 +109,13 @@ namespace DortaVan.Droid.Renderers
             // values outside 0 to 1.
             var progress = (float)Element.Progress;
 
-            _paaaaaint.Color = Element.RingProgressColor.ToAndroid();
-            _paaaaaint.SetPathEffect(new DashPathEffect(new float[] { 6, 2 }, 3));
-            _paaaaaint.StrokeWidth = Element.RingThickness.ToPixels();
+            _paint.Color = Element.RingProgressColor.ToAndroid();
+            _paint.SetPathEffect(new DashPathEffect(new float[] { 6, 2 }, 3));
+            _paint.StrokeWidth = Element.RingThickness.ToPixels();
 
             // Angle 270 is twelve o'clock in Android arc coordinates, and a positive sweep runs
             // clockwise.
-            canvas.DrawArc(_oval, 270, 360 * progress, false, _paaaaaint);
+            canvas.DrawArc(_oval, 270, 360 * progress, false, _paint);
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
