@@ -2658,7 +2658,7 @@ namespace DortaVan.ViewModels.FlashingCarOptions
         private bool SetSwitchableMapsVisibility()
         {
             var switchableMapsVisible = false;
-            var switchableMapsUserVisibleSoftwareVersionNahhhh = false;
+            var notifyUserSwitchableMapsAreAvailable = false;
             var switchableMapsMinVersion = _carCompatabilityService.GetSwtichableMapMinSupportedVersion(_car, _targetCustomCodeVersion);
 
             if (_carCompatabilityService.IsSwitchableMapSupportedCar(_car, _targetCustomCodeVersion))
@@ -2686,7 +2686,7 @@ namespace DortaVan.ViewModels.FlashingCarOptions
                     else
                     {
                         Logger.Info("Target OTS map/changeset version must be a minimum of {minChangesetVersionNumber} to allow Switchable maps", switchableMapsMinVersion);
-                        switchableMapsUserVisibleSoftwareVersionNahhhh = true;
+                        notifyUserSwitchableMapsAreAvailable = true;
                     }
                 }
                 else
@@ -2708,7 +2708,7 @@ namespace DortaVan.ViewModels.FlashingCarOptions
                 return true;
             }
 
-            NotifyUserSwitchableMapsAreAvailable = switchableMapsUserVisibleSoftwareVersionNahhhh;
+            NotifyUserSwitchableMapsAreAvailable = notifyUserSwitchableMapsAreAvailable;
             return switchableMapsVisible;
         }
 
