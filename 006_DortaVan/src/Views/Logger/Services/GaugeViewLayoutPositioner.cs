@@ -29,16 +29,16 @@ namespace DortaVan.Views.Logger.Services
         public void AutoAdjustByGrid(IEnumerable<IShapeHolderViewModel> items)
         {
             var itemsCount = System.Math.Min(GridAutoLayoutPositionerPlatformSettings.GaugeCountLimit, items.Count());
-            var pretendents = items.Take(itemsCount).ToList();
+            var candidates = items.Take(itemsCount).ToList();
 
-            var pretendetIndex = 0;
+            var candidateIndex = 0;
             for (var y = 0; y < GridAutoLayoutPositionerPlatformSettings.Rows; y++)
             {
                 for (var x = 0; x < GridAutoLayoutPositionerPlatformSettings.Columns; x++)
                 {
                     var shape = new GaugeLogShape { ScaleH = 1, ScaleW = 1, X = GridAutoLayoutPositionerPlatformSettings.RefGaugeWidth * x, Y = GridAutoLayoutPositionerPlatformSettings.RefGaugeHeight * y, Color = Color.Transparent.ToHex() };
 
-                    var item = pretendents.ElementAtOrDefault(pretendetIndex++);
+                    var item = candidates.ElementAtOrDefault(candidateIndex++);
                     // Once items run out, every later cell also yields null, so no shape is
                     // assigned past the last item.
                     if (item == null)
@@ -50,7 +50,7 @@ namespace DortaVan.Views.Logger.Services
                 }
             }
 
-            items.Except(pretendents).ForEach(x => { x.Shape = null; x.Visible = false; });
+            items.Except(candidates).ForEach(x => { x.Shape = null; x.Visible = false; });
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace DortaVan.Views.Logger.Services
 
             // number of items to process
             var itemsCount = System.Math.Min(GridAutoLayoutPositionerPlatformSettings.FitToLayoutGaugeCountLimit, items.Count());
-            var pretendents = items.Take(itemsCount).ToList();
+            var candidates = items.Take(itemsCount).ToList();
 
             const double gridChangingCoeff = 1.08;
 
@@ -95,14 +95,14 @@ namespace DortaVan.Views.Logger.Services
             var offsetRefGaugeHeight = (GridAutoLayoutPositionerPlatformSettings.RefGaugeHeight - refGaugeHeight) * 0.25;
             var offsetRefGaugeWidth = (GridAutoLayoutPositionerPlatformSettings.RefGaugeWidth - refGaugeWidth) * 0.75;
 
-            var pretendetIndex = 0;
+            var candidateIndex = 0;
             for (var y = 0; y < rowsOm1; y++)
             {
                 for (var x = 0; x < colsOm1; x++)
                 {
                     var shape = new GaugeLogShape { ScaleH = scaleH, ScaleW = scaleW, X = refGaugeWidth * x - offsetRefGaugeWidth, Y = refGaugeHeight * y - offsetRefGaugeHeight, Color = Color.Transparent.ToHex() };
 
-                    var item = pretendents.ElementAtOrDefault(pretendetIndex++);
+                    var item = candidates.ElementAtOrDefault(candidateIndex++);
                     if (item == null)
                     {
                         break;
@@ -112,7 +112,7 @@ namespace DortaVan.Views.Logger.Services
                 }
             }
 
-            items.Except(pretendents).ForEach(x => { x.Shape = null; x.Visible = false;  });
+            items.Except(candidates).ForEach(x => { x.Shape = null; x.Visible = false;  });
         }
 
         public void Adjust(GaugeViewContainer container)
