@@ -1314,9 +1314,9 @@ namespace DortaVan.Flasher.Services.CarLogger
                                         Array.Copy(readBytes2, (int)byteStartIndex, array, 0, (int)autoCheckVal.Length);
                                         byteStartIndex += autoCheckVal.Length;
                                         Array.Reverse(array);
-                                        double num3 = Math.Round(autoCheckVal.Convert(array), autoCheckVal.Precision);
-                                        num3 = ApplyUnitConversionValue(autoCheckVal, num3);
-                                        CheckAutoStart(autoCheckVal, autoCheckVal, num3);
+                                        double pedalValue = Math.Round(autoCheckVal.Convert(array), autoCheckVal.Precision);
+                                        pedalValue = ApplyUnitConversionValue(autoCheckVal, pedalValue);
+                                        CheckAutoStart(autoCheckVal, autoCheckVal, pedalValue);
                                     }
                                 }
                                 else
@@ -1329,9 +1329,9 @@ namespace DortaVan.Flasher.Services.CarLogger
                                     byteStartIndex += autoCheckVal.Length;
                                     Array.Reverse(array);
                                     array = ApplyByteOrder(array);
-                                    double num6 = Math.Round(autoCheckVal.Convert(array), autoCheckVal.Precision);
-                                    num6 = ApplyUnitConversionValue(autoCheckVal, num6);
-                                    CheckAutoStart(autoCheckVal, autoCheckVal, num6);
+                                    double pedalValue = Math.Round(autoCheckVal.Convert(array), autoCheckVal.Precision);
+                                    pedalValue = ApplyUnitConversionValue(autoCheckVal, pedalValue);
+                                    CheckAutoStart(autoCheckVal, autoCheckVal, pedalValue);
                                 }
                             }
 
