@@ -8,13 +8,13 @@ namespace DortaVan.Droid.Services
 {
     public class DME8XYSumService : IDME8XYSumService
     {
-        private const string NATIVE_LIB_DIME8XYSUM = "DME8XYSum";
+        private const string NATIVE_LIB_DME8XYSUM = "DME8XYSum";
 
         /// <summary>
         /// Binds to the native library by name; the returned struct is marshalled by value from the
         /// native call.
         /// </summary>
-        [DllImport(NATIVE_LIB_DIME8XYSUM, EntryPoint = "dme8xy_main")]
+        [DllImport(NATIVE_LIB_DME8XYSUM, EntryPoint = "dme8xy_main")]
         private static extern DME8XYSum dme8xy_main([In] byte[] file, int size,
             bool openedAsReadOnly);
 
