@@ -13,7 +13,7 @@ namespace DiagProtocolUtils
             return (((uint)btldId[1]) << 24)
                 + (((uint)btldId[2]) << 16)
                 + (((uint)btldId[3]) << 8)
-                + (((uint)btldId[4]));
+                + btldId[4];
         }
 
         /// <summary>
