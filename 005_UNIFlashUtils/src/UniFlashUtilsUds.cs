@@ -266,7 +266,7 @@ namespace UNI_Flash.Utils
             }
 
             //check if engine is running
-            if (RetryReadDataByIdentifier((ushort)0xDADC, out recordData) == UDS_BMW.UDS_ErrorCodes.UDS_NRC_NONE)
+            if (RetryReadDataByIdentifier(0xDADC, out recordData) == UDS_BMW.UDS_ErrorCodes.UDS_NRC_NONE)
             {
                 // A non-zero value in either byte 5 or byte 6 of this record means the engine is
                 // seen as running. The check needs at least 7 bytes.
