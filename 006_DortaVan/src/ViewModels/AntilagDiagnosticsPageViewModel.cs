@@ -96,7 +96,7 @@ namespace DortaVan.ViewModels
         // SET ANTILAG STANDING RPM SETPOINT
         private async Task SetCommandAsync(byte value)
         {
-            var result = await _customCodeDiagnosticServices.SetAntilagStandingRpmSetpointAsync((byte) value);
+            var result = await _customCodeDiagnosticServices.SetAntilagStandingRpmSetpointAsync(value);
             await _navigationService.NavigateToPopupAsync(PopupType.UserMessage, new UserMessageCommandResult(result));
         }
         

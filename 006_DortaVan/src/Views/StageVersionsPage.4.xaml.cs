@@ -44,7 +44,7 @@ namespace DortaVan.Views
 			newestLabel.SetBinding(VisualElement.IsVisibleProperty, "IsNewestVersion", BindingMode.OneWay);
 			// The badge text is resolved once, when the cell is built, rather than bound, so it
 			// does not follow later language changes.
-			newestLabel.Text = (string)new TranslateExtension { Text = "AvailableStageVersion_NewestVersion" }.ProvideValue(null);
+			newestLabel.Text = new TranslateExtension { Text = "AvailableStageVersion_NewestVersion" }.ProvideValue(null);
 			header.Children.Add(newestLabel);
 
 			details.Children.Add(header);

@@ -50,7 +50,7 @@ namespace DortaVan.Views
 				Style = (Style)Application.Current.Resources["LabelPageTitleStyle"],
 				FontSize = (OnIdiom<double>)Application.Current.Resources["PrimaryFontSize"],
 				HorizontalOptions = LayoutOptions.Center,
-				Text = (string)new TranslateExtension { Text = "AvailableStageVersion_Title" }.ProvideValue(null)
+				Text = new TranslateExtension { Text = "AvailableStageVersion_Title" }.ProvideValue(null)
 			};
 			Grid.SetRow(titleLabel, 0);
 			root.Children.Add(titleLabel);
@@ -72,7 +72,7 @@ namespace DortaVan.Views
 			var submitButton = new Button
 			{
 				BackgroundColor = (Color)Application.Current.Resources["PrimaryColor"],
-				Text = (string)new TranslateExtension { Text = "AvailableStageVersion_Button" }.ProvideValue(null)
+				Text = new TranslateExtension { Text = "AvailableStageVersion_Button" }.ProvideValue(null)
 			};
 			Grid.SetRow(submitButton, 3);
 			submitButton.SetBinding(Button.CommandProperty, "SubmitCommand");
