@@ -139,7 +139,7 @@ namespace DortaVan.Droid
         /// </summary>
         private bool IsPermitted(string permission)
         {
-            return (int)ContextCompat.CheckSelfPermission(this, permission) != (int)Android.Content.PM.Permission.Granted;
+            return ContextCompat.CheckSelfPermission(this, permission) != Android.Content.PM.Permission.Granted;
         }
         
         private void RequestPermissionsIfNeeded(int? requestCode = null)

@@ -134,7 +134,7 @@ namespace DortaVan.Droid.Helpers
             connectivityText.SetTextColor(Android.Graphics.Color.White);
             // The app resource holds an OnIdiom<double>, and converting it to double picks the
             // value for the current idiom. A missing key or a different stored type throws here.
-            connectivityText.SetTextSize(Android.Util.ComplexUnitType.Dip, (float)(double)(Xamarin.Forms.OnIdiom<double>)(object)Xamarin.Forms.Application.Current.Resources["NavbarControlEntryFontSize"]);
+            connectivityText.SetTextSize(Android.Util.ComplexUnitType.Dip, (float)(double)(Xamarin.Forms.OnIdiom<double>)Xamarin.Forms.Application.Current.Resources["NavbarControlEntryFontSize"]);
             connectivityText.TextAlignment = Android.Views.TextAlignment.Center;
             connectivityText.SetBackgroundColor(Android.Graphics.Color.Transparent);
             // Right padding matches the icon's 15 dp left padding inside the border.

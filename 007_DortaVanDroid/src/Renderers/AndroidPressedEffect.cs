@@ -107,7 +107,7 @@ public class AndroidPressedEffect : PlatformEffect
         {
             // Clearing the stopwatch keeps a repeated Up from firing the long-press command twice.
             this.sw = null;
-            PressedEffect.GetLongPressedCommand(Element)?.Execute((object?)null);
+            PressedEffect.GetLongPressedCommand(Element)?.Execute(null);
             return;
         }
     }
