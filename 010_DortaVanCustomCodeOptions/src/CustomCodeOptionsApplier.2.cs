@@ -103,7 +103,7 @@ namespace DortaVan.CustomCode.Options
                     Array.Reverse(inData);
                 }
 
-                var value = (ushort)inData[0] + (ushort)(inData[1] << 8);
+                var value = inData[0] + (ushort)(inData[1] << 8);
                 value |= mask;
                 ret = BitConverter.GetBytes((ushort)value);
                 // BitConverter gives bytes in host order, which is little-endian on common .NET

@@ -340,8 +340,8 @@ namespace DortaVan.CustomCode.Options
                         string _featureName = "Cooling";
 
                         byte[] _coolingTargetEngineTemp = new byte[2];
-                        _coolingTargetEngineTemp[0] = (byte)((int)(_customOptions.MaxCoolingRegularTargetEngineTemperature * 100) >> 8);
-                        _coolingTargetEngineTemp[1] = (byte)((int)(_customOptions.MaxCoolingRegularTargetEngineTemperature * 100));
+                        _coolingTargetEngineTemp[0] = (byte)((_customOptions.MaxCoolingRegularTargetEngineTemperature * 100) >> 8);
+                        _coolingTargetEngineTemp[1] = (byte)(_customOptions.MaxCoolingRegularTargetEngineTemperature * 100);
 
                         byte[] _coolingTargetIntercoolerCoolantVolumeFlow = new byte[] { _coolingTargetEngineTemp[0], _coolingTargetEngineTemp[1] };
 
@@ -366,12 +366,12 @@ namespace DortaVan.CustomCode.Options
                             Logger.Info("applying Max Cooling settings... first two bytes are Max Cooling Target Engine Temp, followed by two bytes of Target Intercooler Coolant Volume Flow");
 
                             byte[] _coolingMaxCoolingTargetEngineTemp = new byte[2];
-                            _coolingMaxCoolingTargetEngineTemp[0] = (byte)((int)(_customOptions.MaxCoolingTargetEngineTemperature * 100) >> 8);
-                            _coolingMaxCoolingTargetEngineTemp[1] = (byte)((int)(_customOptions.MaxCoolingTargetEngineTemperature * 100));
+                            _coolingMaxCoolingTargetEngineTemp[0] = (byte)((_customOptions.MaxCoolingTargetEngineTemperature * 100) >> 8);
+                            _coolingMaxCoolingTargetEngineTemp[1] = (byte)(_customOptions.MaxCoolingTargetEngineTemperature * 100);
 
                             byte[] _coolingMaxCoolingTargetIntercoolerCoolantVolumeFlow = new byte[2];
-                            _coolingMaxCoolingTargetIntercoolerCoolantVolumeFlow[0] = (byte)((int)(_customOptions.MaxCoolingTargetIntercoolerCoolantVolumeFlow * 2) >> 8);
-                            _coolingMaxCoolingTargetIntercoolerCoolantVolumeFlow[1] = (byte)((int)(_customOptions.MaxCoolingTargetIntercoolerCoolantVolumeFlow * 2));
+                            _coolingMaxCoolingTargetIntercoolerCoolantVolumeFlow[0] = (byte)((_customOptions.MaxCoolingTargetIntercoolerCoolantVolumeFlow * 2) >> 8);
+                            _coolingMaxCoolingTargetIntercoolerCoolantVolumeFlow[1] = (byte)(_customOptions.MaxCoolingTargetIntercoolerCoolantVolumeFlow * 2);
 
                             if (CustomCodeVersions.IsAtLeastCustomCodev6x(moduleInfo.TargetCustomCodeVersion))
                             {
@@ -1902,23 +1902,23 @@ namespace DortaVan.CustomCode.Options
                     if (_customOptions.TcuLimiterStatic)
                     {
                         Logger.Info("TcuLimiter removal is enabled");
-                        _gbxCrashCal[0] = (byte)(((int)(_customOptions.TcuLimiterStaticTorque * 2 + 2047) >> 8));
-                        _gbxCrashCal[1] = (byte)((int)(_customOptions.TcuLimiterStaticTorque * 2 + 2047));
+                        _gbxCrashCal[0] = (byte)((_customOptions.TcuLimiterStaticTorque * 2 + 2047) >> 8);
+                        _gbxCrashCal[1] = (byte)(_customOptions.TcuLimiterStaticTorque * 2 + 2047);
 
                     }
                     else
                     {
                         Logger.Info("TcuLimiter removal is NOT enabled, using OEM limits");
-                        _gbxCrashCal[0] = (byte)(((int)(_customOptions.TcuLimiterTorqueStock * 2 + 2047) >> 8));
-                        _gbxCrashCal[1] = (byte)((int)(_customOptions.TcuLimiterTorqueStock * 2 + 2047));
+                        _gbxCrashCal[0] = (byte)((_customOptions.TcuLimiterTorqueStock * 2 + 2047) >> 8);
+                        _gbxCrashCal[1] = (byte)(_customOptions.TcuLimiterTorqueStock * 2 + 2047);
 
                     }
 
                     if (moduleInfo.Stage == StageType.Stock)
                     {
                         Logger.Info("Flashing stock, using OEM limits");
-                        _gbxCrashCal[0] = (byte)(((int)(_customOptions.TcuLimiterTorqueStock * 2 + 2047) >> 8));
-                        _gbxCrashCal[1] = (byte)((int)(_customOptions.TcuLimiterTorqueStock * 2 + 2047));
+                        _gbxCrashCal[0] = (byte)((_customOptions.TcuLimiterTorqueStock * 2 + 2047) >> 8);
+                        _gbxCrashCal[1] = (byte)(_customOptions.TcuLimiterTorqueStock * 2 + 2047);
 
                     }
 
