@@ -60,7 +60,7 @@ namespace DortaVan.Flasher.Commands
                         // If no locator was set, this line throws, and the catch block reports
                         // that as an Error result.
                         var (success, data) = RenvaTorHelper.RetryReadAntilagStandingRpmSetpoint(
-                            _targetLocator.EcuParamAddress.Value, (uint)_targetLocator.DataLength,
+                            _targetLocator.EcuParamAddress.Value, _targetLocator.DataLength,
                             car.EcuArchitecture);
 
                         // The helper's data string becomes the message on success and on failure

@@ -59,7 +59,7 @@ namespace DortaVan.Flasher.Commands
                         // A null locator or a missing address throws here, and the error is
                         // returned through the catch block.
                         var (success, data) = RenvaTorHelper.RetryReadBurbleSlot(
-                            _targetLocator.EcuParamAddress.Value, (uint)_targetLocator.DataLength,
+                            _targetLocator.EcuParamAddress.Value, _targetLocator.DataLength,
                             car.EcuArchitecture);
 
                         // When success is false, the helper's data is kept as the error message.

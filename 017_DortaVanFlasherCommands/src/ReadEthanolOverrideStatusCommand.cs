@@ -60,7 +60,7 @@ namespace DortaVan.Flasher.Commands
                         // If the locator has no address or was never set, this throws, and the
                         // error flows into the catch.
                         var (success, data) = RenvaTorHelper.RetryReadEthanolOverrideStatus(
-                            _targetLocator.EcuParamAddress.Value, (uint)_targetLocator.DataLength,
+                            _targetLocator.EcuParamAddress.Value, _targetLocator.DataLength,
                             car.EcuArchitecture);
 
                         // The data string is passed through unchanged as the message, even when

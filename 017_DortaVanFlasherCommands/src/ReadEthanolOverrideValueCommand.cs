@@ -60,7 +60,7 @@ namespace DortaVan.Flasher.Commands
                         // DataLength is cast to uint, and the connected car's architecture selects
                         // how the helper reads the value.
                         var (success, data) = RenvaTorHelper.RetryReadEthanolOverrideValue(
-                            _targetLocator.EcuParamAddress.Value, (uint)_targetLocator.DataLength,
+                            _targetLocator.EcuParamAddress.Value, _targetLocator.DataLength,
                             car.EcuArchitecture);
 
                         // The helper's data is the message in both the success and the error case.

@@ -60,7 +60,7 @@ namespace DortaVan.Flasher.Commands
                         // An unset locator or a null address throws here, and the catch block
                         // turns that into an Error result.
                         var (success, data) = RenvaTorHelper.RetryReadExhaustFlapOtfStatus(
-                            _targetLocator.EcuParamAddress.Value, (uint)_targetLocator.DataLength,
+                            _targetLocator.EcuParamAddress.Value, _targetLocator.DataLength,
                             car.EcuArchitecture);
 
                         // Success maps to Completed and failure maps to Error. The data text is

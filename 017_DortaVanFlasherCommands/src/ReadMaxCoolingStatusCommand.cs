@@ -59,7 +59,7 @@ namespace DortaVan.Flasher.Commands
                         // This throws if the locator or its address is missing, and the error is
                         // reported through the catch.
                         var (success, data) = RenvaTorHelper.RetryReadMaxCoolingStatus(
-                            _targetLocator.EcuParamAddress.Value, (uint)_targetLocator.DataLength,
+                            _targetLocator.EcuParamAddress.Value, _targetLocator.DataLength,
                             car.EcuArchitecture);
 
                         // The helper's data becomes the message regardless of whether the read

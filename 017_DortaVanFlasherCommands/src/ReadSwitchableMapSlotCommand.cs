@@ -60,7 +60,7 @@ namespace DortaVan.Flasher.Commands
                         // A missing locator or address makes this throw, and the catch block
                         // reports it as an Error result.
                         var (success, data) = RenvaTorHelper.RetryReadSwitchableMapSlot(
-                            _targetLocator.EcuParamAddress.Value, (uint)_targetLocator.DataLength,
+                            _targetLocator.EcuParamAddress.Value, _targetLocator.DataLength,
                             car.EcuArchitecture);
 
                         // The message carries the helper's data on both success and failure.

@@ -59,7 +59,7 @@ namespace DortaVan.Flasher.Commands
                         // This throws if SetTargetLocator was never called or the address is null,
                         // and the catch handles it.
                         var (success, data) = RenvaTorHelper.RetryReadValetModeStatus(
-                            _targetLocator.EcuParamAddress.Value, (uint)_targetLocator.DataLength,
+                            _targetLocator.EcuParamAddress.Value, _targetLocator.DataLength,
                             car.EcuArchitecture);
 
                         // The data text is used as the message for both outcomes.

@@ -67,11 +67,11 @@ namespace DortaVan.Flasher.Commands
                         var result = RenvaTorHelper.RetrySetEthanolOverrideStatus(
                             _targetValue,
                             _targetLocator.EcuParamAddress.Value,
-                            (uint)_targetLocator.DataLength,
+                            _targetLocator.DataLength,
                             _locator_Active_Config_DID.EcuParamAddress.Value,
-                            (uint)_locator_Active_Config_DID.DataLength,
+                            _locator_Active_Config_DID.DataLength,
                             _locator_Confirm_Positive.EcuParamAddress.Value,
-                            (uint)_locator_Confirm_Positive.DataLength,
+                            _locator_Confirm_Positive.DataLength,
                             connectedCar.EcuArchitecture);
 
                         _lastResult = (new CommandResult() { 

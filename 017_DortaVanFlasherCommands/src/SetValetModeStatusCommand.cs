@@ -79,11 +79,11 @@ namespace DortaVan.Flasher.Commands
 
                         (bool State, string Info) = RenvaTorHelper.RetrySetValetModeStatus(_targetValue,
                                             _targetLocator.EcuParamAddress!.Value,
-                                            (uint)_targetLocator.DataLength,
+                                            _targetLocator.DataLength,
                                             _locator_Active_Config_DID.EcuParamAddress!.Value,
-                                            (uint)_locator_Active_Config_DID.DataLength,
+                                            _locator_Active_Config_DID.DataLength,
                                             _locator_Confirm_Positive.EcuParamAddress!.Value,
-                                            (uint)_locator_Confirm_Positive.DataLength,
+                                            _locator_Confirm_Positive.DataLength,
                                             car.EcuArchitecture);
 
                         // Info from the helper becomes the message for both outcomes, so an error
