@@ -202,7 +202,7 @@ namespace DortaVan.Flasher.Services.Gauges
 
                                 case "long":
                                 case "int32":
-                                    return (int)BitConverter.ToInt32(x, 0) * factor + offset;
+                                    return BitConverter.ToInt32(x, 0) * factor + offset;
 
                                 case "ulong":
                                 case "uint32":
