@@ -18,7 +18,7 @@ namespace CarSimulator
         public uint Start { get; set; }
         public byte[] Data { get; set; }
         public bool IsFlash { get; set; }
-        public bool Contains(uint address, uint size) => address >= Start && (ulong)address + size <= (ulong)Start + (ulong)Data.Length;
+        public bool Contains(uint address, uint size) => address >= Start && (ulong)address + size <= Start + (ulong)Data.Length;
     }
 
     public class EcuModule
