@@ -111,8 +111,8 @@ namespace Syncfusion.XForms.TabView
         private void Arrange()
         {
             _root.Children.Clear();
-            _root.Children.Add(TabHeaderPosition == TabHeaderPosition.Top ? _headers : (View)_body);
-            _root.Children.Add(TabHeaderPosition == TabHeaderPosition.Top ? _body : (View)_headers);
+            _root.Children.Add(TabHeaderPosition == TabHeaderPosition.Top ? _headers : _body);
+            _root.Children.Add(TabHeaderPosition == TabHeaderPosition.Top ? _body : _headers);
         }
     }
 }
