@@ -2246,8 +2246,7 @@ namespace DortaVan.ViewModels.FlashingCarOptions
         private bool SetSkipCrcCorrectionVisibility()
         {
             // Skipping the CRC correction is only offered to developers on custom map flashes.
-            bool skipCrcCorrectionVisible = (CheckIfCustomStage() && _appContext.IsDeveloper());
-            return skipCrcCorrectionVisible;
+            return CheckIfCustomStage() && _appContext.IsDeveloper();
         }
 
         private bool SetRadiatorFlapVisibility()

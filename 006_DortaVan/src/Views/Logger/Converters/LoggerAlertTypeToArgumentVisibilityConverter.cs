@@ -20,8 +20,7 @@ namespace DortaVan.Views.Logger.Converters
         )
         {
             // A null or non-enum value throws here on the cast.
-            var result = ((LoggerAlertType)value).In(LoggerAlertType.OutsideRange, LoggerAlertType.InsideRange);
-            return result;
+            return ((LoggerAlertType)value).In(LoggerAlertType.OutsideRange, LoggerAlertType.InsideRange);
         }
 
         public object ConvertBack(

@@ -29,8 +29,7 @@ namespace DortaVan.Views.Logger.Converters
             }
 
             // An index outside the collection gives null instead of throwing.
-            var result = modules.ElementAtOrDefault(index);
-            return result;
+            return modules.ElementAtOrDefault(index);
         }
 
         public object ConvertBack(

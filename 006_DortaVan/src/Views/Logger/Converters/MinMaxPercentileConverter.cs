@@ -38,8 +38,7 @@ namespace DortaVan.Views.Logger.Converters
             // The label is the offset from min, not an absolute value: for min 20, max 120 and
             // percentile 0.4, it is 40.
             var percentileValue = Math.Round((max - min) * percentile, displayPrecision);
-            var result = percentileValue.ToKiloFormat();
-            return result;
+            return percentileValue.ToKiloFormat();
         }
 
         public object[] ConvertBack(
