@@ -23,8 +23,7 @@ namespace DortaVan.Droid.Services
         /// </summary>
         public DME8XYSum Execute([In] byte[] input, int size, bool readOnly)
         {
-            var output = dme8xy_main(input, size, readOnly);
-            return output;
+            return dme8xy_main(input, size, readOnly);
         }
     }
 }
