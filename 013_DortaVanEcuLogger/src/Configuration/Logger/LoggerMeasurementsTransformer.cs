@@ -62,8 +62,7 @@ namespace DortaVan.Ecu.Logger.Configuration.Logger
             // The measured value is passed as both arguments to the expression.
             var convertedValue = _expressionEvaluator.Evaluate<double, double>(unitConversion.ConversionExpression, measurement.Value, measurement.Value);
             // Keeps code, name, group and order; only unit, value and precision change.
-            var converted = new LogMeasurement(measurement.Code, measurement.Name, measurement.A2lMeasurementName, measurement.Group, userPreference.DestinationUnit, convertedValue, unitConversion.DestinationPrecision, measurement.Order);
-            return converted;
+            return new LogMeasurement(measurement.Code, measurement.Name, measurement.A2lMeasurementName, measurement.Group, userPreference.DestinationUnit, convertedValue, unitConversion.DestinationPrecision, measurement.Order);
         }
     }
 }
