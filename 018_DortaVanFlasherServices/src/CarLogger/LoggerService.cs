@@ -1078,10 +1078,8 @@ namespace DortaVan.Flasher.Services.CarLogger
                     }
                     else
                     {
-                        uint item = autoCheckVal.Address1;
-                        byte item2 = (byte)autoCheckVal.Length;
-                        ecuValuesForAddresses1.Add(item);
-                        ecuValuesListBytesLength2.Add(item2);
+                        ecuValuesForAddresses1.Add(autoCheckVal.Address1);
+                        ecuValuesListBytesLength2.Add((byte)autoCheckVal.Length);
                         autoCheckValueParameterUsesAddress = false;
                         Logger.Info("added '0x{AutoStartCheckValAddr1}' address for auto-start", autoCheckVal.Address1.ToString("X4"));
                     }

@@ -109,8 +109,7 @@ namespace DortaVan.Flasher.Services.User
 
         public async Task<User> GetCurrentUser()
         {
-            var user = await GetUserFromCache();
-            return user;
+            return await GetUserFromCache();
         }
 
         public async Task DecrementOrderItemQuantity(string orderItemId)
