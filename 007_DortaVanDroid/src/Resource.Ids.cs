@@ -1,7 +1,7 @@
 namespace DortaVan.Droid
 {
     // The designer's layout, drawable, raw and id entries the code looks up (the three connectivity drawables and the
-    // toolbar id keep the aapt values CustomPageRenderer uses as numbers); the files are under ../Resources.
+    // toolbar id keep the aapt values CustomPageRenderer uses); the files are under ../Resources.
     public partial class Resource
     {
         public partial class Drawable

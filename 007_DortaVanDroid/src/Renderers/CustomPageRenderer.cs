@@ -26,7 +26,7 @@ namespace DortaVan.Droid.Renderers
 
         private BasePage Page => Element as BasePage;
 
-        private Toolbar ActionBar => Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.FindViewById<Toolbar>(2131231291);
+        private Toolbar ActionBar => Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.FindViewById<Toolbar>(Resource.Id.toolbar);
 
         public CustomPageRenderer(Context context) : base(context)
         {
@@ -99,13 +99,13 @@ namespace DortaVan.Droid.Renderers
             switch (Page.CarConnectivity)
             {
                 case CarConnectivity.CarConnected:
-                    connectivityDrawableResource = 2131165374;
+                    connectivityDrawableResource = Resource.Drawable.connected;
                     break;
                 case CarConnectivity.EnetConnected:
-                    connectivityDrawableResource = 2131165375;
+                    connectivityDrawableResource = Resource.Drawable.enetconnected;
                     break;
                 default:
-                    connectivityDrawableResource = 2131165373;
+                    connectivityDrawableResource = Resource.Drawable.disconnected;
                     break;
             }
 
