@@ -83,7 +83,7 @@ public class TransportCanRaw : DiagTransportInterfaceBase
 		return CableInterface.InterfaceReceiveData(out receiveData, ref responseTesterId, ref responseModuleId, timeout, timeoutTelEnd);
 	}
 
-	public override TransportErrorCodes SendReceive(byte testerId, byte moduleId, byte[] snddata, ref uint responseTesterId, ref uint responseModuleId, out byte[] rcvdata, bool responseExpected = true, int maxExecutionTime = 10000, int maxWaitingTimeMS = 20000, bool enableLogging = true)
+	public override TransportErrorCodes SendReceive(byte testerId, byte moduleId, byte[] snddata, ref uint responseTesterId, ref uint responseModuleId, out byte[] rcvdata, bool responseExpected = true, int maxExecutionTime = maxExecutionTimeDefault, int maxWaitingTimeMS = maxWaitingTimeMSDefault, bool enableLogging = true)
 	{
 		return TransCANRAW(testerId, moduleId, snddata, snddata.Length, ref responseTesterId, ref responseModuleId, out rcvdata, responseExpected, maxExecutionTime, maxWaitingTimeMS, enableLogging);
 	}
@@ -251,7 +251,7 @@ public class TransportENET : DiagTransportInterfaceBase
 		return CableInterface.InterfaceReceiveData(out receiveData, ref responseTesterId, ref responseModuleId, timeout, timeoutTelEnd);
 	}
 
-	public override TransportErrorCodes SendReceive(byte testerId, byte moduleId, byte[] snddata, ref uint responseTesterId, ref uint responseModuleId, out byte[] rcvdata, bool responseExpected = true, int maxExecutionTime = 10000, int maxWaitingTimeMS = 20000, bool enableLogging = true)
+	public override TransportErrorCodes SendReceive(byte testerId, byte moduleId, byte[] snddata, ref uint responseTesterId, ref uint responseModuleId, out byte[] rcvdata, bool responseExpected = true, int maxExecutionTime = maxExecutionTimeDefault, int maxWaitingTimeMS = maxWaitingTimeMSDefault, bool enableLogging = true)
 	{
 		return TransENET(testerId, moduleId, snddata, snddata.Length, ref responseTesterId, ref responseModuleId, out rcvdata, responseExpected, maxExecutionTime, maxWaitingTimeMS, enableLogging);
 	}

@@ -212,7 +212,7 @@ public class TransportBMW_Fast : DiagTransportInterfaceBase
 		return response;
 	}
 
-	public override TransportErrorCodes SendReceive(byte deviceId, byte moduleId, byte[] snddata, ref uint responseTesterId, ref uint responseModuleId, out byte[] rcvdata, bool responseExpected = true, int maxExecutionTime = 10000, int maxWaitingTimeMS = 20000, bool enableLogging = true)
+	public override TransportErrorCodes SendReceive(byte deviceId, byte moduleId, byte[] snddata, ref uint responseTesterId, ref uint responseModuleId, out byte[] rcvdata, bool responseExpected = true, int maxExecutionTime = maxExecutionTimeDefault, int maxWaitingTimeMS = maxWaitingTimeMSDefault, bool enableLogging = true)
 	{
 		byte[] sendData = FormatFrameBmwFast(deviceId, moduleId, snddata);
 		var receiveData = new byte[4102];
