@@ -88,7 +88,7 @@ namespace DiagProtocolInterface
             BODY_CAN          = 0xFD,
         }
 
-        protected delegate DiagTransportTranslationWrapIfBase.TransportWrapperErrorCodes SendReceiveDelegate(byte deviceId, byte moduleId, byte[] snddata, ref uint responseTesterId, ref uint responseModuleId, out byte[] rcvdata, bool responseExpected = true, int maxExecutionTime = 10000, int maxWaitingTimeMS = 20000, bool enableLogging = true);
+        protected delegate DiagTransportTranslationWrapIfBase.TransportWrapperErrorCodes SendReceiveDelegate(byte deviceId, byte moduleId, byte[] snddata, ref uint responseTesterId, ref uint responseModuleId, out byte[] rcvdata, bool responseExpected = true, int maxExecutionTime = DiagTransportTranslationWrapIfBase.maxExecutionTimeDefault, int maxWaitingTimeMS = DiagTransportTranslationWrapIfBase.maxWaitingTimeMSDefault, bool enableLogging = true);
 
         /// <summary>
         /// Stays null until assigned, so invoking it earlier throws.
@@ -97,7 +97,7 @@ namespace DiagProtocolInterface
 
 
 
-        protected delegate DiagTransportTranslationWrapIfBase.TransportWrapperErrorCodes SendReceivePipelined(byte testerId, List<DiagTransportTranslationWrapIfBase.PipelineSlot> cmdPipeline, out List<DiagTransportTranslationWrapIfBase.PipelineSlot> rspPipeline, bool responseExpected = true, int maxExecutionTime = 10000, int maxWaitingTimeMS = 20000, bool enableLogging = true);
+        protected delegate DiagTransportTranslationWrapIfBase.TransportWrapperErrorCodes SendReceivePipelined(byte testerId, List<DiagTransportTranslationWrapIfBase.PipelineSlot> cmdPipeline, out List<DiagTransportTranslationWrapIfBase.PipelineSlot> rspPipeline, bool responseExpected = true, int maxExecutionTime = DiagTransportTranslationWrapIfBase.maxExecutionTimeDefault, int maxWaitingTimeMS = DiagTransportTranslationWrapIfBase.maxWaitingTimeMSDefault, bool enableLogging = true);
 
         protected SendReceivePipelined SendReceivePipelinedFunc = null;
 
