@@ -1,8 +1,0 @@
-using Xamarin.Forms.Xaml;
-
-namespace DortaVan.Views.FlashingCarOptions
-{
-    public partial class FlashingCarOptionsPage : BasePage
-    {
-    }
-}
