@@ -20,8 +20,8 @@ using DortaVan.Flasher.Services.Models;
 namespace DortaVan.Flasher.Commands
 {
     /// <summary>
-    /// The map preparation of the flash commands: custom code (009) and the user's options (010's
-    /// applier) on the map image. The 009/010 services are set by the container
+    /// The map preparation of the flash commands: custom code (DortaVan.CustomCode) and the user's options (DortaVan.CustomCode.Options'
+    /// applier) on the map image. The DortaVan.CustomCode and DortaVan.CustomCode.Options services are set by the container
     /// (CommandsModule: PropertiesAutowired), as the stage commands' constructors do not take them.
     /// </summary>
     public abstract partial class UniFlashFlashingCommandSupport : UniFlashCommandSupport, IContinousFlasherCommand, IFlasherCommand

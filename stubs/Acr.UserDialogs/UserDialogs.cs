@@ -13,7 +13,7 @@ namespace Acr.UserDialogs
         public static IUserDialogs Instance { get; set; } = new UserDialogsImpl();
 
         /// <summary>
-        /// Android's start-up call (007 passes its activity). The dialogs go through Xamarin.Forms pages,
+        /// Android's start-up call (DortaVan.Droid passes its activity). The dialogs go through Xamarin.Forms pages,
         /// not through the activity, so a new instance is all this sets up.
         /// </summary>
         public static void Init(object activity) => Instance = new UserDialogsImpl();

@@ -1,5 +1,5 @@
-// Stands in for the vendor's servers on 127.0.0.1: backend REST API (014's routes), shop (ShopClient's
-// routes), logs cloud (015's route). Tests start it in-process; Program starts it from the command line.
+// Stands in for the vendor's servers on 127.0.0.1: backend REST API (DortaVan.Flasher.Client.Backend's routes), shop (ShopClient's
+// routes), logs cloud (DortaVan.Flasher.Client.Logs' route). Tests start it in-process; Program starts it from the command line.
 using System;
 using System.IO;
 using System.Linq;

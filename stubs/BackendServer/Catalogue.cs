@@ -1,5 +1,5 @@
 // Stands in for the vendor backend's file catalogue: maps, changesets, custom maps, custom code and app
-// files read from the data folder (catalogue.json + files/), served as 014's DTOs.
+// files read from the data folder (catalogue.json + files/), served as DortaVan.Flasher.Client.Backend's DTOs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,10 +28,10 @@ namespace BackendServer
     public class Catalogue
     {
         // Car files are AES-256-CBC encrypted with the car's VIN as password, key and IV from PBKDF2
-        // (SHA-1, this salt, 10000 iterations): the form 018's AesEncryptor(256, 10000, salt) reads.
+        // (SHA-1, this salt, 10000 iterations): the form DortaVan.Flasher.Services' AesEncryptor(256, 10000, salt) reads.
         public static readonly byte[] Salt = new byte[10];
         public const int Iterations = 10000;
-        /// <summary>App files are encrypted with this fixed key (018 BaseAppFileProvider.FakeFingeprint).</summary>
+        /// <summary>App files are encrypted with this fixed key (DortaVan.Flasher.Services BaseAppFileProvider.FakeFingeprint).</summary>
         public const string AppFilesKey = "34592895145DIOP3AD69A830TYHJUWEQ";
 
         private readonly string _filesFolder;

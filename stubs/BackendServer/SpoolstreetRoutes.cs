@@ -1,4 +1,4 @@
-// Stands in for Spoolstreet's log upload API (the route 018's SpoolstreetClient calls) and its graph links.
+// Stands in for Spoolstreet's log upload API (the route DortaVan.Flasher.Services' SpoolstreetClient calls) and its graph links.
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;

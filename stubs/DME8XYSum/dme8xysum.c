@@ -1,4 +1,4 @@
-/* Stands in for the maker's native checksum library DME8XYSum (007 DllImport "DME8XYSum", entry dme8xy_main).
+/* Stands in for the maker's native checksum library DME8XYSum (DortaVan.Droid DllImport "DME8XYSum", entry dme8xy_main).
    Its own plain rule: the last 4 bytes of the image hold the big-endian 32-bit sum of all bytes before them. */
 #include <stdint.h>
 

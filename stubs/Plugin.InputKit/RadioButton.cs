@@ -36,7 +36,7 @@ namespace Plugin.InputKit.Platforms.Droid
     public static class Config
     {
         /// <summary>
-        /// Android's start-up call (007 passes its activity and bundle). The controls are Xamarin.Forms
+        /// Android's start-up call (DortaVan.Droid passes its activity and bundle). The controls are Xamarin.Forms
         /// views here, so there is no platform part to set up.
         /// </summary>
         public static void Init(object activity, object bundle)

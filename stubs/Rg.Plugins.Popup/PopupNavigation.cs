@@ -31,7 +31,7 @@ namespace Rg.Plugins.Popup
     public static class Popup
     {
         /// <summary>
-        /// Android's start-up call (007 passes its activity). Popups are Xamarin.Forms modal pages here,
+        /// Android's start-up call (DortaVan.Droid passes its activity). Popups are Xamarin.Forms modal pages here,
         /// so there is no platform layer to set up.
         /// </summary>
         public static void Init(object context)

@@ -26,7 +26,7 @@ namespace WindowsAzure.Messaging.NotificationHubs
         public static void SetListener(INotificationListener listener)
             => Logger.Info("Notification hub listener set: {Listener}", listener?.GetType().Name);
 
-        /// <summary>007 passes its Android application; the hub is not contacted, so it is not kept.</summary>
+        /// <summary>DortaVan.Droid passes its Android application; the hub is not contacted, so it is not kept.</summary>
         public static void Start(object application, string hubName, string connectionString)
             => Logger.Info("Notification hub '{HubName}' started (not contacted from this machine)", hubName);
     }

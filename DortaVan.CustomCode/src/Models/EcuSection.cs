@@ -1,7 +1,7 @@
 namespace DortaVan.CustomCode.Models
 {
     /// <summary>
-    /// Copy of DortaVan.Flasher.Commands.EcuSection (017), which this part cannot reference.
+    /// Copy of DortaVan.Flasher.Commands.EcuSection, which this part cannot reference.
     /// </summary>
     public enum EcuSection
     {

@@ -1,7 +1,7 @@
 namespace DortaVan.CustomCode.Models
 {
     /// <summary>
-    /// Copy of DortaVan.Flasher.Services.Models.StageType (018), which this part cannot reference.
+    /// Copy of DortaVan.Flasher.Services.Models.StageType, which this part cannot reference.
     /// </summary>
     public enum StageType
     {

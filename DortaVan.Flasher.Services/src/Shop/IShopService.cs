@@ -5,7 +5,7 @@ using Xamarin.Essentials;
 namespace DortaVan.Flasher.Client.Shop
 {
     /// <summary>
-    /// The shop's customer and order-item calls. Lives in 018 because the external sign-in answers
+    /// The shop's customer and order-item calls. Lives in DortaVan.Flasher.Services because the external sign-in answers
     /// with a Xamarin.Essentials type.
     /// </summary>
     public interface IShopService

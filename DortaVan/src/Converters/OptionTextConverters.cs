@@ -6,7 +6,7 @@ namespace DortaVan.Converters
 {
     /// <summary>
     /// Shows a custom-code option's slider value in its unit. The scalings are those the options
-    /// applier (010) and CustomOptionsUserConfiguration give the values.
+    /// applier (DortaVan.CustomCode.Options) and CustomOptionsUserConfiguration give the values.
     /// </summary>
     public abstract class OptionTextConverter : IValueConverter
     {

@@ -1314,7 +1314,7 @@ namespace DortaVan.ViewModels
 
                 case StageType.Stock:
                 case StageType.CustomStock:
-                // The activation flash writes the stock map (017).
+                // The activation flash writes the stock map (DortaVan.Flasher.Commands).
                 case StageType.Activated:
 
                     stage = AppResources.Stage_Stock.ToUpper();

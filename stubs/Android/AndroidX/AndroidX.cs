@@ -1,4 +1,4 @@
-// Stand-in for the AndroidX packages 007 uses: AppCompat widgets and the Core permission helpers.
+// Stand-in for the AndroidX packages DortaVan.Droid uses: AppCompat widgets and the Core permission helpers.
 using Android.App;
 using Android.Content;
 using Android.Content.PM;

@@ -33,7 +33,7 @@ namespace DortaVan.Tests.Cache
         }
 
         /// <summary>
-        /// Built as 018's ServicesModule builds it; every call opens the file anew with an empty memory level.
+        /// Built as DortaVan.Flasher.Services' ServicesModule builds it; every call opens the file anew with an empty memory level.
         /// </summary>
         private ICacheService Open()
         {

@@ -27,7 +27,7 @@ using SimCar = CarSimulator.Car;
 
 namespace DortaVan.Tests.Commands
 {
-    /// <summary>The flasher commands (017) against the simulated car on loopback.</summary>
+    /// <summary>The flasher commands (DortaVan.Flasher.Commands) against the simulated car on loopback.</summary>
     [Collection("UdsBmw")]
     public class CommandsTests : IDisposable
     {
@@ -132,7 +132,7 @@ namespace DortaVan.Tests.Commands
             Assert.Equal(expected == CommandResultType.Completed, _sim.Car[SimCar.DmeMaster].IoControls.TryGetValue(0x0F0B, out var position) && position[0] == 1);
         }
 
-        /// <summary>The checksum through the native stand-in, as 007's DME8XYSumService calls it.</summary>
+        /// <summary>The checksum through the native stand-in, as DortaVan.Droid's DME8XYSumService calls it.</summary>
         private class NativeSum : IDME8XYSumService
         {
             [DllImport("DME8XYSum", EntryPoint = "dme8xy_main")]

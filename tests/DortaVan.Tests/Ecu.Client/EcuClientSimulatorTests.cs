@@ -15,7 +15,7 @@ using Xunit;
 namespace DortaVan.Tests.EcuClient
 {
     /// <summary>
-    /// The 011 client over loopback against the car simulator, commands sent through MediatR.
+    /// The DortaVan.Ecu.Client client over loopback against the car simulator, commands sent through MediatR.
     /// </summary>
     public class EcuClientSimulatorTests : IAsyncDisposable
     {

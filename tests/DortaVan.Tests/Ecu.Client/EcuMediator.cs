@@ -10,7 +10,7 @@ using MediatR.Extensions.Autofac.DependencyInjection;
 namespace DortaVan.Tests.EcuClient
 {
     /// <summary>
-    /// The ECU part of 018's CarLoggerModule registrations.
+    /// The ECU part of DortaVan.Flasher.Services' CarLoggerModule registrations.
     /// </summary>
     internal static class EcuMediator
     {

@@ -25,7 +25,7 @@ namespace DortaVan.Ecu.Logger.Configuration.Logger
             UDS_RecordIdentifier.MG1_DDDI_1,
             UDS_RecordIdentifier.MG1_DDDI_2,
             UDS_RecordIdentifier.MG1_DDDI_3,
-            // Further free identifiers of the DDDI range (011 names the first four only).
+            // Further free identifiers of the DDDI range (DortaVan.Ecu.Client names the first four only).
             (UDS_RecordIdentifier)0xF304,
             (UDS_RecordIdentifier)0xF305,
             (UDS_RecordIdentifier)0xF306,

@@ -16,7 +16,7 @@ using NLog;
 namespace DortaVan.Flasher.Services.CarLogger
 {
     /// <summary>
-    /// Runs one logger scope (013) over the connected car's ENET connection with three handlers: the
+    /// Runs one logger scope (DortaVan.Ecu.Logger) over the connected car's ENET connection with three handlers: the
     /// gauges, the alerts and the log file. A lost connection or a VIN mismatch ends the session.
     /// </summary>
     public class LoggerService : ILoggerService
