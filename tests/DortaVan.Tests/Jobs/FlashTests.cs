@@ -179,6 +179,27 @@ namespace DortaVan.Tests.Jobs
         }
 
         [Fact]
+        public void J13_a_version_number_ticked_in_an_expanded_group_still_opens_the_options_once_the_group_is_collapsed()
+        {
+            // The catalogue's OTS patch (on the B58's stage 1) also on the simulated S58's stage 1.
+            var catalogue = _app.Server.State.Catalogue.Cars;
+            catalogue.Single(c => c.EngineCode == "S58").Changesets.Single(c => c.Id == 31).Patches
+                .Add(catalogue.Single(c => c.EngineCode == "B58").Changesets.Single(c => c.Id == 11).Patches.Single());
+            OpenActivatedHub(("license.stage1.001", "Stage 1"));
+
+            OpenProduct("Stage 1");
+            _app.Tap("button: Flash");
+            _app.Through("StageVersionsPage", "Custom code update available");
+            _app.Tap("tappable: STAGE 1");
+            _app.WaitFor("label: OTS patch - 2024-02-01");
+            _app.Tap("radio: ( )");
+            _app.Tap("tappable: STAGE 1");
+            _app.WaitFor("label: Show more");
+            _app.Tap("button: Available stage version");
+            _app.Through("FlashingCarOptionsPage");
+        }
+
+        [Fact]
         public void J14_stock_flash_keeping_the_ecu_unlocked_writes_the_stock_map()
         {
             OpenActivatedHub();
