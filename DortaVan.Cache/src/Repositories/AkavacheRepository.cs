@@ -26,34 +26,18 @@ namespace DortaVan.Cache.Repositories
 
         public async Task<IEnumerable<T>> GetAllAsync(string parentId)
         {
-            await _semaphoreSlim.WaitAsync();
-            try
-            {
-                var container = await GetContainerAsync(parentId);
-                // Returns a snapshot of the values taken under the lock, so later writes to the
-                // same container instance do not show through.
-                return container.Items.Values.ToList();
-            }
-            finally
-            {
-                _semaphoreSlim.Release();
-            }
+            var container = await GetContainerAsync(parentId);
+            // Writes replace the group's dictionary instead of changing it, so the values returned
+            // here stay as they were read, and the instance changes only when the group does.
+            return container.Items.Values;
         }
 
         public async Task<T> GetAsync(string parentId, string id)
         {
-            await _semaphoreSlim.WaitAsync();
-            try
-            {
-                var container = await GetContainerAsync(parentId);
-                container.Items.TryGetValue(id, out var target);
+            var container = await GetContainerAsync(parentId);
+            container.Items.TryGetValue(id, out var target);
 
-                return target;
-            }
-            finally
-            {
-                _semaphoreSlim.Release();
-            }
+            return target;
         }
 
         public async Task InvalidateAsync(string parentId, params string[] ids)
@@ -71,13 +55,15 @@ namespace DortaVan.Cache.Repositories
                 await _semaphoreSlim.WaitAsync();
 
                 var container = await GetContainerAsync(parentId);
+                var items = new Dictionary<string, T>(container.Items);
                 foreach (var id in ids)
                 {
-                    if (container.Items.ContainsKey(id))
+                    if (items.ContainsKey(id))
                     {
-                        container.Items.Remove(id);
+                        items.Remove(id);
                     }
                 }
+                container.Items = items;
 
                 await SetContainerAsync(container);
             }
@@ -97,7 +83,7 @@ namespace DortaVan.Cache.Repositories
                 await _semaphoreSlim.WaitAsync();
 
                 var container = await GetContainerAsync(parentId);
-                container.Items[id] = record;
+                container.Items = new Dictionary<string, T>(container.Items) { [id] = record };
 
                 await SetContainerAsync(container);
             }
@@ -140,13 +126,14 @@ namespace DortaVan.Cache.Repositories
                 await _semaphoreSlim.WaitAsync();
 
                 var container = await GetContainerAsync(parentId);
-                container.Items ??= new Dictionary<string, T>();
+                var items = container.Items == null ? new Dictionary<string, T>() : new Dictionary<string, T>(container.Items);
 
                 records ??= new Dictionary<string, T>();
                 foreach (var (key, values) in records)
                 {
-                    container.Items[key] = values;
+                    items[key] = values;
                 }
+                container.Items = items;
 
                 await SetContainerAsync(container);
             }
