@@ -25,13 +25,14 @@ namespace DortaVan.Ecu.Logger.FileLogger
         {
             // Pedal values are compared as percentages: 45 or above starts the hold timer,
             // anything lower or a missing reading returns false.
-            if (!TryGetMeasurement(measurements, out var measurement) || measurement.Value < 45)
+            if (!TryGetMeasurement(measurements, out var measurement))
             {
-                if (measurement.Code != null)
-                {
-                    _startLogCheckTimestamp = null;
-                }
+                return false;
+            }
 
+            if (measurement.Value < 45)
+            {
+                _startLogCheckTimestamp = null;
                 return false;
             }
 
@@ -46,13 +47,14 @@ namespace DortaVan.Ecu.Logger.FileLogger
 
         public bool ShouldStopLog(LogMeasurements measurements)
         {
-            if (!TryGetMeasurement(measurements, out var measurement) || measurement.Value > 5)
+            if (!TryGetMeasurement(measurements, out var measurement))
             {
-                if (measurement.Code != null)
-                {
-                    _stopLogCheckTimestamp = null;
-                }
+                return false;
+            }
 
+            if (measurement.Value > 5)
+            {
+                _stopLogCheckTimestamp = null;
                 return false;
             }
 
