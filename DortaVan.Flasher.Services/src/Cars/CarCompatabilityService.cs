@@ -104,7 +104,7 @@ public class CarCompatabilityService : ICarCompatabilityService
     // B58/B48 SOP 2024+ 8AT: PST_ID: 3081, PST_Major: 080, PST_Minor: 029, PST_Patch: 004
     // B58/B48 SOP 2025+ 8AT: PST_ID: 3081, PST_Major: 090, PST_Minor: 010, PST_Patch: 002
 
-    var changesetVersionNumber = Convert.ToDouble(!string.IsNullOrEmpty(changeset.VersionNumber) ? changeset.VersionNumber : "99999.9", CultureInfo.InvariantCulture);
+    var changesetVersionNumber = Convert.ToDouble(changeset.GetVersionNumberOrNewest(), CultureInfo.InvariantCulture);
     // This always uses the 6+ cutoff, so for B5X cars the threshold is 2.16, not 2.11.
     var perferredMinSupportedVersion = GetSwtichableMapMinSupportedVersion(car, customCode6plus: true); // By default we'll use the latest custom code
 
@@ -202,11 +202,11 @@ public class CarCompatabilityService : ICarCompatabilityService
             // Customer wants also RON98 & Co. We only display "Switchable Map slot XXX" for one single map:
             .Where(s => s.ReleaseNotes.Contains("Switchable Map"))
             .Where(s => s.ReleaseNotes.Contains("Slot"))
-            .Where(m => Convert.ToDouble(!string.IsNullOrEmpty(m.VersionNumber) ? m.VersionNumber : "99999.9", CultureInfo.InvariantCulture) <= maxVersionNumber);
+            .Where(m => Convert.ToDouble(m.GetVersionNumberOrNewest(), CultureInfo.InvariantCulture) <= maxVersionNumber);
         if (availableSwitchableMaps.Count() >= 1)
         {
           // 1.0 Since Changelog may contain multiple descriptions with same Version-Map to avoid duplicates in the UI, we need to export them separately.
-          var releaseNotes = availableSwitchableMaps.OrderByDescending(c => Version.Parse(!string.IsNullOrEmpty(c.VersionNumber) ? c.VersionNumber : "99999.9")).ThenByDescending(c => c.ReleasedAtUtc).Select(c => c.ReleaseNotes).FirstOrDefault();
+          var releaseNotes = availableSwitchableMaps.OrderByDescending(c => Version.Parse(c.GetVersionNumberOrNewest())).ThenByDescending(c => c.ReleasedAtUtc).Select(c => c.ReleaseNotes).FirstOrDefault();
           // Only lines that mention "Slot" are kept. Identical lines collapse into one through
           // GroupBy, keeping first-seen order.
           var separatedReleaseNotes = releaseNotes

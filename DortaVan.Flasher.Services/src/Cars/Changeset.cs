@@ -21,6 +21,9 @@ namespace DortaVan.Flasher.Services.Cars
 
         public override string ToString() => $"{Id}/{Type}/{VersionNumber}/{Filename}";
 
+        /// <summary>The version number; a changeset without one counts as the newest, "99999.9".</summary>
+        public string GetVersionNumberOrNewest() => !string.IsNullOrEmpty(VersionNumber) ? VersionNumber : "99999.9";
+
         public static Changeset FromDto(ChangesetDto dto)
         {
             return new Changeset

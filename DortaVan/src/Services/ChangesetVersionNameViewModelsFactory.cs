@@ -49,14 +49,14 @@ namespace DortaVan.Services
                 // Compares parsed versions rather than strings, so "1.10" ranks above "1.9".
                 // Throws if any VersionNumber is not a valid Version.
                 var newestVersion = versionNameGroup
-                    .Select(v => Version.Parse(!string.IsNullOrEmpty(v.VersionNumber) ? v.VersionNumber : "99999.9"))
+                    .Select(v => Version.Parse(v.GetVersionNumberOrNewest()))
                     .OrderByDescending(v => v)
                     .FirstOrDefault();
 
                 // When two changesets share a version number, the later ReleasedAtUtc decides
                 // which one stands for the group.
                 var lastRelease = versionNameGroup
-                    .OrderByDescending(c => Version.Parse(!string.IsNullOrEmpty(c.VersionNumber) ? c.VersionNumber : "99999.9"))
+                    .OrderByDescending(c => Version.Parse(c.GetVersionNumberOrNewest()))
                     .ThenByDescending(c => c.ReleasedAtUtc)
                     .FirstOrDefault();
 
@@ -67,7 +67,7 @@ namespace DortaVan.Services
                 // Same ordering as lastRelease, so the first entry listed is the one the group
                 // header shows.
                 var versionNumbers = versionNameGroup
-                    .OrderByDescending(c => Version.Parse(!string.IsNullOrEmpty(c.VersionNumber) ? c.VersionNumber : "99999.9"))
+                    .OrderByDescending(c => Version.Parse(c.GetVersionNumberOrNewest()))
                     .ThenByDescending(c => c.ReleasedAtUtc)
                     .Select(c => CreateVersionNumberViewModel(customCodeVersion, checkedChanged, c, newestVersion))
                     .ToList();
@@ -97,7 +97,7 @@ namespace DortaVan.Services
             var viewModelVersionNumber = $"v{changeset.VersionNumber}";
             // Several changesets in a group can share the newest number, and each of them is
             // marked newest.
-            var isNewestVersion = Version.Parse(!string.IsNullOrEmpty(changeset.VersionNumber) ? changeset.VersionNumber : "99999.9").CompareTo(newestVersion) == 0;
+            var isNewestVersion = Version.Parse(changeset.GetVersionNumberOrNewest()).CompareTo(newestVersion) == 0;
             var viewModelReleaseNotes = CreateReleaseNotes(changeset);
 
             return new ChangesetVersionNumberViewModel(
@@ -138,7 +138,7 @@ namespace DortaVan.Services
         /// </summary>
         private List<IGrouping<string, Changeset>> GetChangesetsGroupedByVersionName(StageType stageType, string customCodeVersion, Car car) =>
             car.Changesets.GetChangesetsByType(stageType)
-            .Where(cv => _compatibilityService.IsOtsMapCompatibleWithCustomCodeVersion(car, Convert.ToDouble(!string.IsNullOrEmpty(cv.VersionNumber) ? cv.VersionNumber : "99999.9", System.Globalization.CultureInfo.InvariantCulture), customCodeVersion))
+            .Where(cv => _compatibilityService.IsOtsMapCompatibleWithCustomCodeVersion(car, Convert.ToDouble(cv.GetVersionNumberOrNewest(), System.Globalization.CultureInfo.InvariantCulture), customCodeVersion))
             .Where(c => _compatibilityService.IsChinaSupportedFuelVersion(car, c))
             .GroupBy(v => v.VersionName)
             .OrderByDescending(v => GetOrderKey(v.Key))

@@ -117,14 +117,14 @@ namespace DortaVan.ViewModels
                 // Version.Parse throws on a VersionNumber that is not a dotted version, which
                 // fails the whole page load.
                 var newestVersion = versionNameGroup
-                    .Select(v => Version.Parse(!string.IsNullOrEmpty(v.VersionNumber) ? v.VersionNumber : "99999.9"))
+                    .Select(v => Version.Parse(v.GetVersionNumberOrNewest()))
                     .OrderByDescending(v => v)
                     .FirstOrDefault();
 
                 // Among equal version numbers, the latest release time wins. ReleasedAtUtc is
                 // compared as a string here, so that tie-break only matches time order for a
                 // sortable format.
-                var lastRelease = versionNameGroup.OrderByDescending(c => Version.Parse(!string.IsNullOrEmpty(c.VersionNumber) ? c.VersionNumber : "99999.9"))
+                var lastRelease = versionNameGroup.OrderByDescending(c => Version.Parse(c.GetVersionNumberOrNewest()))
                     .ThenByDescending(c => c.ReleasedAtUtc)
                     .FirstOrDefault();
 
@@ -134,7 +134,7 @@ namespace DortaVan.ViewModels
                 // local time.
                 var allOptions = DateTime.Parse(lastRelease.ReleasedAtUtc, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.AssumeUniversal).ToLocalTime();
 
-                var versionsViewModels = versionNameGroup.OrderByDescending(c => Version.Parse(!string.IsNullOrEmpty(c.VersionNumber) ? c.VersionNumber : "99999.9"))
+                var versionsViewModels = versionNameGroup.OrderByDescending(c => Version.Parse(c.GetVersionNumberOrNewest()))
                     .ThenByDescending(c => c.ReleasedAtUtc)
                     .Select(c =>
                     {
@@ -142,7 +142,7 @@ namespace DortaVan.ViewModels
                         var versionNumber = $"v{c.VersionNumber}";
                         // Every entry that shares the group's highest version number is marked
                         // new, so equal-version duplicates are all marked.
-                        var isNewVersion = Version.Parse(!string.IsNullOrEmpty(c.VersionNumber) ? c.VersionNumber : "99999.9").CompareTo(newestVersion) == 0;
+                        var isNewVersion = Version.Parse(c.GetVersionNumberOrNewest()).CompareTo(newestVersion) == 0;
                         return new VersionNumberViewModel(
                             versionNumber,
                             isNewVersion,

@@ -359,7 +359,7 @@ namespace DortaVan.ViewModels
          var customCodeVersions = (await _carCompatabilityService.GetCustomCodeOverviewByStockMap(_connectedCar))
              .Where(ccv => versions.Any(v => _carCompatabilityService.IsOtsMapCompatibleWithCustomCodeVersion(
                  _connectedCar,
-                 Convert.ToDouble(!string.IsNullOrEmpty(v.VersionNumber) ? v.VersionNumber : "99999.9", System.Globalization.CultureInfo.InvariantCulture),
+                 Convert.ToDouble(v.GetVersionNumberOrNewest(), System.Globalization.CultureInfo.InvariantCulture),
                  ccv.Version.Version)))
              .ToList();
 

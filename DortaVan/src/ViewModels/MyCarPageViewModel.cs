@@ -1356,7 +1356,7 @@ namespace DortaVan.ViewModels
                 var flashableChangeset = ConnectedCar.Changesets
                     .GetChangesetsByType(CurrentStage.Value)
                     .Where(v => v.VersionName == _currentVersionName)
-                    .OrderByDescending(c => Version.Parse(!string.IsNullOrEmpty(c.VersionNumber) ? c.VersionNumber : "99999.9"))
+                    .OrderByDescending(c => Version.Parse(c.GetVersionNumberOrNewest()))
                     .ThenByDescending(c => c.ReleasedAtUtc)
                     .FirstOrDefault();
 
