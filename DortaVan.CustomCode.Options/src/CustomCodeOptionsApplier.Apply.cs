@@ -1707,7 +1707,7 @@ namespace DortaVan.CustomCode.Options
                                 byte[] _overBoostThresholdBytes = new byte[] { (byte)(_overBoostThreshold >> 8), (byte)_overBoostThreshold };
                                 await ApplyMapDataAsync(data, moduleInfo, _fileModuleInfo, "CustomCodev69_AntilagOverBoostThreshold", _overBoostThresholdBytes, 16, false, false, _featureName);
 
-                                int _antilagPedal = (int)((((double)_customOptions.AntilagPedal) / 100) * 256);
+                                int _antilagPedal = Math.Min((int)((((double)_customOptions.AntilagPedal) / 100) * 256), byte.MaxValue);
                                 byte[] _antilagPedalBytes = new byte[] { (byte)_antilagPedal };
                                 await ApplyMapDataAsync(data, moduleInfo, _fileModuleInfo, "CustomCodev69_AntilagPedal", _antilagPedalBytes, 8, false, false, _featureName);
 

@@ -66,7 +66,7 @@ namespace DortaVan.Ecu.Client.Commands
             {
                 return "";
             }
-            // First run of eight letters or digits followed by B, e.g. "AG19T0100B"; empty string
+            // First run of eight letters or digits followed by B, e.g. "8652731AB"; empty string
             // when none or when the input is empty.
             var regeXpattern = "([a-zA-Z0-9]){8}[B]" ;
             Regex rgx = new Regex(regeXpattern, RegexOptions.Compiled);

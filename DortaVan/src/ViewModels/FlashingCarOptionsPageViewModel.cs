@@ -2201,7 +2201,7 @@ namespace DortaVan.ViewModels
                     var selectedOtsVersion = GetChangesetVersionNumber();
                     Logger.Info("Selected changeset: v{changesetVersionNumber}", selectedOtsVersion);
 
-                    if (selectedOtsVersion >= minSupportedOtsVersion)
+                    if (selectedOtsVersion >= Version.Parse(minSupportedOtsVersion.ToString(CultureInfo.InvariantCulture)))
                     {
                         Logger.Info("Switchable Maps are available! selected v{changesetVersionNumber} >= minimum v{minChangesetVersionNumber}", selectedOtsVersion, minSupportedOtsVersion);
                         result = true;
@@ -2235,12 +2235,11 @@ namespace DortaVan.ViewModels
         }
 
         /// <summary>
-        /// The changeset version is parsed as an invariant-culture double, so "6.10" becomes 6.1
-        /// here. Any failure returns 0.0, including a null _selectedMapId, which throws on .Value
-        /// and is caught. A result of 0.0 falls below the minimum, so the switchable-maps alert is
-        /// shown.
+        /// The changeset version is parsed as a version, so "6.10" stays above "6.9". Any failure
+        /// returns 0.0, including a null _selectedMapId, which throws on .Value and is caught. A
+        /// result of 0.0 falls below the minimum, so the switchable-maps alert is shown.
         /// </summary>
-        private double GetChangesetVersionNumber()
+        private Version GetChangesetVersionNumber()
         {
             try
             {
@@ -2248,16 +2247,16 @@ namespace DortaVan.ViewModels
                 var vString = changeset.VersionNumber;
                 if (!string.IsNullOrEmpty(vString))
                 {
-                    return Convert.ToDouble(vString, CultureInfo.InvariantCulture);
+                    return Version.Parse(vString);
                 }
 
                 Logger.Info("Changeset version string is null or empty! Returning '0.0'");
-                return 0.0;
+                return new Version(0, 0);
             }
             catch (Exception ex)
             {
                 Logger.Error(ex, "Unable to retrieve changeset version number");
-                return 0.0;
+                return new Version(0, 0);
             }
         }
     }

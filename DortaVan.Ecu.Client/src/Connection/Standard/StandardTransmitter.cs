@@ -99,7 +99,11 @@ namespace DortaVan.Ecu.Client.Connection.Standard
 
             EcuFrameLogger.LogRequest(frame);
 
-            _stream.Write(frame, 0, frame.Length);
+            // The reader answers keep-alives on the same stream, under the same lock.
+            lock (_stream)
+            {
+                _stream.Write(frame, 0, frame.Length);
+            }
 
             return frame;
         }

@@ -67,19 +67,20 @@ namespace DortaVan.Ecu.Client.Connection.Standard
                     return;
                 }
 
-                // A partial telegram older than 300 ms is discarded, so stale bytes do not prefix
-                // the next frame.
-                if (_tcpDiagRecLen > 0 && _lastTcpDiagRecTime != null && _lastTcpDiagRecTime.ElapsedMilliseconds > 300)
-                {
-                    _tcpDiagRecLen = 0;
-                }
-
                 var bytesRead = _stream.EndRead(ar);
                 // Zero bytes means the car closed the connection, so reading stops here instead of
                 // re-arming a read that ends at once again.
                 if (bytesRead == 0)
                 {
                     return;
+                }
+
+                // A partial telegram older than 300 ms is discarded: the bytes just read, which
+                // landed after it, move to the start, so stale bytes do not prefix the next frame.
+                if (_tcpDiagRecLen > 0 && _lastTcpDiagRecTime != null && _lastTcpDiagRecTime.ElapsedMilliseconds > 300)
+                {
+                    Array.Copy(_diagBuffer, _tcpDiagRecLen, _diagBuffer, 0, bytesRead);
+                    _tcpDiagRecLen = 0;
                 }
 
                 if (bytesRead > 0)
@@ -152,9 +153,13 @@ namespace DortaVan.Ecu.Client.Connection.Standard
                     break;
                 case 0x12:
                     // The reply is built in the receive buffer itself. This relies on the fill
-                    // position being reset right after.
+                    // position being reset right after. The lock keeps it out of a request the
+                    // transmitter is writing.
                     Array.Copy(KeepAliveFrame, _diagBuffer, 8);
-                    _stream.Write(_diagBuffer, 0, 8);
+                    lock (_stream)
+                    {
+                        _stream.Write(_diagBuffer, 0, 8);
+                    }
                     break;
             }
 

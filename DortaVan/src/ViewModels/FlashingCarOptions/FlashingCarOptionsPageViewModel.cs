@@ -2677,7 +2677,7 @@ namespace DortaVan.ViewModels.FlashingCarOptions
                     Logger.Info("Selected changeset: v{changesetVersionNumber}", changesetVersionNumber);
                     // A changeset version that cannot be read counts as 0.0 and so fails this
                     // check, which then sets the flag for the notice about the minimum version.
-                    if (changesetVersionNumber >= switchableMapsMinVersion)
+                    if (changesetVersionNumber >= Version.Parse(switchableMapsMinVersion.ToString(CultureInfo.InvariantCulture)))
                     {
                         Logger.Info("Switchable Maps are available! selected v{changesetVersionNumber} >= minimum v{minChangesetVersionNumber}", changesetVersionNumber, switchableMapsMinVersion);
                         switchableMapsVisible = true;
@@ -2711,7 +2711,7 @@ namespace DortaVan.ViewModels.FlashingCarOptions
             return switchableMapsVisible;
         }
 
-        private double GetChangesetVersionNumber()
+        private Version GetChangesetVersionNumber()
         {
             try
             {
@@ -2722,17 +2722,17 @@ namespace DortaVan.ViewModels.FlashingCarOptions
                 if (string.IsNullOrEmpty(versionNumber))
                 {
                     Logger.Info("Changeset version string is null or empty! Returning '0.0'");
-                    return 0d;
+                    return new Version(0, 0);
                 }
 
-                // Invariant culture is used so that "1.5" parses as 1.5 whatever the device
-                // locale.
-                return Convert.ToDouble(versionNumber, CultureInfo.InvariantCulture);
+                // Read as a version, so "2.10" is above "2.9", as is the minimum it is compared
+                // with.
+                return Version.Parse(versionNumber);
             }
             catch (Exception e)
             {
                 Logger.Error(e, "Unable to retrieve changeset version number");
-                return 0d;
+                return new Version(0, 0);
             }
         }
 

@@ -255,9 +255,8 @@ public class LoggerParametersPreferencesViewModel : BaseViewModel
     public async Task<LoggerParametersPreferencesSubmitResult> SubmitAsync()
     {
         CarLoggerPreferenceConfiguration config = await _loggerPreferenceService.GetCarConfiguration();
-        // Unlike GetDraftConfig this has no null fallback; SelectedLoggerPreference must be set,
-        // or the cast throws.
-        var loggingPreference = (ModuleLoggingPreferenceType)SelectedLoggerPreference.PreferenceType;
+        // With no selection (no connected car when the page loaded) the stored preference is kept.
+        var loggingPreference = (ModuleLoggingPreferenceType?)SelectedLoggerPreference?.PreferenceType ?? config.ModuleLoggingPreference;
         // The restart flag is computed before the assignment below overwrites the stored
         // preference; only a changed module preference asks for a logger restart.
         bool shouldRestartLogger = loggingPreference != config.ModuleLoggingPreference;
